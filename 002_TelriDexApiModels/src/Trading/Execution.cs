@@ -1,0 +1,17 @@
+using System;
+using System.ComponentModel.DataAnnotations;
+using MongoDB.Bson.Serialization.Attributes;
+
+namespace TelriDex.Api.Models.Trading
+{
+    public class Execution
+    {
+        public String Id { get; set; }
+        public String Instrument { get; set; }
+        public InstrumentItem InstrumentItem { get; set; }
+        public double Price { get; set; }
+        public double Time { get; set; }
+        public double Qty { get; set; }
+        public String Side { get; set; }
+    }
+}

@@ -1,0 +1,54 @@
+using MiriRen.Entities;
+using MiriRen.Lib;
+using MiriRen.Services;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+
+namespace MiriRen
+{
+    public partial class MainForm
+    {
+        #region Pair listing
+
+        private void CountQuotesBySymbolType()
+        {
+            Dictionary<string, int> pairQuoteNumbers = new Dictionary<string, int>();
+            Dictionary<string, int> pairTickQuoteNumbers = new Dictionary<string, int>();
+
+            List<SymbolType> symbolTypes = GetSortedSymbolTypes();
+
+            lock (QueuedItems)
+            {
+                foreach (SymbolType symbolType in symbolTypes)
+                {
+                    if (symbolType.IsHistoricalQuote)
+                    {
+                        pairQuoteNumbers.Add(symbolType.Name,
+                                             QueuedItems.Where(q => q.SymbolType == symbolType && q.DataType == DataType.Historical)
+                                                        .Count());
+                    }
+
+                    if (symbolType.IsIntradayQuote)
+                    {
+                        pairTickQuoteNumbers.Add(symbolType.Name,
+                                                 QueuedItems.Where(q => q.SymbolType == symbolType && q.DataType == DataType.Intraday)
+                                                            .Count());
+                    }
+                }
+            }
+
+            Invoke(new MethodInvoker(delegate ()
+            {
+                foreach (ListViewItem item in lvSymbols.Items)
+                {
+                    item.SubItems.Find("quoteNumber",true)[0].Text = pairQuoteNumbers[item.Text].ToString();
+                    item.SubItems.Find("ticklyQuoteNumber", true)[0].Text = pairTickQuoteNumbers[item.Text].ToString();
+                }
+            }));
+        }
+        #endregion
+    }
+}

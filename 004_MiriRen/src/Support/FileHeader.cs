@@ -1,0 +1,7 @@
+namespace MiriRen.Support
+{
+	internal sealed class FileHeader
+	{
+		public int RecordsCount { get; set; }
+	}
+}

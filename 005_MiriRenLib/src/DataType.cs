@@ -1,0 +1,9 @@
+namespace MiriRen.Lib
+{
+    public enum DataType
+    {
+        EOD = 0,
+        Intraday = 1
+
+    }
+}
