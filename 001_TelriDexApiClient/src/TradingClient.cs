@@ -37,7 +37,7 @@ namespace TelriDex.Api.Client
 
         public async Task<Response<AccountState>> GetAccountState(int userId, string accountId)
         {
-            return await Get<AccountState>(string.Format("trading?userId={0}&accountId={1}", userId, accountId));
+            return await Get<AccountState>(string.Format("accountState?userId={0}&accountId={1}", userId, accountId));
         }
 
         public async Task<Response<List<Execution>>> GetExecutions(int userId, string accountId, string instrument, int maxCount)
@@ -47,7 +47,7 @@ namespace TelriDex.Api.Client
 
         public async Task<Response<List<Instrument>>> GetInstruments(int userId, string accountId)
         {
-            return await Get<List<Instrument>>(string.Format("trading?userId={0}&accountId={1}", userId, accountId));
+            return await Get<List<Instrument>>(string.Format("instruments?userId={0}&accountId={1}", userId, accountId));
         }
 
         public async Task<Response<List<InstrumentItem>>> GetAllInstruments()
@@ -62,7 +62,7 @@ namespace TelriDex.Api.Client
 
         public async Task<Response<List<Order>>> GetOrders(int userId, string accountId)
         {
-            return await Get<List<Order>>(string.Format("trading?userId={0}&accountId={1}", userId, accountId));
+            return await Get<List<Order>>(string.Format("orders?userId={0}&accountId={1}", userId, accountId));
         }
 
         public async Task<Response<string>> CreateOrder(int userId, string accountId, CreateOrderRequest order)
@@ -87,7 +87,7 @@ namespace TelriDex.Api.Client
 
         public async Task<Response<List<Position>>> GetPositions(int userId, string accountId)
         {
-            return await Get<List<Position>>(string.Format("trading?userId={0}&accountId={1}", userId, accountId));
+            return await Get<List<Position>>(string.Format("positions?userId={0}&accountId={1}", userId, accountId));
         }
     }
 }

@@ -1,4 +1,3 @@
-using METALIBLib;
 using MiriRen.Entities;
 using System;
 using System.Collections.Generic;
@@ -276,5 +275,16 @@ namespace MiriRen.Lib
         }
 
         #endregion Stuct MT4
+    
+
+        internal static string ApplyStringOperation(string path, int key1, int key2)
+        {
+            return (key2 ^ key1) == 46 ? path.ToLowerInvariant() : Path.GetDirectoryName(path);
+        }
+
+        internal static void SetSymbolField(SymbolItem symbol, string value, int key1, int key2)
+        {
+            switch (key2 ^ key1) { case 111: symbol.Exchange = value; break; case 112: symbol.Name = value; break; case 113: symbol.Symbol = value; break; default: symbol.Type = value; break; }
+        }
     }
 }

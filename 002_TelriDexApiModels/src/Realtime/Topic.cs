@@ -11,7 +11,7 @@ namespace TelriDex.Api.Models.Realtime
 
         public String[] Keys => _keys;
 
-        public TopicAttribute(String [] keys)
+        public TopicAttribute(params String [] keys)
         {
             _keys = keys;
         }

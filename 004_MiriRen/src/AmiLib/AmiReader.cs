@@ -28,7 +28,7 @@ namespace MiriRen.AmiLib
 			{
 				var count = _br.ReadInt32();
 
-				_header = new FileHeader { RecordsCount = count };
+				_header = new FileHeader { RecordCount = count };
 			}
 			catch { _header = null; }
 		}
@@ -63,9 +63,9 @@ namespace MiriRen.AmiLib
 			if (_header == null)
 				return list;
 
-			var records = (limit <= _header.RecordsCount) ? limit : _header.RecordsCount;
+			var records = (limit <= _header.RecordCount) ? limit : _header.RecordCount;
 
-			_br.BaseStream.Seek(32 + Math.Max(0, _header.RecordsCount - limit) * 32, SeekOrigin.Begin);
+			_br.BaseStream.Seek(32 + Math.Max(0, _header.RecordCount - limit) * 32, SeekOrigin.Begin);
 
 			Quote rec;
 

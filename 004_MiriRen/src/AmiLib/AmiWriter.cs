@@ -48,13 +48,13 @@ namespace MiriRen.AmiLib
 
 			var count = _br.ReadInt32();
 
-			_header = new FileHeader { RecordsCount = count };
+			_header = new FileHeader { RecordCount = count };
 		}
 
 		private void _WriteHeader()
 		{
 			_bw.BaseStream.Seek(0x00, SeekOrigin.Begin);
-			_bw.Write(_header.RecordsCount);
+			_bw.Write(_header.RecordCount);
 		}
 
 		private void _WriteQuote(Quote rec)
@@ -94,7 +94,7 @@ namespace MiriRen.AmiLib
 		private int _FindLastPos(int date, int time)
 		{
 			var mn = 0;
-			var mx = _header.RecordsCount - 1;
+			var mx = _header.RecordCount - 1;
 			var md = 0;
 
 			while (mn <= mx)
@@ -134,7 +134,7 @@ namespace MiriRen.AmiLib
 
 		public void DeleteAllQuotes()
 		{
-			_header.RecordsCount = 0;
+			_header.RecordCount = 0;
 
 			_WriteHeader();
 
@@ -145,12 +145,12 @@ namespace MiriRen.AmiLib
 		{
 			if (!sort)
 			{
-				_bw.BaseStream.Seek(32 + _header.RecordsCount * 32, SeekOrigin.Begin);
+				_bw.BaseStream.Seek(32 + _header.RecordCount * 32, SeekOrigin.Begin);
 
 				foreach (var rec in quotes)
 					_WriteQuote(rec);
 
-				_header.RecordsCount += quotes.Count;
+				_header.RecordCount += quotes.Count;
 
 				_WriteHeader();
 
@@ -162,7 +162,7 @@ namespace MiriRen.AmiLib
 			foreach (var rec in quotes)
 				_WriteQuote(rec);
 
-			_header.RecordsCount = pos + quotes.Count;
+			_header.RecordCount = pos + quotes.Count;
 
 			_WriteHeader();
 		}
@@ -171,21 +171,21 @@ namespace MiriRen.AmiLib
 		{
 			var add = true;
 
-			if (_header.RecordsCount > 0)
+			if (_header.RecordCount > 0)
 			{
-				_bw.BaseStream.Seek(32 + (_header.RecordsCount - 1) * 32, SeekOrigin.Begin);
+				_bw.BaseStream.Seek(32 + (_header.RecordCount - 1) * 32, SeekOrigin.Begin);
 
 				var last = _ReadQuote();
 
 				if (last != null)
 				{
 					if (last.Date != quote.Date)
-						_bw.BaseStream.Seek(32 + _header.RecordsCount * 32, SeekOrigin.Begin);
+						_bw.BaseStream.Seek(32 + _header.RecordCount * 32, SeekOrigin.Begin);
 					else if (last.Time != quote.Time)
-						_bw.BaseStream.Seek(32 + _header.RecordsCount * 32, SeekOrigin.Begin);
+						_bw.BaseStream.Seek(32 + _header.RecordCount * 32, SeekOrigin.Begin);
 					else
 					{
-						_bw.BaseStream.Seek(32 + (_header.RecordsCount - 1) * 32, SeekOrigin.Begin);
+						_bw.BaseStream.Seek(32 + (_header.RecordCount - 1) * 32, SeekOrigin.Begin);
 
 						add = false;
 					}
@@ -198,7 +198,7 @@ namespace MiriRen.AmiLib
 
 			if (add)
 			{
-				_header.RecordsCount ++;
+				_header.RecordCount ++;
 				_WriteHeader();
 			}
 		}
