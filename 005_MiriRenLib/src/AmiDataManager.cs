@@ -142,6 +142,11 @@ namespace MiriRen.Lib
 
         }
 
+        public string GetQuotePath(string symbol, string symbolType, DataType dataType)
+        {
+            return GetQuoteDirectory(symbol, symbolType, dataType);
+        }
+
         public List<Quote> GetQuotes(SymbolItem symbol, DataType dataType, int count)
         {
             var quoteDirectory = GetQuoteDirectory(symbol, dataType);

@@ -20,7 +20,7 @@ namespace MiriRen
     using System.Threading.Tasks;
     using System.Windows.Forms;
 
-    public class MainForm : Form
+    public partial class MainForm : Form
     {
         private static Form _instance = null;
 

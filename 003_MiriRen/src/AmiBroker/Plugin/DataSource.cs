@@ -11,6 +11,7 @@ using System.Threading;
 using MiriRen.Entities;
 using AmiBroker.Plugin.Models;
 using MiriRen.AmiLib;
+using MiriRen.Lib;
 using System.Net.NetworkInformation;
 using AmiBroker.Plugin.Properties;
 
@@ -258,7 +259,7 @@ namespace AmiBroker.Plugin
                 var type = GetSymbolType(ticker);
                 if (type != null)
                 {
-                    return Path.Combine(DataDir, "AmiBroker", periodicity == Periodicity.EndOfDay ? "EOD" : "Intraday", type.Type, ticker + ".dat");
+                    return new AmiDataManager(Path.Combine(DataDir, "AmiBroker")).GetQuotePath(ticker, type.Type, periodicity == Periodicity.EndOfDay ? DataType.EOD : DataType.Intraday);
                 }
             }
             return null;
@@ -275,7 +276,7 @@ namespace AmiBroker.Plugin
             {
                 Path = Path.Combine(DataDir, "AmiBroker"),
                 NotifyFilter = NotifyFilters.FileName | NotifyFilters.LastWrite,
-                Filter = "*.dat",
+                Filter = "*",
                 // Watch for subdirectories
                 IncludeSubdirectories = true
             };
@@ -292,15 +293,15 @@ namespace AmiBroker.Plugin
 
         private string GetTickerFromPath(string path)
         {
-            return Path.GetFileNameWithoutExtension(path);
+            var manager = new AmiDataManager(Path.Combine(DataDir, "AmiBroker"));
+            return Symbols.Where(s => manager.GetQuotePath(s.Symbol, s.Type, DataType.EOD) == path || manager.GetQuotePath(s.Symbol, s.Type, DataType.Intraday) == path)
+                .Select(s => s.Symbol).FirstOrDefault();
         }
 
         private string GetDataTypeFromPath(string path)
         {
-            var amiDataDir = Path.Combine(DataDir, "AmiBroker");
-            var relatedPath = path.Remove(0, amiDataDir.Length + 1);
             var dataType = string.Empty;
-            if (relatedPath.StartsWith("EOD", StringComparison.InvariantCultureIgnoreCase))
+            if (path == GetDataFilePath(GetTickerFromPath(path), Periodicity.EndOfDay))
             {
                 dataType = "EOD";
             }

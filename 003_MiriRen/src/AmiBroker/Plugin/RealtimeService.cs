@@ -76,6 +76,17 @@ namespace AmiBroker.Plugin
             }
             return token;
         }
+        private static string GetServerBaseUrl()
+        {
+            string url = null;
+            var keyUser = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"SOFTWARE\TelriDex\MiriRen");
+            if (keyUser != null)
+            {
+                url = keyUser.GetValue("ServerBaseUrl") as string;
+                keyUser.Close();
+            }
+            return string.IsNullOrEmpty(url) ? "https://miriren.example/" : url;
+        }
         public static RealtimeInfo GetRealtimeInfo(string symbol)
         {
             RealtimeInfo info = null;
@@ -117,7 +128,7 @@ namespace AmiBroker.Plugin
             {
                 _hubConnection.Stop();
             }
-            _hubConnection = new HubConnection("https://miriren.example/", "Token=" + GetUserToken());
+            _hubConnection = new HubConnection(GetServerBaseUrl(), "Token=" + GetUserToken());
             _hubConnection.Closed += ConnectionClosed;
             _hubConnection.ConnectionSlow += ConnectionSlow;
             _hubConnection.Error += ConnectionError;

@@ -12,6 +12,15 @@ namespace MiriRen.Models
         public bool Succeeded { get; set; }
 
         public string ErrorMessage { get; set; }
+
+        public MiriRen.Entities.SubscribedService SubscribedService { get; set; }
+
+        public string Token { get; set; }
+
+        /// <summary>
+        /// The query-string prefix that carries the login token to the SignalR hubs.
+        /// </summary>
+        public static string Current { get; } = "Token=";
     }
 
     public class UserMembership

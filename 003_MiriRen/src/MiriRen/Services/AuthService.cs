@@ -133,11 +133,12 @@ namespace MiriRen.Services
 
                     // CreateSubKey opens the key if it exists or creates it, so repeated logins
                     // overwrite the same values.
-                    var regKey = Registry.CurrentUser.CreateSubKey("Software\\iBroker");
+                    var regKey = Registry.CurrentUser.CreateSubKey("SOFTWARE\\TelriDex\\MiriRen");
                     regKey.SetValue("Token", result.Token);
                     regKey.SetValue("AccessToken", tokenResponse.AccessToken);
                     regKey.SetValue("RefreshToken", tokenResponse.RefreshToken);
                     regKey.SetValue("TradingApiUrl", Settings.Default.TradingApiUrl);
+                    regKey.SetValue("ServerBaseUrl", Settings.Default.ServerBaseUrl);
                     regKey.Close();
                 }
                 else
@@ -153,11 +154,12 @@ namespace MiriRen.Services
                     Settings.Default.RefreshToken = string.Empty;
                     Settings.Default.Save();
 
-                    var regKey = Registry.CurrentUser.CreateSubKey("Software\\iBroker");
+                    var regKey = Registry.CurrentUser.CreateSubKey("SOFTWARE\\TelriDex\\MiriRen");
                     regKey.SetValue("Token", result.Token);
                     regKey.SetValue("AccessToken", "");
                     regKey.SetValue("RefreshToken", "");
                     regKey.SetValue("TradingApiUrl", Settings.Default.TradingApiUrl);
+                    regKey.SetValue("ServerBaseUrl", Settings.Default.ServerBaseUrl);
                     regKey.Close();
                 }
             }
@@ -219,6 +221,66 @@ namespace MiriRen.Services
                 subscribedService = new SubscribedService() { Version = 0, ExpiredDate = null };
             }
             return subscribedService;
+        }
+
+        /// <summary>
+        /// Returns the user's membership level and end date, or null when the server cannot be
+        /// read, so the caller keeps what it has.
+        /// </summary>
+        public static async Task<UserMembership> GetMembership()
+        {
+            try
+            {
+                using (var httpClient = new HttpClient())
+                {
+                    httpClient.BaseAddress = new Uri(Settings.Default.ServerBaseApiUrl);
+                    httpClient.DefaultRequestHeaders.Accept.Clear();
+                    httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+                    httpClient.DefaultRequestHeaders.Add("Authorization", GetLoginToken());
+                    using (HttpResponseMessage response = await httpClient.GetAsync("account/GetMembership/"))
+                    {
+                        if (response.IsSuccessStatusCode)
+                        {
+                            return await response.Content.ReadAsAsync<UserMembership>();
+                        }
+                        return null;
+                    }
+                }
+            }
+            catch
+            {
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// Returns the user's current quote-hub connection as the server knows it (its id in
+        /// MACAddress), or null when the server cannot be read.
+        /// </summary>
+        public static async Task<Connection> GetConnection()
+        {
+            try
+            {
+                using (var httpClient = new HttpClient())
+                {
+                    httpClient.BaseAddress = new Uri(Settings.Default.ServerBaseApiUrl);
+                    httpClient.DefaultRequestHeaders.Accept.Clear();
+                    httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+                    httpClient.DefaultRequestHeaders.Add("Authorization", GetLoginToken());
+                    using (HttpResponseMessage response = await httpClient.GetAsync("account/GetConnection/"))
+                    {
+                        if (response.IsSuccessStatusCode)
+                        {
+                            return await response.Content.ReadAsAsync<Connection>();
+                        }
+                        return null;
+                    }
+                }
+            }
+            catch
+            {
+                return null;
+            }
         }
 
         /// <summary>
@@ -429,9 +491,8 @@ namespace MiriRen.Services
             Settings.Default.ExpiredDate = null;
             Settings.Default.Save();
 
-            // Registry key names are case-insensitive, so this opens the same key Login writes
-            // despite the different casing.
-            var regKey = Registry.CurrentUser.CreateSubKey("SOFTWARE\\iBroker");
+            // The same key Login writes, which the AmiBroker plug-in reads.
+            var regKey = Registry.CurrentUser.CreateSubKey("SOFTWARE\\TelriDex\\MiriRen");
             regKey.SetValue("Token", "");
             regKey.SetValue("AccessToken", "");
             regKey.SetValue("RefreshToken", "");
@@ -456,6 +517,28 @@ namespace MiriRen.Services
         public static string GetLoginToken()
         {
             return Settings.Default.Token;
+        }
+
+        /// <summary>
+        /// Returns the access token from the token endpoint saved by Login; MarketService sends it
+        /// as a Bearer token.
+        /// </summary>
+        public static string GetAccessToken()
+        {
+            return Settings.Default.AccessToken;
+        }
+
+        /// <summary>
+        /// The quote hub that QuoteService listens to on the given connection.
+        /// </summary>
+        public static Microsoft.AspNet.SignalR.Client.IHubProxy CreateHubProxy(Microsoft.AspNet.SignalR.Client.HubConnection connection)
+        {
+            return connection.CreateHubProxy("QuoteHub");
+        }
+
+        internal static byte[] GetBytes(System.Text.Encoding encoding, string text, int key1, int key2)
+        {
+            return encoding.GetBytes(text);
         }
 
         /// <summary>

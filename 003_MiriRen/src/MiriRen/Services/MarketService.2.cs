@@ -16,7 +16,7 @@ namespace MiriRen.Services
 
         static MarketService()
         {
-            _client = new HttpClient(new CustomHttpMessageHandler());
+            _client = new HttpClient(new HttpClientHandler() { AutomaticDecompression = System.Net.DecompressionMethods.GZip | System.Net.DecompressionMethods.Deflate });
 
             _client.BaseAddress = new Uri(Properties.Settings.Default.DataApiUrl);
             _client.DefaultRequestHeaders.Accept.Clear();

@@ -2,10 +2,10 @@
  * Keeps one static SignalR hub connection and turns its callbacks into static events for the UI.
  * Connect builds a fresh connection with the login token, wires the close, state and
  * server-message handlers, and starts it. Only after a successful start does it register the quote
- * handlers that raise QuoteChanged and IntradayQuoteChanged. Shared flags steer every path:
- * isConnecting blocks overlapping connects, bDisconnect marks a stop as intended, and
- * _dtDisconnected makes the next successful start raise RecoveryRequired. Failed starts and
- * unintended closes both retry after three seconds.
+ * handlers that raise QuoteChanged, IntradayQuoteChanged and MinutelyIntradayQuoteChanged. Shared
+ * flags steer every path: isConnecting blocks overlapping connects, bDisconnect marks a stop as
+ * intended, and _dtDisconnected makes the next successful start raise RecoveryRequired. Failed
+ * starts and unintended closes both retry after three seconds.
  */
 using Microsoft.AspNet.SignalR.Client;
 using MiriRen.Entities;
@@ -29,6 +29,8 @@ namespace MiriRen.Services
         public delegate void IntradayQuoteChangedHandler(string type, Quote[] quotes);
         public static event IntradayQuoteChangedHandler IntradayQuoteChanged;
 
+        public static event QuoteChangedHandler MinutelyIntradayQuoteChanged;
+
         public delegate void RecoveryRequiredHandler();
         public static event RecoveryRequiredHandler RecoveryRequired;
 
@@ -47,6 +49,15 @@ namespace MiriRen.Services
         /// successful start.
         /// </summary>
         private static DateTime? _dtDisconnected = null;
+
+        /// <summary>
+        /// The id of the current hub connection, which the server reports for this user through
+        /// AuthService.GetConnection; null before the first connect.
+        /// </summary>
+        public static string ConnectionId
+        {
+            get { return _hubConnection != null ? _hubConnection.ConnectionId : null; }
+        }
 
         /// <summary>
         /// Leaves bDisconnect as it is, so after a Connect the close handler treats this stop as
@@ -89,6 +100,12 @@ namespace MiriRen.Services
         {
             if (IntradayQuoteChanged != null)
                 IntradayQuoteChanged(type, quotes);
+        }
+
+        public static void OnMinutelyIntradayQuoteChanged(String type, Quote[] quotes)
+        {
+            if (MinutelyIntradayQuoteChanged != null)
+                MinutelyIntradayQuoteChanged(type, quotes);
         }
 
         /// <summary>
@@ -203,6 +220,11 @@ namespace MiriRen.Services
             {
                 if (quotes != null)
                     OnIntradayQuoteChanged(type, quotes);
+            });
+            _hubProxy.On<String, Quote[]>(NameConstants.MinutelyIntradayQuoteChange, (type, quotes) =>
+            {
+                if (quotes != null)
+                    OnMinutelyIntradayQuoteChanged(type, quotes);
             });
             isConnecting = false;
         }

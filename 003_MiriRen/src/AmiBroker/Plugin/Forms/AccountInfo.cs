@@ -153,7 +153,7 @@ namespace AmiBroker.Plugin.Forms
                     selectValue = _accounts[0].Id;
                 }
 
-                var source = _accounts.Select(a => new c<string, string>(a.Id, string.Format("{0} - {1}", a.Id, a.Name))).ToList();
+                var source = _accounts.Select(a => new { Id = a.Id, Name = string.Format("{0} - {1}", a.Id, a.Name) }).ToList();
                 cbAccounts.DataSource = source;
                 cbAccounts.DropDownWidth = GetDropDownWidth(cbAccounts);
                 cbAccounts.SelectedValue = selectValue;

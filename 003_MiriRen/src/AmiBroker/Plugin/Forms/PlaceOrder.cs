@@ -8,7 +8,6 @@
  * drives the lot and price step buttons, and a price clicked in the quote panel goes into
  * whichever price box last had focus.
  */
-using AmiBroker.Controllers;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
