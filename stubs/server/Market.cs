@@ -157,9 +157,9 @@ namespace StubServer
             var query = c.Request.Query;
             switch (route)
             {
-                case "symbols": return Store.Data.Symbols;
-                case "symboltypes": return Store.Data.SymbolTypes;
-                case "symbolinfo": return Store.Data.SymbolInfo;
+                case "symbols": return AsWebApi(Store.Data.Symbols);
+                case "symboltypes": return AsWebApi(Store.Data.SymbolTypes);
+                case "symbolinfo": return AsWebApi(Store.Data.SymbolInfo);
                 case "lastadjusteddate": return Adjusted(query["type"], null).Select(a => (long?)a.Date).Max();
                 case "historicalquotes": return Newer(body, s => s.Eod);
                 case "intradayquotes": return Newer(body, s => s.Ticks);
@@ -169,6 +169,13 @@ namespace StubServer
                 case "adjustedminutelyintradayquotes": return AdjustedQuotes(query, s => s.Minutes);
             }
             throw new HttpError(404, "Not found: Data/" + route);
+        }
+
+        /// <summary>Written the way a Web API server writes [Serializable] entities (their fields), which is how MarketService reads these lists.</summary>
+        static Reply AsWebApi(object value)
+        {
+            var settings = new JsonSerializerSettings { ContractResolver = new Newtonsoft.Json.Serialization.DefaultContractResolver { IgnoreSerializableAttribute = false } };
+            return new Reply { Bytes = System.Text.Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(value, settings)), Type = "application/json; charset=utf-8" };
         }
 
         /// <summary>For each symbol of the request's type, the quotes after the one the client has (all when it has none).</summary>

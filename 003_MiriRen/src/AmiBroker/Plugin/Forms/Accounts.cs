@@ -1,7 +1,7 @@
 /*
  * The user's broker users: lists them with the default one marked, makes the selected one the
  * default, links a new one (the broker's sign-in page from GetLinkUserUrl opens in the browser;
- * the list is read again when the form gets focus back) and deletes the selected one.
+ * "Làm mới" reads the list again afterwards) and deletes the selected one.
  */
 using System;
 using System.Collections.Generic;
@@ -21,9 +21,9 @@ namespace AmiBroker.Plugin.Forms
         private readonly Button btnDefault = new Button { Text = "Đặt mặc định", AutoSize = true };
         private readonly Button btnLink = new Button { Text = "Liên kết", AutoSize = true };
         private readonly Button btnDelete = new Button { Text = "Xóa", AutoSize = true };
+        private readonly Button btnRefresh = new Button { Text = "Làm mới", AutoSize = true };
         private readonly Label lblStatus = new Label { Dock = DockStyle.Bottom, Height = 24, Padding = new Padding(6, 4, 0, 0) };
         private List<BrokerUser> _users = new List<BrokerUser>();
-        private bool _linking;
 
         public Accounts()
         {
@@ -36,15 +36,15 @@ namespace AmiBroker.Plugin.Forms
             lvUsers.Columns.Add("Người dùng liên kết", 160);
             lvUsers.Columns.Add("Mặc định", 80);
             var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 40, Padding = new Padding(6) };
-            buttons.Controls.AddRange(new Control[] { btnDefault, btnDelete, cbBrokers, btnLink });
+            buttons.Controls.AddRange(new Control[] { btnDefault, btnDelete, cbBrokers, btnLink, btnRefresh });
             Controls.Add(lvUsers);
             Controls.Add(buttons);
             Controls.Add(lblStatus);
             btnDefault.Click += btnDefault_Click;
             btnLink.Click += btnLink_Click;
             btnDelete.Click += btnDelete_Click;
+            btnRefresh.Click += (s, e) => LoadUsers(true);
             Load += Accounts_Load;
-            Activated += Accounts_Activated;
         }
 
         private void Accounts_Load(object sender, EventArgs e)
@@ -58,15 +58,6 @@ namespace AmiBroker.Plugin.Forms
                     Invoke(new MethodInvoker(() => cbBrokers.DataSource = response.Data));
                 }
             });
-        }
-
-        private void Accounts_Activated(object sender, EventArgs e)
-        {
-            if (_linking)
-            {
-                _linking = false;
-                LoadUsers(true);
-            }
         }
 
         private void LoadUsers(bool refresh)
@@ -128,7 +119,6 @@ namespace AmiBroker.Plugin.Forms
                         return;
                     }
                     lblStatus.Text = response.Data;
-                    _linking = true;
                     Process.Start(response.Data);
                 }));
             });
