@@ -41,7 +41,7 @@ namespace MiriRen.Lib
             return Path.Combine(
                 DataStatus.JoinPaths(
                     this.baseDirectory,
-                    dataType == DataType.EOD ? CustomIndex.DecodeString(1497171629) : CustomIndex.DecodeString(1497171628),
+                    dataType == DataType.EOD ? CustomIndex.DecodeString(1497171629) : dataType == DataType.IntradayOneMinuteBar ? dataType.ToString() : CustomIndex.DecodeString(1497171628),
                     DataStatus.SelectSymbolText(symbol, 209, 236),
                     369,
                     350),
@@ -53,7 +53,7 @@ namespace MiriRen.Lib
             return Path.Combine(
                 DataStatus.JoinPaths(
                     this.baseDirectory,
-                    dataType == DataType.EOD ? CustomIndex.DecodeString(1497171629) : CustomIndex.DecodeString(1497171628),
+                    dataType == DataType.EOD ? CustomIndex.DecodeString(1497171629) : dataType == DataType.IntradayOneMinuteBar ? dataType.ToString() : CustomIndex.DecodeString(1497171628),
                     symbolType,
                     136,
                     167),

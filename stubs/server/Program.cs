@@ -40,6 +40,8 @@ namespace StubServer
         {
             var baseUrl = "http://127.0.0.1:" + port + "/";
             Store.Load(AppDomain.CurrentDomain.BaseDirectory, baseUrl);
+            // A stopped host disposes SignalR's resolver, so each start (tests start several in one process) takes a fresh one.
+            GlobalHost.DependencyResolver = new DefaultDependencyResolver();
             var web = WebApp.Start(baseUrl, app =>
             {
                 app.MapSignalR(new HubConfiguration { EnableDetailedErrors = true });

@@ -50,7 +50,7 @@ namespace Plugin.Tests
             foreach (var s in symbols)
             {
                 Writer.Write(s, DataType.EOD, Enumerable.Range(2, 5).Select(d => new Quote { Date = 20240100 + d, Open = d, High = d, Low = d, Close = d, Volume = 10 }).ToList(), true);
-                Writer.Write(s, DataType.Intraday, Enumerable.Range(0, 3).Select(m => new Quote { Date = 20240106, Time = 90000 + m * 100, Close = 7 + m }).ToList(), true);
+                Writer.Write(s, DataType.IntradayOneMinuteBar, Enumerable.Range(0, 3).Select(m => new Quote { Date = 20240106, Time = 90000 + m * 100, Close = 7 + m }).ToList(), true);
             }
 
             var listener = new TcpListener(IPAddress.Loopback, 0);
@@ -227,7 +227,7 @@ namespace Plugin.Tests
 
                 Assert.Contains("Đặt lệnh thành công", messages);
             }
-            var order = TradingService.GetTradingClient().GetOrders(1, env.Account).Result.Data.Last();
+            var order = Task.Run(() => TradingService.GetTradingClient().GetOrders(1, env.Account)).Result.Data.Last();
             Assert.Equal(new object[] { "FTX", 100.0, "buy", "market" }, new object[] { order.Instrument, order.Qty, order.Side, order.Type });
         }
 

@@ -163,6 +163,7 @@ namespace MiriRen
                 }
                 else
                 {
+                    this.notifyIcon.Dispose();
                     Environment.Exit(0);
                 }
             }
@@ -773,6 +774,7 @@ namespace MiriRen
         {
             if (e.ClickedItem == tsMenuItemExit)
             {
+                this.notifyIcon.Dispose();
                 Environment.Exit(0);
             }
             else if (e.ClickedItem == tsMenuItemRestore)
@@ -887,6 +889,21 @@ namespace MiriRen
             var dataType = (DataType)tag[2];
             _selectedNodeTag = tag;
             this.LoadQuotes(symbolItem.Symbol, symbolType, dataType);
+        }
+
+        private void tsDeleteSymbolData_Click(object sender, EventArgs e)
+        {
+            if (tvSecurities.SelectedNode == null || tvSecurities.SelectedNode.Tag == null) return;
+            var tag = (object[])tvSecurities.SelectedNode.Tag;
+            var symbolItem = (SymbolItem)tag[0];
+            var symbolType = (SymbolType)tag[1];
+            var dataType = (DataType)tag[2];
+            if (MessageBox.Show("Bạn có muốn xóa dữ liệu của mã '" + symbolItem.Symbol + "' ?", "Xóa dữ liệu", MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes) return;
+            File.Delete(new AmiDataManager(Path.Combine(_dataDir, "AmiBroker")).GetQuotePath(symbolItem.Symbol, symbolType.Type, dataType));
+            this.SaveSymbolsLastUpdated();
+            this.ResetSymbolsLastUpdated(new List<string>() { symbolItem.Symbol }, symbolType.Type, dataType);
+            this.LoadSymbolsLastUpdated();
+            this.tvSecurities_AfterSelect(sender, null);
         }
 
         private void tsbRefresh_Click(object sender, EventArgs e)
@@ -1114,8 +1131,8 @@ namespace MiriRen
             {
                 _applicationStatus.WaitingDownloadSymbolTypes.Clear();
                 _applicationStatus.WaitingDownloadSymbolTypes.AddRange(symbolTypes.Where(t => t.HasEOD).Select(t => t.Type + "_EOD").ToList());
-                _applicationStatus.WaitingDownloadSymbolTypes.AddRange(symbolTypes.Where(t => t.HasIntraday).Select(t => t.Type + "_Tick").ToList());
-                _applicationStatus.WaitingDownloadSymbolTypes.AddRange(symbolTypes.Where(t => t.HasIntraday).Select(t => t.Type + "_Minute").ToList());
+                _applicationStatus.WaitingDownloadSymbolTypes.AddRange(symbolTypes.Where(t => t.HasIntraday).Select(t => t.Type + "_" + DataType.IntradayTick).ToList());
+                _applicationStatus.WaitingDownloadSymbolTypes.AddRange(symbolTypes.Where(t => t.HasIntraday).Select(t => t.Type + "_" + DataType.IntradayOneMinuteBar).ToList());
             }
 
             Thread thread = new Thread(new ThreadStart(() =>
@@ -2068,7 +2085,7 @@ namespace MiriRen
             // 
             // notifyIcon
             // 
-            this.notifyIcon.Icon = ((System.Drawing.Icon)(resources.GetObject("notifyIcon.Icon")));
+            this.notifyIcon.Icon = ((System.Drawing.Icon)(resources.GetObject("notifyIcon.Icon"))) ?? System.Drawing.SystemIcons.Application;
             this.notifyIcon.Visible = true;
             this.notifyIcon.DoubleClick += new System.EventHandler(this.notifyIcon_DoubleClick);
             // 
@@ -2248,6 +2265,7 @@ namespace MiriRen
             this.tsDeleteSymbolData.Name = "tsDeleteSymbolData";
             this.tsDeleteSymbolData.Size = new System.Drawing.Size(209, 38);
             this.tsDeleteSymbolData.Text = "Xóa dữ liệu";
+            this.tsDeleteSymbolData.Click += new System.EventHandler(this.tsDeleteSymbolData_Click);
             // 
             // pnTop
             // 

@@ -259,7 +259,7 @@ namespace AmiBroker.Plugin
                 var type = GetSymbolType(ticker);
                 if (type != null)
                 {
-                    return new AmiDataManager(Path.Combine(DataDir, "AmiBroker")).GetQuotePath(ticker, type.Type, periodicity == Periodicity.EndOfDay ? DataType.EOD : DataType.Intraday);
+                    return new AmiDataManager(Path.Combine(DataDir, "AmiBroker")).GetQuotePath(ticker, type.Type, periodicity == Periodicity.EndOfDay ? DataType.EOD : periodicity == Periodicity.OneMinute ? DataType.IntradayOneMinuteBar : DataType.Intraday);
                 }
             }
             return null;
@@ -294,7 +294,8 @@ namespace AmiBroker.Plugin
         private string GetTickerFromPath(string path)
         {
             var manager = new AmiDataManager(Path.Combine(DataDir, "AmiBroker"));
-            return Symbols.Where(s => manager.GetQuotePath(s.Symbol, s.Type, DataType.EOD) == path || manager.GetQuotePath(s.Symbol, s.Type, DataType.Intraday) == path)
+            return Symbols.Where(s => manager.GetQuotePath(s.Symbol, s.Type, DataType.EOD) == path || manager.GetQuotePath(s.Symbol, s.Type, DataType.Intraday) == path
+                    || manager.GetQuotePath(s.Symbol, s.Type, DataType.IntradayOneMinuteBar) == path)
                 .Select(s => s.Symbol).FirstOrDefault();
         }
 

@@ -1,0 +1,244 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using MiriRen.Entities;
+using MiriRen.Lib;
+using MiriRen.Models;
+using MiriRen.Properties;
+using MiriRen.Services;
+using Xunit;
+
+// The program's settings, registry and QuoteService are process-wide, so the test classes run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace MiriRen.Tests
+{
+    /// <summary>The stand-in server and one signed-in MainForm with its message loop on its own thread, started
+    /// the way MainForm_Load starts its data (settings, then InitData), without showing the window.</summary>
+    public class MainFormFixture : IDisposable
+    {
+        public readonly IDisposable Server;
+        public readonly string DataDir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+        public readonly int Today = int.Parse(DateTime.Now.ToString("yyyyMMdd"));
+        public MainForm Form;
+
+        public MainFormFixture()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            var baseUrl = "http://127.0.0.1:" + port + "/";
+            Server = StubServer.Program.Start(port);
+            Settings.Default["ServerBaseUrl"] = baseUrl;
+            Settings.Default["ServerBaseApiUrl"] = baseUrl + "api/";
+            Settings.Default["TokenEndpoint"] = baseUrl + "connect/token";
+            Settings.Default["DataApiUrl"] = baseUrl + "api/";
+            Assert.True(AuthService.Login(new LoginInput { Email = "demo@miriren.test", Password = "demo123" }).Result.Succeeded);
+            Directory.CreateDirectory(DataDir);
+            Settings.Default.DataDir = DataDir;
+
+            var ready = new ManualResetEventSlim();
+            var ui = new Thread(() => { Form = new MainForm(); Form.Handle.ToString(); ready.Set(); Application.Run(); }) { IsBackground = true };
+            ui.SetApartmentState(ApartmentState.STA);
+            ui.Start();
+            Assert.True(ready.Wait(60000), "MainForm was not created");
+            Form.Invoke(new MethodInvoker(() =>
+            {
+                Set("_dataStatus", new DataStatus { LastUpdated = new Dictionary<string, Quote>(), LastAdjustedDate = new Dictionary<string, long>() });
+                Set("_userIndices", new List<CustomIndex>());
+                Call("LoadSettings");
+                Call("InitData");
+            }));
+            // every symbol's EOD and every intraday symbol's ticks and minute bars written: 7 + 6 + 6
+            WaitIdle(() => Get<ConcurrentDictionary<string, Quote>>("_symbolLastUpdated").Count == 19);
+        }
+
+        public object Call(string name, params object[] args) { return typeof(MainForm).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Form, args); }
+        public T Get<T>(string field) { return (T)typeof(MainForm).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Form); }
+        public void Set(string field, object value) { typeof(MainForm).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Form, value); }
+        public void OnUi(Action action) { Form.Invoke(new MethodInvoker(action)); }
+        public AmiDataManager Files { get { return new AmiDataManager(Path.Combine(DataDir, "AmiBroker")); } }
+
+        /// <summary>Waits until nothing is downloading, waiting or queued (and the extra condition holds).</summary>
+        public void WaitIdle(Func<bool> also = null)
+        {
+            Func<bool> idle = () =>
+            {
+                var status = Get<ApplicationStatus>("_applicationStatus");
+                lock (status)
+                    if (status.DownloadingSymbolType != null || status.WaitingDownloadSymbolTypes.Count > 0) return false;
+                return Get<List<QueuedQuoteRequest>>("_queuedQuoteRequests").Count == 0 && Get<List<QueuedQuoteItem>>("_queuedQuotes").Count == 0 && (also == null || also());
+            };
+            for (int i = 0; i < 600 && !idle(); i++) Thread.Sleep(100);
+            Assert.True(idle(), "the download did not finish");
+        }
+
+        public void Dispose()
+        {
+            Set("_appIsClosing", true);
+            Set("_preventUpdateRTData", true);
+            foreach (var name in new[] { "RecoveryRequired", "QuoteChanged", "IntradayQuoteChanged", "MinutelyIntradayQuoteChanged", "StateChanged" })
+                typeof(QuoteService).GetField(name, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            QuoteService.Disconnect();
+            Server.Dispose();
+        }
+    }
+
+    public class DataJobsTests : IClassFixture<MainFormFixture>
+    {
+        private readonly MainFormFixture f;
+
+        public DataJobsTests(MainFormFixture fixture)
+        {
+            f = fixture;
+        }
+
+        private static long Key(Quote q) { return q.Date * 1000000L + q.Time; }
+
+        private static readonly DataType[] Kinds = { DataType.EOD, DataType.IntradayTick, DataType.IntradayOneMinuteBar };
+
+        private static List<Quote> ServerSeries(string symbol, DataType dataType)
+        {
+            lock (StubServer.Store.Sync)
+            {
+                var series = StubServer.Store.Quotes[symbol];
+                return (dataType == DataType.EOD ? series.Eod : dataType == DataType.IntradayTick ? series.Ticks : series.Minutes).ToList();
+            }
+        }
+
+        // A file holds each quote once, in order, and before today exactly the server's quotes of its own kind
+        // (ticks and one-minute bars do not share a file).
+        private void AssertFileMatchesServer(string symbol, string type, DataType dataType)
+        {
+            var written = f.Files.GetQuotes(symbol, type, dataType, 100000);
+            Assert.True(written != null && written.Count > 0, symbol + " " + dataType + " has no file");
+            Assert.Equal(written.Select(Key).Distinct().OrderBy(k => k), written.Select(Key));
+            Assert.Equal(ServerSeries(symbol, dataType).Where(q => q.Date < f.Today).Select(q => Key(q) + ":" + q.Close), written.Where(q => q.Date < f.Today).Select(q => Key(q) + ":" + q.Close));
+        }
+
+        // M5: symbol lists, then EOD, tick and one-minute quotes of every type written as AmiBroker files; the
+        // next run asks the server only for quotes after the last one written.
+        [Fact]
+        public void UpdateDataWritesEveryTypeAndASecondRunOnlyFetchesWhatIsNew()
+        {
+            foreach (var name in new[] { "symbols.dat", "types.dat", "symbolInfo.dat" })
+                Assert.True(File.Exists(Path.Combine(f.DataDir, "Extra", name)), name);
+            foreach (var symbol in StubServer.Store.Data.Symbols)
+                foreach (var dataType in StubServer.Store.TypeOf(symbol.Symbol).HasIntraday ? Kinds : Kinds.Take(1))
+                    AssertFileMatchesServer(symbol.Symbol, symbol.Type, dataType);
+
+            foreach (var type in f.Get<List<SymbolType>>("_symbolTypes").Where(t => t.Type != "custom"))
+                foreach (var dataType in type.HasIntraday ? Kinds : Kinds.Take(1))
+                {
+                    var lastUpdated = (Dictionary<string, Quote>)f.Call("GetSymbolLastUpdated", type, dataType);
+                    Assert.Equal(StubServer.Store.Data.Symbols.Count(s => s.Type == type.Type), lastUpdated.Count);
+                    var request = new QuoteRequest { Type = type.Type, SymbolStartQuotes = lastUpdated };
+                    var again = dataType == DataType.EOD ? MarketService.GetHistoricalQuotes(request) : dataType == DataType.IntradayTick ? MarketService.GetIntradayQuotes(request) : MarketService.GetMinutelyIntradayQuotes(request);
+                    Assert.All(again, pair => Assert.All(pair.Value, q => Assert.True(q.Date == f.Today && Key(q) >= Key(lastUpdated[pair.Key]))));
+                }
+        }
+
+        // M6: quotes the server pushes over the quote hub are queued and written to the same files; the status
+        // bar shows the connection; a recovery after a reconnect downloads again.
+        [Fact]
+        public void RealTimeQuotesAreWrittenAndARecoveryDownloadsAgain()
+        {
+            Assert.Equal("Đã kết nối", f.Get<ToolStripStatusLabel>("tssStatus").Text);
+            var before = Kinds.ToDictionary(k => k, k => Key(f.Files.GetQuotes("BKA", "stock", k, 1).Last()));
+            Thread.Sleep(7000);
+            foreach (var dataType in Kinds)
+            {
+                var last = f.Files.GetQuotes("BKA", "stock", dataType, 1).Last();
+                Assert.Equal(f.Today, last.Date);
+                if (dataType == DataType.IntradayTick) Assert.True(Key(last) > before[dataType], "no new tick");
+                AssertFileMatchesServer("BKA", "stock", dataType);
+            }
+
+            QuoteService.OnRecoveryRequired();
+            Assert.NotEmpty(f.Get<ApplicationStatus>("_applicationStatus").WaitingDownloadSymbolTypes);
+            f.WaitIdle();
+        }
+
+        // M7: adjusted quotes of the adjusted symbol (BKA) are fetched again and overwrite what was written; a
+        // symbol without an adjustment (FTX) is left as it is.
+        [Fact]
+        public async Task AdjustedQuotesOverwriteTheOldOnes()
+        {
+            var stock = f.Get<List<SymbolType>>("_symbolTypes").Single(t => t.Type == "stock");
+            foreach (var symbol in new[] { "BKA", "FTX" })
+            {
+                var spoiled = f.Files.GetQuotes(symbol, "stock", DataType.EOD, 100000).Where(q => q.Date < f.Today).ToList();
+                spoiled.ForEach(q => q.Close = 1);
+                f.Files.Write(new SymbolItem { Symbol = symbol, Type = "stock" }, DataType.EOD, spoiled, true);
+            }
+
+            Assert.True(await (Task<bool>)f.Call("DownloadAdjustedData", stock, null));
+            f.WaitIdle();
+            AssertFileMatchesServer("BKA", "stock", DataType.EOD);
+            Assert.All(f.Files.GetQuotes("FTX", "stock", DataType.EOD, 100000).Where(q => q.Date < f.Today), q => Assert.Equal(1f, q.Close));
+        }
+
+        // M8: a type's data folder fills the tree; a search selects the symbol, whose minute bars fill the grid;
+        // refresh reloads them.
+        [Fact]
+        public void ViewDataFindsASymbolAndShowsItsQuotes()
+        {
+            var stock = f.Get<List<SymbolType>>("_symbolTypes").Single(t => t.Type == "stock");
+            List<Quote> shown = null;
+            f.OnUi(() =>
+            {
+                f.Get<TreeView>("tvSecurities").Handle.ToString();
+                f.Get<ToolStripTextBox>("txtFromDate").Text = "01/01/2024";
+                f.Get<ToolStripTextBox>("txtToDate").Text = DateTime.Today.ToString("dd/MM/yyyy");
+                f.Call("OpenDataFolder", stock, DataType.IntradayOneMinuteBar);
+                f.Get<TextBox>("txtSymbolToSearch").Text = "ftx";
+                f.Call("picSearchSymbol_Click", null, EventArgs.Empty);
+                shown = f.Get<List<Quote>>("_viewingQuotes");
+                Assert.Equal(4, f.Get<TreeView>("tvSecurities").Nodes.Count);
+                Assert.StartsWith("FTX-", f.Get<TreeView>("tvSecurities").SelectedNode.Text);
+                Assert.Equal(shown.Count, f.Get<DataGridView>("dgvQuotes").RowCount);
+            });
+            var minutes = f.Files.GetQuotes("FTX", "stock", DataType.IntradayOneMinuteBar, 65000);
+            Assert.NotEmpty(shown);
+            Assert.Equal(minutes.Take(shown.Count).Select(Key), shown.Select(Key));
+            Assert.True(shown.Count < f.Files.GetQuotes("FTX", "stock", DataType.IntradayTick, 65000).Count);
+
+            f.OnUi(() => f.Call("tsbRefresh_Click", null, EventArgs.Empty));
+            Assert.True(f.Get<List<Quote>>("_viewingQuotes").Count >= shown.Count);
+            Assert.NotSame(shown, f.Get<List<Quote>>("_viewingQuotes"));
+        }
+
+        // M10: from a base value and date, the index of the chosen symbols is computed from their files and
+        // written as an AmiBroker file; the last calculation date is shown.
+        [Fact]
+        public void CalculateIndexesWritesTheIndexFile()
+        {
+            var index = new CustomIndex { ID = "1", Symbol = "MYIDX", Name = "Mine", SymbolsInIndex = new[] { "BKA", "MLK" } };
+            Settings.Default.LastCalculateUserIndexes = "";
+            f.OnUi(() =>
+            {
+                f.Set("_userIndices", new List<CustomIndex> { index });
+                f.Get<TextBox>("txtBaseIndexValue").Text = "100";
+                f.Get<DateTimePicker>("dpBaseIndexDate").Value = new DateTime(2024, 1, 3);
+                f.Call("btnCalculate_Click", null, EventArgs.Empty);
+            });
+            for (int i = 0; i < 100 && Settings.Default.LastCalculateUserIndexes == ""; i++) Thread.Sleep(100);
+            Thread.Sleep(500);
+            Assert.Equal(Settings.Default.LastCalculateUserIndexes, f.Get<Label>("lblLastCalculatedDate").Text);
+
+            var written = f.Files.GetQuotes(new SymbolItem { Symbol = "MYIDX", Type = CustomIndex.DecodeString(1497171631) }, DataType.EOD, 1000);
+            var bka = f.Files.GetQuotes("BKA", "stock", DataType.EOD, 1000).Where(q => q.Date >= 20240103).ToList();
+            Assert.Equal(bka.Select(q => q.Date), written.Select(q => q.Date));
+            Assert.Equal(100f, written[0].Close);
+        }
+    }
+}
