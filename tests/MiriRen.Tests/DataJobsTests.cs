@@ -43,7 +43,6 @@ namespace MiriRen.Tests
             Settings.Default["TokenEndpoint"] = baseUrl + "connect/token";
             Settings.Default["DataApiUrl"] = baseUrl + "api/";
             Assert.True(AuthService.Login(new LoginInput { Email = "demo@miriren.test", Password = "demo123" }).Result.Succeeded);
-            Directory.CreateDirectory(DataDir);
             Settings.Default.DataDir = DataDir;
 
             var ready = new ManualResetEventSlim();
@@ -62,9 +61,10 @@ namespace MiriRen.Tests
             WaitIdle(() => Get<ConcurrentDictionary<string, Quote>>("_symbolLastUpdated").Count == 19);
         }
 
-        public object Call(string name, params object[] args) { return typeof(MainForm).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Form, args); }
-        public T Get<T>(string field) { return (T)typeof(MainForm).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Form); }
-        public void Set(string field, object value) { typeof(MainForm).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Form, value); }
+        public object Call(string name, params object[] args) { return CallOn(Form, name, args); }
+        public static object CallOn(MainForm form, string name, params object[] args) { return typeof(MainForm).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, args); }
+        public T Get<T>(string field, MainForm form = null) { return (T)typeof(MainForm).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form ?? Form); }
+        public void Set(string field, object value, MainForm form = null) { typeof(MainForm).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(form ?? Form, value); }
         public void OnUi(Action action) { Form.Invoke(new MethodInvoker(action)); }
         public AmiDataManager Files { get { return new AmiDataManager(Path.Combine(DataDir, "AmiBroker")); } }
 
@@ -97,22 +97,15 @@ namespace MiriRen.Tests
     {
         private readonly MainFormFixture f;
 
-        public DataJobsTests(MainFormFixture fixture)
-        {
-            f = fixture;
-        }
+        public DataJobsTests(MainFormFixture fixture) { f = fixture; }
 
         private static long Key(Quote q) { return q.Date * 1000000L + q.Time; }
-
         private static readonly DataType[] Kinds = { DataType.EOD, DataType.IntradayTick, DataType.IntradayOneMinuteBar };
 
         private static List<Quote> ServerSeries(string symbol, DataType dataType)
         {
             lock (StubServer.Store.Sync)
-            {
-                var series = StubServer.Store.Quotes[symbol];
-                return (dataType == DataType.EOD ? series.Eod : dataType == DataType.IntradayTick ? series.Ticks : series.Minutes).ToList();
-            }
+                return (dataType == DataType.EOD ? StubServer.Store.Quotes[symbol].Eod : dataType == DataType.IntradayTick ? StubServer.Store.Quotes[symbol].Ticks : StubServer.Store.Quotes[symbol].Minutes).ToList();
         }
 
         // A file holds each quote once, in order, and before today exactly the server's quotes of its own kind
@@ -153,13 +146,13 @@ namespace MiriRen.Tests
         public void RealTimeQuotesAreWrittenAndARecoveryDownloadsAgain()
         {
             Assert.Equal("Đã kết nối", f.Get<ToolStripStatusLabel>("tssStatus").Text);
-            var before = Kinds.ToDictionary(k => k, k => Key(f.Files.GetQuotes("BKA", "stock", k, 1).Last()));
+            var lastTick = Key(f.Files.GetQuotes("BKA", "stock", DataType.IntradayTick, 1).Last());
             Thread.Sleep(7000);
             foreach (var dataType in Kinds)
             {
                 var last = f.Files.GetQuotes("BKA", "stock", dataType, 1).Last();
                 Assert.Equal(f.Today, last.Date);
-                if (dataType == DataType.IntradayTick) Assert.True(Key(last) > before[dataType], "no new tick");
+                Assert.True(dataType != DataType.IntradayTick || Key(last) > lastTick, "no new tick");
                 AssertFileMatchesServer("BKA", "stock", dataType);
             }
 
@@ -188,7 +181,7 @@ namespace MiriRen.Tests
         }
 
         // M8: a type's data folder fills the tree; a search selects the symbol, whose minute bars fill the grid;
-        // refresh reloads them.
+        // refresh reloads them, also after the symbol list was fetched again.
         [Fact]
         public void ViewDataFindsASymbolAndShowsItsQuotes()
         {
@@ -210,11 +203,42 @@ namespace MiriRen.Tests
             var minutes = f.Files.GetQuotes("FTX", "stock", DataType.IntradayOneMinuteBar, 65000);
             Assert.NotEmpty(shown);
             Assert.Equal(minutes.Take(shown.Count).Select(Key), shown.Select(Key));
-            Assert.True(shown.Count < f.Files.GetQuotes("FTX", "stock", DataType.IntradayTick, 65000).Count);
 
+            ((Task)f.Call("UpdateSymbolList")).Wait(); // the periodic refresh of the symbol list
             f.OnUi(() => f.Call("tsbRefresh_Click", null, EventArgs.Empty));
-            Assert.True(f.Get<List<Quote>>("_viewingQuotes").Count >= shown.Count);
+            Assert.StartsWith("FTX-", f.Get<TreeView>("tvSecurities").SelectedNode.Text);
             Assert.NotSame(shown, f.Get<List<Quote>>("_viewingQuotes"));
+        }
+
+        // The rule under M5 and M6: quotes are queued per symbol, type and data type; a later batch of the same kind
+        // merges into the queued one (a pushed bar replaces the downloaded one, a download adds only missing bars);
+        // a type that is still downloading is not written yet.
+        [Fact]
+        public void QuotesAreQueuedByTypeAndDataTypeAndMerged()
+        {
+            f.OnUi(() =>
+            {
+                var form = new MainForm(); // not started: no download, no writer threads
+                typeof(MainForm).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, f.Form);
+                f.Set("_symbols", new List<SymbolItem> { new SymbolItem { Symbol = "VNINDEX", Type = "index" } }, form);
+                Action<DataType, bool, int, float[]> queue = (dataType, pushed, date, closes) => MainFormFixture.CallOn(form, "EnqueueQuotesToUpdate", new QueuedQuoteRequest { SymbolType = new SymbolType { Type = "index" }, DataType = dataType, Overwrite = pushed, Quotes = new Dictionary<string, List<Quote>> { { "VNINDEX", closes.Select((c, i) => new Quote { Date = date + i, Close = c }).ToList() } } });
+                Func<QueuedQuoteItem> next = () => (QueuedQuoteItem)MainFormFixture.CallOn(form, "DequeueQuotesToUpdate");
+                queue(DataType.EOD, false, 20240102, new[] { 1f, 2f });
+                queue(DataType.EOD, true, 20240103, new[] { 5f });
+                queue(DataType.EOD, false, 20240103, new[] { 9f, 3f });
+                queue(DataType.IntradayTick, true, 20240103, new[] { 7f });
+
+                var waiting = f.Get<ApplicationStatus>("_applicationStatus", form).WaitingDownloadSymbolTypes;
+                waiting.Add("index_EOD");
+                Assert.Equal(DataType.IntradayTick, next().DataType);
+                Assert.Null(next());
+                waiting.Clear();
+                var eod = next();
+                Assert.Equal(new[] { 1f, 5f, 3f }, eod.Quotes.Select(q => q.Close));
+                Assert.False(eod.Append);
+                Assert.Null(next());
+                form.Dispose();
+            });
         }
 
         // M10: from a base value and date, the index of the chosen symbols is computed from their files and

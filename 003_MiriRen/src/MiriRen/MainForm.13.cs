@@ -918,7 +918,7 @@ namespace MiriRen
             for (int i = 0; i < this.tvSecurities.Nodes.Count; i++)
             {
                 tag = (object[])this.tvSecurities.Nodes[i].Tag;
-                if (tag[0] == symbolItem)
+                if (((SymbolItem)tag[0]).Symbol == symbolItem.Symbol)
                 {
                     this.tvSecurities.SelectedNode = this.tvSecurities.Nodes[i];
                     return;
