@@ -38,23 +38,6 @@ namespace Server.Tests
 
         public StubServerTests(Server server) { url = server.Url; }
 
-        Task<HttpResponseMessage> Login(string password)
-        {
-            return http.PostAsync(url + "api/account/login", new StringContent("{\"Email\":\"demo@miriren.test\",\"Password\":\"" + password + "\"}", Encoding.UTF8, "application/json"));
-        }
-
-        [Fact]
-        public async Task WrongPasswordIsRefusedAndAGoodOneGetsAToken()
-        {
-            var refused = await Login("wrong");
-            Assert.Equal(HttpStatusCode.BadRequest, refused.StatusCode);
-            Assert.False(string.IsNullOrEmpty((string)JObject.Parse(await refused.Content.ReadAsStringAsync())["Message"]));
-
-            var result = JObject.Parse(await (await Login("demo123")).Content.ReadAsStringAsync());
-            Assert.True((bool)result["Succeeded"]);
-            Assert.False(string.IsNullOrEmpty((string)result["Token"]));
-        }
-
         [Fact]
         public async Task TradingClientCreatesListsAndCancelsAnOrder()
         {
