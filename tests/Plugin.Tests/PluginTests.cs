@@ -10,6 +10,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using AmiBroker.Plugin;
+using AmiBroker.Plugin.Controls.Trading;
 using AmiBroker.Plugin.Forms;
 using AmiBroker.Plugin.Models;
 using Microsoft.Win32;
@@ -63,6 +64,9 @@ namespace Plugin.Tests
             {
                 { "grant_type", "password" }, { "username", "demo@miriren.test" }, { "password", "demo123" }, { "client_id", "miriren" }
             });
+            var login = new WebClient();
+            login.Headers[HttpRequestHeader.ContentType] = "application/json";
+            var loginToken = (string)JObject.Parse(login.UploadString(url + "api/account/login", "{\"Email\":\"demo@miriren.test\",\"Password\":\"demo123\"}"))["Token"];
             using (var key = Registry.CurrentUser.CreateSubKey(@"SOFTWARE\TelriDex\MiriRen"))
             {
                 key.SetValue("DataDir", DataDir);
@@ -70,6 +74,8 @@ namespace Plugin.Tests
                 key.SetValue("TradingApiUrl", url + "api/trading/");
                 key.SetValue("AccessToken", (string)JObject.Parse(System.Text.Encoding.UTF8.GetString(token))["access_token"]);
                 key.SetValue("DefaultUserId", 1);
+                key.SetValue("Token", loginToken);
+                key.SetValue("ServerBaseUrl", url);
             }
         }
 
@@ -129,6 +135,29 @@ namespace Plugin.Tests
             Assert.Equal(8, Quotes(source, "HNXINDEX", Periodicity.EndOfDay, 10).Last().DateTime.ToDateTime().Day);
         }
 
+        // P4: the realtime service connects to the hub at the registry's address with the user's token,
+        // subscribes symbols and keeps each symbol's latest quote as the server's timer pushes new ones.
+        [Fact]
+        public void LiveQuotesKeepTheLatestPushOfEachSymbol()
+        {
+            Task.Run(() => RealtimeService.Connect()).Wait();
+            try
+            {
+                RealtimeService.Subscribe(new[] { "ftx", "VNINDEX" });
+                PumpUntil(() => RealtimeService.GetRealtimeInfo("FTX") != null && RealtimeService.GetRealtimeInfo("VNINDEX") != null);
+                var first = RealtimeService.GetRealtimeInfo("FTX");
+                Assert.NotNull(first);
+                PumpUntil(() => RealtimeService.GetRealtimeInfo("FTX").TotalVol != first.TotalVol);
+
+                Assert.NotEqual(first.TotalVol, RealtimeService.GetRealtimeInfo("FTX").TotalVol);
+                Assert.Equal("VNINDEX", RealtimeService.GetRealtimeInfo("VNINDEX").Symbol);
+            }
+            finally
+            {
+                RealtimeService.Disconnect();
+            }
+        }
+
         // The licence levels: with no key to open the registry's licence the level stays free;
         // level 1 serves stocks and indexes but not funds; higher levels serve every type.
         [Fact]
@@ -152,16 +181,16 @@ namespace Plugin.Tests
             Assert.NotEmpty(Quotes(source, "EVF", Periodicity.EndOfDay, 3));
         }
 
-        private static T Field<T>(Form form, string name)
+        private static T Field<T>(object form, string name)
         {
             return (T)form.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
         }
 
         /// <summary>
         /// Runs the action on this (UI) thread and returns the texts of the message boxes it shows,
-        /// closing each one.
+        /// closing each one (with the answer, when one is given).
         /// </summary>
-        private static List<string> MessagesOf(Action action)
+        private static List<string> MessagesOf(Action action, DialogResult answer = DialogResult.None)
         {
             var messages = new List<string>();
             var timer = new System.Windows.Forms.Timer { Interval = 100 };
@@ -170,6 +199,7 @@ namespace Plugin.Tests
                 foreach (var box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name.Contains("MessageBox")).ToList())
                 {
                     messages.AddRange(box.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.FieldType == typeof(string)).Select(f => (string)f.GetValue(box)).Where(t => t != null));
+                    if (answer != DialogResult.None) box.DialogResult = answer;
                     box.Close();
                 }
             };
@@ -259,6 +289,76 @@ namespace Plugin.Tests
             Assert.Equal(2, reported[0].ChangedOrders.Count);
             Assert.Equal("cancelled", reported[1].ChangedOrders.Single().Status);
             Assert.Equal(env.Account, reported[1].AccountId);
+        }
+
+        // P7: in the account form, a working order cancelled from the order list shows as cancelled once
+        // the orders are polled, and a position closed from the position list leaves it. (Everything
+        // runs inside MessagesOf so that an unexpected message box fails the test instead of hanging it.)
+        [Fact]
+        public void TheAccountFormCancelsAnOrderAndClosesAPosition()
+        {
+            var id = Task.Run(() => TradingService.GetTradingClient().CreateOrder(1, env.Account, new CreateOrderRequest { Instrument = "FTX", Qty = 100, Side = "buy", Type = "limit", LimitPrice = 1000 })).Result.Data;
+            var form = new AccountInfo();
+            Func<List<Position>> positions = () => Field<List<Position>>(Field<PositionList>(form, "positionList"), "_positions");
+            Func<List<Order>> orders = () => Field<List<Order>>(Field<OrderList>(form, "orderList"), "_orders");
+            var messages = MessagesOf(() =>
+            {
+                form.Show();
+                PumpUntil(() => positions().Any(p => p.Instrument == "FTX"));
+                var position = positions().FirstOrDefault(p => p.Instrument == "FTX");
+                typeof(AccountInfo).GetMethod("orderList_CancelOrderClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { null, new OrderActionEventArgs { Order = new Order { Id = id } } });
+                typeof(AccountInfo).GetMethod("positionList_ClosePositionClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { null, new PositionActionEventArgs { Position = position } });
+                PumpUntil(() => !positions().Any(p => p.Instrument == "FTX"));
+                var poll = Task.Run(() => TradingService.RefreshOrders());
+                PumpUntil(() => poll.IsCompleted && orders().Any(o => o.Id == id && o.Status == "cancelled"));
+            }, DialogResult.Yes);
+            form.Close();
+
+            Assert.Contains("Lệnh đã được hủy thành công", messages);
+            Assert.Contains("Vị thế đóng thành công", messages);
+            Assert.DoesNotContain(positions(), p => p.Instrument == "FTX");
+            Assert.Equal("cancelled", orders().Single(o => o.Id == id).Status);
+        }
+
+        // P8: a broker user linked through the server's address joins the Accounts form's list of the
+        // signed-in user's broker users ("Làm mới"); made the default there, it is the user trading
+        // uses; deleted there, it leaves the list and is the default no longer.
+        [Fact]
+        public void TheAccountsFormChoosesAndDeletesALinkedUser()
+        {
+            new WebClient().DownloadString(Task.Run(() => TradingService.GetTradingClient().GetLinkUserUrl("MRS")).Result.Data);
+            var form = new Accounts();
+            var users = Field<ListView>(form, "lvUsers");
+            Func<string[]> brokers = () => users.Items.Cast<ListViewItem>().Select(i => i.SubItems[2].Text).ToArray();
+            string[] listed = null;
+            int linked = 0, chosen = 0;
+            try
+            {
+                MessagesOf(() =>
+                {
+                    form.Show();
+                    PumpUntil(() => users.Items.Count > 0);
+                    Field<Button>(form, "btnRefresh").PerformClick();
+                    PumpUntil(() => users.Items.Count == 2);
+                    listed = brokers();
+                    users.Items[users.Items.Count - 1].Selected = true;
+                    linked = Field<List<BrokerUser>>(form, "_users").Last().UserId;
+                    Field<Button>(form, "btnDefault").PerformClick();
+                    chosen = TradingService.GetDefaultUserId();
+                    Field<Button>(form, "btnDelete").PerformClick();
+                    PumpUntil(() => users.Items.Count == 1);
+                }, DialogResult.Yes);
+
+                Assert.Equal(new[] { "Chứng khoán Ví dụ", "Chứng khoán MiriRen" }, listed);
+                Assert.Equal(linked, chosen);
+                Assert.Equal(new[] { "Chứng khoán Ví dụ" }, brokers());
+                Assert.Equal(-1, TradingService.GetDefaultUserId());
+            }
+            finally
+            {
+                form.Close();
+                TradingService.SetDefaultUserId(1);
+            }
         }
 
         // The lot and price steps of the order forms.

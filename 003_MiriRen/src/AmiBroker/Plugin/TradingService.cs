@@ -20,6 +20,7 @@ namespace AmiBroker.Plugin
         private static readonly Dictionary<string, DataCache> _cache = new Dictionary<string, DataCache>();
         private static readonly Dictionary<string, List<Order>> _orders = new Dictionary<string, List<Order>>();
         private static bool _started;
+        private static readonly object _registryLock = new object();
 
         public static event EventHandler<OrdersChangedEventArgs> OrdersChanged;
 
@@ -35,6 +36,9 @@ namespace AmiBroker.Plugin
 
         private static string GetValue(string name)
         {
+            // Mono's registry mixes up a key opened on two threads at once (closing one leaves the
+            // other reading nothing), and the forms read from several tasks, so reads take turns.
+            lock (_registryLock)
             using (var key = Registry.CurrentUser.OpenSubKey(RegistryPath))
             {
                 return key?.GetValue(name)?.ToString();
