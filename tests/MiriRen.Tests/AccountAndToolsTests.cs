@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
@@ -24,23 +22,6 @@ namespace MiriRen.Tests
     public class AccountAndToolsTests
     {
         private const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
-
-        private static IDisposable Server()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            var baseUrl = "http://127.0.0.1:" + port + "/";
-            var server = StubServer.Program.Start(port);
-            Settings.Default["ServerBaseUrl"] = baseUrl;
-            Settings.Default["ServerBaseApiUrl"] = baseUrl + "api/";
-            Settings.Default["TokenEndpoint"] = baseUrl + "connect/token";
-            Settings.Default["SoftwareVersionUrl"] = baseUrl + "Software/version.xml";
-            Settings.Default["AmiPluginsBaseUrl"] = baseUrl + "AmiPlugins/";
-            Settings.Default["AmiScriptsUrl"] = baseUrl + "AmiScripts/";
-            return server;
-        }
 
         private static string TempDir()
         {
@@ -89,7 +70,7 @@ namespace MiriRen.Tests
         [Fact]
         public async Task ASessionTakenOverElsewhereSignsOut()
         {
-            using (Server())
+            using (StandIn.Start(out _))
             {
                 Assert.True((await AuthService.Login(new LoginInput { Email = "second@miriren.test", Password = "second123" })).Succeeded);
                 await QuoteService.Connect();
@@ -189,7 +170,7 @@ namespace MiriRen.Tests
         {
             var amiBroker = TempDir();
             Directory.CreateDirectory(Path.Combine(amiBroker, "Plugins"));
-            using (Server())
+            using (StandIn.Start(out _))
             {
                 Assert.True(await (Task<bool>)Service("AmiBrokerService", "InstallAFLPlugin", amiBroker));
                 Assert.True(await (Task<bool>)Service("AmiBrokerService", "InstallScripts", amiBroker));
@@ -202,7 +183,7 @@ namespace MiriRen.Tests
         [Fact]
         public void UpdateCheckOffersTheNewerVersion()
         {
-            using (Server())
+            using (StandIn.Start(out _))
             {
                 var captions = OnUi(shown =>
                 {

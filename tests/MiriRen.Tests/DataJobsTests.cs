@@ -3,8 +3,6 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
@@ -32,16 +30,7 @@ namespace MiriRen.Tests
 
         public MainFormFixture()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            var baseUrl = "http://127.0.0.1:" + port + "/";
-            Server = StubServer.Program.Start(port);
-            Settings.Default["ServerBaseUrl"] = baseUrl;
-            Settings.Default["ServerBaseApiUrl"] = baseUrl + "api/";
-            Settings.Default["TokenEndpoint"] = baseUrl + "connect/token";
-            Settings.Default["DataApiUrl"] = baseUrl + "api/";
+            Server = StandIn.Start(out _);
             Assert.True(AuthService.Login(new LoginInput { Email = "demo@miriren.test", Password = "demo123" }).Result.Succeeded);
             Settings.Default.DataDir = DataDir;
 

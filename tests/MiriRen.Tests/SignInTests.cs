@@ -1,3 +1,4 @@
+using System;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading.Tasks;
@@ -9,6 +10,28 @@ using Xunit;
 
 namespace MiriRen.Tests
 {
+    /// <summary>Starts the stand-in server on a free port and points the program's server settings at it.</summary>
+    internal static class StandIn
+    {
+        internal static IDisposable Start(out string baseUrl)
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            baseUrl = "http://127.0.0.1:" + port + "/";
+            var server = StubServer.Program.Start(port);
+            Settings.Default["ServerBaseUrl"] = baseUrl;
+            Settings.Default["ServerBaseApiUrl"] = baseUrl + "api/";
+            Settings.Default["DataApiUrl"] = baseUrl + "api/";
+            Settings.Default["TokenEndpoint"] = baseUrl + "connect/token";
+            Settings.Default["SoftwareVersionUrl"] = baseUrl + "Software/version.xml";
+            Settings.Default["AmiPluginsBaseUrl"] = baseUrl + "AmiPlugins/";
+            Settings.Default["AmiScriptsUrl"] = baseUrl + "AmiScripts/";
+            return server;
+        }
+    }
+
     public class SignInTests
     {
         // M2 through the program's own AuthService against the stand-in server: a wrong password is
@@ -17,17 +40,9 @@ namespace MiriRen.Tests
         [Fact]
         public async Task LoginRefusesAWrongPasswordAndSavesAGoodOne()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            var baseUrl = "http://127.0.0.1:" + port + "/";
-            using (StubServer.Program.Start(port))
+            string baseUrl;
+            using (StandIn.Start(out baseUrl))
             {
-                Settings.Default["ServerBaseUrl"] = baseUrl;
-                Settings.Default["ServerBaseApiUrl"] = baseUrl + "api/";
-                Settings.Default["TokenEndpoint"] = baseUrl + "connect/token";
-
                 var refused = await AuthService.Login(new LoginInput { Email = "demo@miriren.test", Password = "wrong" });
                 Assert.False(refused.Succeeded);
                 Assert.False(string.IsNullOrEmpty(refused.ErrorMessage));
