@@ -54,6 +54,7 @@ namespace AmiBrokerHost
             foreach (var ticker in tickers)
             {
                 PrintQuotes(ticker, Periodicity.EndOfDay);
+                PrintQuotes(ticker, Periodicity.OneSecond);
                 PrintQuotes(ticker, Periodicity.OneMinute);
             }
             Thread.Sleep(wait * 1000);

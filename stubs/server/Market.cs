@@ -223,6 +223,19 @@ namespace StubServer
     {
         public override Task OnConnected()
         {
+            Record();
+            return base.OnConnected();
+        }
+
+        /// <summary>A reconnect (after a short server restart, say) keeps the same id: record it again, notice to no one but an older connection.</summary>
+        public override Task OnReconnected()
+        {
+            Record();
+            return base.OnReconnected();
+        }
+
+        private void Record()
+        {
             lock (Store.Sync)
             {
                 var user = Program.UserOf("login", Context.QueryString["Token"]);
@@ -232,11 +245,10 @@ namespace StubServer
                 }
                 else
                 {
-                    if (user.ConnectionId != null) Clients.Client(user.ConnectionId).Error(Context.ConnectionId);
+                    if (user.ConnectionId != null && user.ConnectionId != Context.ConnectionId) Clients.Client(user.ConnectionId).Error(Context.ConnectionId);
                     user.ConnectionId = Context.ConnectionId;
                 }
             }
-            return base.OnConnected();
         }
 
         public override Task OnDisconnected(bool stopCalled)

@@ -231,15 +231,19 @@ namespace MiriRen.Tests
         }
 
         // M10: from a base value and date, the index of the chosen symbols is computed from their files and
-        // written as an AmiBroker file; the last calculation date is shown.
+        // written as an AmiBroker file; the last calculation date is shown; the view tab shows it (M8), and a
+        // right-clicked index's "Xóa dữ liệu" deletes that index's file, not the selected one's.
         [Fact]
         public void CalculateIndexesWritesTheIndexFile()
         {
-            var index = new CustomIndex { ID = "1", Symbol = "MYIDX", Name = "Mine", SymbolsInIndex = new[] { "BKA", "MLK" } };
+            var indexes = new[] { "MYIDX", "MY2" }.Select(s => new CustomIndex { ID = s, Symbol = s, Name = s, SymbolsInIndex = new[] { "BKA", "MLK" } }).ToList();
             Settings.Default.LastCalculateUserIndexes = "";
+            System.Windows.Forms.Timer answer = null; // clicks the first button of a message: OK, or Yes
             f.OnUi(() =>
             {
-                f.Set("_userIndices", new List<CustomIndex> { index });
+                answer = new System.Windows.Forms.Timer { Interval = 300, Enabled = true };
+                answer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(m => m.Modal).ToList().ForEach(m => m.Controls.OfType<Button>().First().PerformClick());
+                f.Set("_userIndices", indexes);
                 f.Get<TextBox>("txtBaseIndexValue").Text = "100";
                 f.Get<DateTimePicker>("dpBaseIndexDate").Value = new DateTime(2024, 1, 3);
                 f.Call("btnCalculate_Click", null, EventArgs.Empty);
@@ -248,10 +252,29 @@ namespace MiriRen.Tests
             Thread.Sleep(500);
             Assert.Equal(Settings.Default.LastCalculateUserIndexes, f.Get<Label>("lblLastCalculatedDate").Text);
 
-            var written = f.Files.GetQuotes(new SymbolItem { Symbol = "MYIDX", Type = CustomIndex.DecodeString(1497171631) }, DataType.EOD, 1000);
+            var custom = f.Get<List<SymbolType>>("_symbolTypes").Single(t => t.Type == "custom");
             var bka = f.Files.GetQuotes("BKA", "stock", DataType.EOD, 1000).Where(q => q.Date >= 20240103).ToList();
-            Assert.Equal(bka.Select(q => q.Date), written.Select(q => q.Date));
-            Assert.Equal(100f, written[0].Close);
+            List<Quote> shown = null;
+            f.OnUi(() =>
+            {
+                f.Set("_viewingQuotes", null);
+                f.Get<ToolStripTextBox>("txtFromDate").Text = "01/01/2024";
+                f.Get<ToolStripTextBox>("txtToDate").Text = DateTime.Today.ToString("dd/MM/yyyy");
+                f.Call("LoadCustomeIndexSymbols");
+                f.Call("OpenDataFolder", custom, DataType.EOD);
+                var tree = f.Get<TreeView>("tvSecurities");
+                tree.Handle.ToString();
+                tree.SelectedNode = tree.Nodes.Cast<TreeNode>().Single(n => n.Text.StartsWith("MYIDX-"));
+                shown = f.Get<List<Quote>>("_viewingQuotes");
+                typeof(TreeView).GetMethod("OnNodeMouseClick", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(tree, new object[] { new TreeNodeMouseClickEventArgs(tree.Nodes.Cast<TreeNode>().Single(n => n.Text.StartsWith("MY2-")), MouseButtons.Right, 1, 0, 0) });
+                f.Call("tsDeleteSymbolData_Click", null, EventArgs.Empty);
+                answer.Dispose();
+            });
+            Assert.Equal(bka.Select(q => q.Date), shown.Select(q => q.Date));
+            Assert.Equal(100f, shown[0].Close);
+            Assert.NotNull(f.Files.GetQuotes(new SymbolItem { Symbol = "MYIDX", Type = CustomIndex.DecodeString(1497171631) }, DataType.EOD, 1000));
+            Assert.Null(f.Files.GetQuotes(new SymbolItem { Symbol = "MY2", Type = CustomIndex.DecodeString(1497171631) }, DataType.EOD, 1000));
         }
     }
 }

@@ -44,15 +44,17 @@ namespace Plugin.Tests
                 new SymbolItem { Symbol = "FTX", Type = "stock" },
                 new SymbolItem { Symbol = "EVF", Type = "fund" }
             };
-            Save("symbols.dat", symbols);
-            Save("types.dat", new List<SymbolType> { new SymbolType { Type = "index" }, new SymbolType { Type = "stock" }, new SymbolType { Type = "fund" } });
+            Save("symbols.dat", symbols.Concat(new[] { new SymbolItem { Symbol = "MYIDX", Type = "custom" } }).ToList());
+            Save("types.dat", new List<SymbolType> { new SymbolType { Type = "index" }, new SymbolType { Type = "stock" }, new SymbolType { Type = "fund" }, new SymbolType { Type = "custom" } });
             Save("symbolInfo.dat", new List<SymbolInfo>());
             Writer = new AmiDataManager(Path.Combine(DataDir, "AmiBroker"));
             foreach (var s in symbols)
             {
                 Writer.Write(s, DataType.EOD, Enumerable.Range(2, 5).Select(d => new Quote { Date = 20240100 + d, Open = d, High = d, Low = d, Close = d, Volume = 10 }).ToList(), true);
                 Writer.Write(s, DataType.IntradayOneMinuteBar, Enumerable.Range(0, 3).Select(m => new Quote { Date = 20240106, Time = 90000 + m * 100, Close = 7 + m }).ToList(), true);
+                Writer.Write(s, DataType.IntradayTick, new List<Quote> { new Quote { Date = 20240106, Time = 90001, Close = 20 } }, true);
             }
+            Writer.CalculateIndexes(100, 20240102, new List<CustomIndex> { new CustomIndex { Symbol = "MYIDX", SymbolsInIndex = new[] { "VNINDEX", "HNXINDEX" } } }, new SymbolType { Type = "index" });
 
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -107,8 +109,8 @@ namespace Plugin.Tests
             return source.GetQuotes(ticker, periodicity, limit, null);
         }
 
-        // P1: quotes come from MiriRen's files, newest last, as many as asked; at the free level only
-        // index symbols get any.
+        // P1: quotes come from MiriRen's files, newest last, as many as asked, one-minute bars and ticks each from
+        // their own file; GetQuotesEx fills no more than the host's buffer; at the free level only index symbols get any.
         [Fact]
         public void ServesTheNewestQuotesOfAnIndexAndNoneOfAStockAtTheFreeLevel()
         {
@@ -117,6 +119,11 @@ namespace Plugin.Tests
             Assert.Equal(0, source.License.Version);
             Assert.Equal(new[] { 4, 5, 6 }, Quotes(source, "VNINDEX", Periodicity.EndOfDay, 3).Select(q => q.DateTime.ToDateTime().Day));
             Assert.Equal(new[] { 7f, 8f, 9f }, Quotes(source, "VNINDEX", Periodicity.OneMinute, 10).Select(q => q.Price));
+            Assert.Equal(new[] { 20f }, Quotes(source, "VNINDEX", Periodicity.OneSecond, 10).Select(q => q.Price));
+            typeof(AmiBroker.Plugin.Plugin).GetField("_dataSource", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, source);
+            var buffer = new Quotation[2];
+            Assert.Equal(2, AmiBroker.Plugin.Plugin.GetQuotesEx("VNINDEX", Periodicity.EndOfDay, 0, 2, buffer, IntPtr.Zero));
+            Assert.Equal(new[] { 5, 6 }, buffer.Select(q => q.DateTime.ToDateTime().Day));
             Assert.Empty(Quotes(source, "FTX", Periodicity.EndOfDay, 3));
         }
 
@@ -159,7 +166,7 @@ namespace Plugin.Tests
         }
 
         // The licence levels: with no key to open the registry's licence the level stays free;
-        // level 1 serves stocks and indexes but not funds; higher levels serve every type.
+        // level 1 serves stocks and indexes but not funds; higher levels serve every type, the indexes MiriRen calculates too.
         [Fact]
         public void TheLicenceLevelDecidesWhichTypesGetQuotes()
         {
@@ -179,6 +186,7 @@ namespace Plugin.Tests
             Assert.Empty(Quotes(source, "EVF", Periodicity.EndOfDay, 3));
             source.License = new LicenseInfo { Version = 2 };
             Assert.NotEmpty(Quotes(source, "EVF", Periodicity.EndOfDay, 3));
+            Assert.NotEmpty(Quotes(source, "MYIDX", Periodicity.EndOfDay, 3)); // the index MiriRen calculated
         }
 
         private static T Field<T>(object form, string name)

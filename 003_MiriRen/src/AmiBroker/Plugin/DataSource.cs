@@ -259,7 +259,7 @@ namespace AmiBroker.Plugin
                 var type = GetSymbolType(ticker);
                 if (type != null)
                 {
-                    return new AmiDataManager(Path.Combine(DataDir, "AmiBroker")).GetQuotePath(ticker, type.Type, periodicity == Periodicity.EndOfDay ? DataType.EOD : periodicity == Periodicity.OneMinute ? DataType.IntradayOneMinuteBar : DataType.Intraday);
+                    return new AmiDataManager(Path.Combine(DataDir, "AmiBroker")).GetQuotePath(ticker, type.Type == "custom" ? CustomIndex.DecodeString(1497171631) : type.Type, periodicity == Periodicity.EndOfDay ? DataType.EOD : periodicity == Periodicity.OneMinute ? DataType.IntradayOneMinuteBar : DataType.Intraday);
                 }
             }
             return null;
@@ -294,8 +294,8 @@ namespace AmiBroker.Plugin
         private string GetTickerFromPath(string path)
         {
             var manager = new AmiDataManager(Path.Combine(DataDir, "AmiBroker"));
-            return Symbols.Where(s => manager.GetQuotePath(s.Symbol, s.Type, DataType.EOD) == path || manager.GetQuotePath(s.Symbol, s.Type, DataType.Intraday) == path
-                    || manager.GetQuotePath(s.Symbol, s.Type, DataType.IntradayOneMinuteBar) == path)
+            return Symbols.Where(s => new[] { DataType.EOD, DataType.Intraday, DataType.IntradayOneMinuteBar }
+                    .Any(d => manager.GetQuotePath(s.Symbol, s.Type == "custom" ? CustomIndex.DecodeString(1497171631) : s.Type, d) == path))
                 .Select(s => s.Symbol).FirstOrDefault();
         }
 
@@ -305,6 +305,10 @@ namespace AmiBroker.Plugin
             if (path == GetDataFilePath(GetTickerFromPath(path), Periodicity.EndOfDay))
             {
                 dataType = "EOD";
+            }
+            else if (path == GetDataFilePath(GetTickerFromPath(path), Periodicity.OneMinute))
+            {
+                dataType = "OneMinute";
             }
             else
             {
@@ -385,6 +389,10 @@ namespace AmiBroker.Plugin
             if (periodicity == Periodicity.EndOfDay)
             {
                 type = "EOD";
+            }
+            else if (periodicity == Periodicity.OneMinute)
+            {
+                type = "OneMinute";
             }
             else
             {

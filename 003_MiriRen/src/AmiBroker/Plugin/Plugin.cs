@@ -84,8 +84,9 @@ namespace AmiBroker.Plugin
         public static int GetQuotesEx(string ticker, Periodicity periodicity, int lastValid, int size, Quotation[] quotes, IntPtr context)
         {
             var data = _dataSource.GetQuotes(ticker, periodicity, size, quotes);
-            Array.Copy(data, quotes, data.Length);
-            return data.Length;
+            var count = Math.Min(size, data.Length);
+            Array.Copy(data, data.Length - count, quotes, 0, count);
+            return count;
         }
 
         public static int GetStatus(ref PluginStatus status)
