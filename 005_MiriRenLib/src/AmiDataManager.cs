@@ -54,7 +54,7 @@ namespace MiriRen.Lib
                 DataStatus.JoinPaths(
                     this.baseDirectory,
                     dataType == DataType.EOD ? CustomIndex.DecodeString(1497171629) : dataType == DataType.IntradayOneMinuteBar ? dataType.ToString() : CustomIndex.DecodeString(1497171628),
-                    symbolType,
+                    symbolType == "custom" ? CustomIndex.DecodeString(1497171631) : symbolType,
                     136,
                     167),
                 symbol + CustomIndex.DecodeString(1497171630));

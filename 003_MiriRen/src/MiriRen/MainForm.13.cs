@@ -899,7 +899,7 @@ namespace MiriRen
             var symbolType = (SymbolType)tag[1];
             var dataType = (DataType)tag[2];
             if (MessageBox.Show("Bạn có muốn xóa dữ liệu của mã '" + symbolItem.Symbol + "' ?", "Xóa dữ liệu", MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes) return;
-            File.Delete(new AmiDataManager(Path.Combine(_dataDir, "AmiBroker")).GetQuotePath(symbolItem.Symbol, symbolType.Type == "custom" ? CustomIndex.DecodeString(1497171631) : symbolType.Type, dataType));
+            File.Delete(new AmiDataManager(Path.Combine(_dataDir, "AmiBroker")).GetQuotePath(symbolItem.Symbol, symbolType.Type, dataType));
             this.SaveSymbolsLastUpdated();
             this.ResetSymbolsLastUpdated(new List<string>() { symbolItem.Symbol }, symbolType.Type, dataType);
             this.LoadSymbolsLastUpdated();
@@ -1004,7 +1004,7 @@ namespace MiriRen
 
             // Đẩy xuống file local được ghi bởi AmiBroker
             AmiDataManager manager = new AmiDataManager(Path.Combine(_dataDir, "AmiBroker"));
-            lstResult = manager.GetQuotes(symbol, symbolType.Type == "custom" ? CustomIndex.DecodeString(1497171631) : symbolType.Type, dataType, 65000);
+            lstResult = manager.GetQuotes(symbol, symbolType.Type, dataType, 65000);
             _viewingQuotes = new List<Quote>();
             this.dgvQuotes.Rows.Clear();
             this.dgvQuotes.RowCount = 0;

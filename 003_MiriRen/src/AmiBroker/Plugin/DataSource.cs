@@ -259,7 +259,7 @@ namespace AmiBroker.Plugin
                 var type = GetSymbolType(ticker);
                 if (type != null)
                 {
-                    return new AmiDataManager(Path.Combine(DataDir, "AmiBroker")).GetQuotePath(ticker, type.Type == "custom" ? CustomIndex.DecodeString(1497171631) : type.Type, periodicity == Periodicity.EndOfDay ? DataType.EOD : periodicity == Periodicity.OneMinute ? DataType.IntradayOneMinuteBar : DataType.Intraday);
+                    return new AmiDataManager(Path.Combine(DataDir, "AmiBroker")).GetQuotePath(ticker, type.Type, periodicity == Periodicity.EndOfDay ? DataType.EOD : periodicity == Periodicity.OneMinute ? DataType.IntradayOneMinuteBar : DataType.Intraday);
                 }
             }
             return null;
@@ -295,18 +295,19 @@ namespace AmiBroker.Plugin
         {
             var manager = new AmiDataManager(Path.Combine(DataDir, "AmiBroker"));
             return Symbols.Where(s => new[] { DataType.EOD, DataType.Intraday, DataType.IntradayOneMinuteBar }
-                    .Any(d => manager.GetQuotePath(s.Symbol, s.Type == "custom" ? CustomIndex.DecodeString(1497171631) : s.Type, d) == path))
+                    .Any(d => manager.GetQuotePath(s.Symbol, s.Type, d) == path))
                 .Select(s => s.Symbol).FirstOrDefault();
         }
 
         private string GetDataTypeFromPath(string path)
         {
             var dataType = string.Empty;
-            if (path == GetDataFilePath(GetTickerFromPath(path), Periodicity.EndOfDay))
+            var ticker = GetTickerFromPath(path);
+            if (path == GetDataFilePath(ticker, Periodicity.EndOfDay))
             {
                 dataType = "EOD";
             }
-            else if (path == GetDataFilePath(GetTickerFromPath(path), Periodicity.OneMinute))
+            else if (path == GetDataFilePath(ticker, Periodicity.OneMinute))
             {
                 dataType = "OneMinute";
             }
