@@ -44,7 +44,7 @@ namespace TelriDex.Api.Client
                         else
                         {
                             ErrorResponse err = await response.Content.ReadAsAsync<ErrorResponse>();
-                            return new Response<TData>(response.StatusCode, err.Message);
+                            return new Response<TData>(response.StatusCode, err != null ? err.Message : response.ReasonPhrase);
                         }
                     }
                 }
@@ -77,7 +77,7 @@ namespace TelriDex.Api.Client
                         else
                         {
                             var err = await response.Content.ReadAsAsync<ErrorResponse>();
-                            return new Response<TData>(response.StatusCode, err.Message);
+                            return new Response<TData>(response.StatusCode, err != null ? err.Message : response.ReasonPhrase);
                         }
                     }
                 }
@@ -110,7 +110,7 @@ namespace TelriDex.Api.Client
                         else
                         {
                             var err = await response.Content.ReadAsAsync<ErrorResponse>();
-                            return new Response<TData>(response.StatusCode, err.Message);
+                            return new Response<TData>(response.StatusCode, err != null ? err.Message : response.ReasonPhrase);
                         }
                     }
                 }
@@ -143,7 +143,7 @@ namespace TelriDex.Api.Client
                         else
                         {
                             var err = await response.Content.ReadAsAsync<ErrorResponse>();
-                            return new Response<TData>(response.StatusCode, err.Message);
+                            return new Response<TData>(response.StatusCode, err != null ? err.Message : response.ReasonPhrase);
                         }
                     }
                 }

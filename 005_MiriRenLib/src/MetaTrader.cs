@@ -121,9 +121,9 @@ namespace MiriRen.Lib
 
             string filePath = (string)obj;
 
-            try
+            foreach (var kvp in _dicQuotes)
             {
-                foreach (var kvp in _dicQuotes)
+                try
                 {
                     string symbol = kvp.Key;
                     if (symbol == "MT5") continue;
@@ -134,12 +134,12 @@ namespace MiriRen.Lib
 
                     foreach (var mt5Quote in m15Quotes)
                     {
-                        DateTime temp = DateTime.ParseExact(mt5Quote.Time.ToString(), "dd/MM/yyyy HH:mm:ss", null)
-                            .Add(TimeSpan.ParseExact(mt5Quote.Second.ToString().PadLeft(6, '0'), "hhmmss", null));
+                        DateTime temp = DateTime.ParseExact(mt5Quote.Date.ToString(), "yyyyMMdd", null)
+                            .Add(TimeSpan.ParseExact(mt5Quote.Time.ToString().PadLeft(6, '0'), "hhmmss", null));
                         var quote = new MT4Quote()
                         {
                             
-                            close = mt5Quote.Last,
+                            close = mt5Quote.Close,
                             high = mt5Quote.High,
                             low = mt5Quote.Low,
                             open = mt5Quote.Open,
@@ -162,7 +162,7 @@ namespace MiriRen.Lib
                         string[] reader = File.ReadAllLines(mt5File);
                         foreach (var r in reader)
                         {
-                            if (!Regex.IsMatch(r, @"[a-zA-Z]")) continue;
+                            if (Regex.IsMatch(r, @"[a-zA-Z]")) continue;
                             var data = r.Split(',');
                             if (data.Length != 6) continue;
 
@@ -183,7 +183,7 @@ namespace MiriRen.Lib
                                 ctm = (int)DateTimeToUnixTimestamp(temp),
                             };
 
-                            if (lastCtm == -1 || quote.ctm >= lastCtm)
+                            if (lastCtm != -1 && quote.ctm >= lastCtm)
                             {
                                 continue;
                             }
@@ -232,9 +232,9 @@ namespace MiriRen.Lib
                     Write(mt5NewQuote, symbol, hstPath);
 
                 }
-            }
-            catch (Exception)
-            {
+                catch (Exception)
+                {
+                }
             }
         }
 

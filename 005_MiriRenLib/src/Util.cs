@@ -35,7 +35,7 @@ namespace MiriRen.Lib
         public static void UnSetAutoStart(string keyName)
         {
             RegistryKey registryKey = Registry.CurrentUser.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", true);
-            registryKey.DeleteValue(keyName);
+            registryKey.DeleteValue(keyName, false);
         }
 
         public static string GetComputerName()
@@ -85,7 +85,7 @@ namespace MiriRen.Lib
                     }
                     if (text.EndsWith("\\"))
                     {
-                        text = text.Substring(0, text.Length - 2);
+                        text = text.Substring(0, text.Length - 1);
                     }
                     string diskSerial = GetDiskSerial(text);
                     string bIOSserial = GetBIOSserial();

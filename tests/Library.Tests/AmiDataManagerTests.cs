@@ -52,5 +52,42 @@ namespace Library.Tests
             Assert.Equal(new[] { 100f, 120f, 150f }, quotes.Select(q => q.Close));
             Assert.Equal(new[] { 20f, 20f, 10f }, quotes.Select(q => q.Volume));
         }
+
+        [Fact]
+        public void MetaTraderExportKeepsTheHistoryExportedBefore()
+        {
+            var dir = NewDir();
+            var symbol = "MT" + Path.GetRandomFileName().Substring(0, 8);
+            var csv = @"c:\MiriRen\temp\" + symbol + ".csv";
+            var hst = dir + @"\" + symbol + "1440.hst";
+            new MetaTrader().Export(dir, new Dictionary<string, Quote[]> { { symbol, new[] { Q(symbol, 20240102, 1, 2), Q(symbol, 20240103, 2, 3) } } });
+            new MetaTrader().Export(dir, new Dictionary<string, Quote[]> { { symbol, new[] { Q(symbol, 20240103, 2, 4), Q(symbol, 20240104, 4, 5) } } });
+            new MetaTrader().Export(dir, new Dictionary<string, Quote[]> { { symbol, new Quote[0] } });
+
+            // the saved history (date,open,high,low,close,volume) keeps 2 Jan, 3 Jan as exported again and 4 Jan, also after an export of no quotes
+            Assert.Equal(new[] { "2", "4", "5" }, File.ReadAllLines(csv).Select(l => l.Split(',')[4]));
+            Assert.Equal(148 + 3 * 44, new FileInfo(hst).Length);
+            File.Delete(csv);
+            File.Delete(hst);
+        }
+
+        [Fact]
+        public void MetaTraderExportGoesOnPastASymbolItCannotExport()
+        {
+            var dir = NewDir();
+            var bad = "MT" + Path.GetRandomFileName().Substring(0, 8);
+            var good = "MT" + Path.GetRandomFileName().Substring(0, 8);
+            var metaTrader = new MetaTrader();
+            var csv = @"c:\MiriRen\temp\" + bad + ".csv";
+            File.WriteAllText(csv, "2024-01-02 00:00:00,1,3,0,2,10\n"); // history saved in another date form: this symbol fails
+
+            metaTrader.Export(dir, new Dictionary<string, Quote[]> { { bad, new[] { Q(bad, 20240103, 2, 3) } }, { good, new[] { Q(good, 20240103, 2, 3) } } });
+
+            var hst = dir + @"\" + good + "1440.hst";
+            Assert.True(File.Exists(hst));
+            File.Delete(csv);
+            File.Delete(hst);
+            File.Delete(@"c:\MiriRen\temp\" + good + ".csv");
+        }
     }
 }
