@@ -142,6 +142,19 @@ namespace Plugin.Tests
             Assert.Equal(8, Quotes(source, "HNXINDEX", Periodicity.EndOfDay, 10).Last().DateTime.ToDateTime().Day);
         }
 
+        // P1: a file that can't be read at the moment (another program holds it) gives no quotes now, but is read
+        // again at the next request.
+        [Fact]
+        public void AFileThatCannotBeReadNowIsReadAtTheNextRequest()
+        {
+            var source = new DataSource("db");
+            using (File.Open(env.Writer.GetQuotePath("VNINDEX", "index", DataType.EOD), FileMode.Open, FileAccess.Read, FileShare.None))
+            {
+                Assert.Empty(Quotes(source, "VNINDEX", Periodicity.EndOfDay, 3));
+            }
+            Assert.Equal(3, Quotes(source, "VNINDEX", Periodicity.EndOfDay, 3).Length);
+        }
+
         // P4: the realtime service connects to the hub at the registry's address with the user's token,
         // subscribes symbols and keeps each symbol's latest quote as the server's timer pushes new ones.
         [Fact]
@@ -366,6 +379,48 @@ namespace Plugin.Tests
             {
                 form.Close();
                 TradingService.SetDefaultUserId(1);
+            }
+        }
+
+        // P4: the quote panel offers a clicked price of the shown security (times its unit); switched to a security
+        // that has no quote yet, its blanked labels offer none of the old one's prices.
+        [Fact]
+        public void TheQuotePanelOffersNoPriceOfTheSecurityShownBefore()
+        {
+            RealtimeService.OnRealtimeInfoChanged(new RealtimeInfo { Symbol = "BKA", Last = 25.5f, Unit = 1000 });
+            using (var detail = new InstrumentDetail())
+            {
+                var selected = new List<PriceSelectedEventArgs>();
+                detail.PriceSelected += (s, e) => selected.Add(e);
+                var click = typeof(InstrumentDetail).GetMethod("OnPriceClick", BindingFlags.Instance | BindingFlags.NonPublic);
+
+                detail.Instrument = "BKA";
+                click.Invoke(detail, new object[] { Field<Label>(detail, "lblLast"), EventArgs.Empty });
+                detail.Instrument = "MLK";
+                click.Invoke(detail, new object[] { Field<Label>(detail, "lblLast"), EventArgs.Empty });
+
+                Assert.Equal(new object[] { "BKA", 25500f }, selected.SelectMany(e => new object[] { e.Instrument, e.Price }));
+            }
+        }
+
+        // P6 and P7: an empty stop price box, stepped down, starts from the last price times the quote's unit, as
+        // stepping up does, in the order form and in the edit form.
+        [Fact]
+        public void AnEmptyStopPriceStepsFromTheLastPriceTimesTheUnit()
+        {
+            RealtimeService.OnRealtimeInfoChanged(new RealtimeInfo { Symbol = "BKA", Last = 25.5f, Unit = 1000 });
+            var forms = new Form[] { new PlaceOrder { InitialSymbol = "BKA" }, new EditOrder { AccountId = env.Account, Order = new Order { Instrument = "BKA", Side = "buy", Type = "stop", Status = "placing", Qty = 100 } } };
+            foreach (var form in forms)
+            {
+                using (form)
+                {
+                    form.Show();
+                    PumpUntil(() => Field<InstrumentItem>(form, "_instrument") != null);
+                    Field<TextBox>(form, "txtStopPrice").Text = string.Empty;
+                    form.GetType().GetMethod("btnPrevStopPriceStep_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { null, EventArgs.Empty });
+
+                    Assert.Equal("25500", Field<TextBox>(form, "txtStopPrice").Text);
+                }
             }
         }
 

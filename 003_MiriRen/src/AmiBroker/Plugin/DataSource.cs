@@ -17,7 +17,7 @@ using AmiBroker.Plugin.Properties;
 
 namespace AmiBroker.Plugin
 {
-    public class DataSource
+    public class DataSource : IDisposable
     {
         public List<SymbolItem> Symbols { get; private set; }
         public List<SymbolInfo> SymbolInfo { get; private set; }
@@ -32,6 +32,7 @@ namespace AmiBroker.Plugin
         public delegate void RefreshRequiredHandler();
         public event RefreshRequiredHandler RefreshRequired;
         private List<string> _refreshRequests;
+        private FileSystemWatcher _watcher;
 
         public DataSource(string databasePath)
         {
@@ -272,7 +273,7 @@ namespace AmiBroker.Plugin
                 return;
             }
             // Initialize new instance of FileSystemWatcher class
-            var watcher = new FileSystemWatcher
+            var watcher = _watcher = new FileSystemWatcher
             {
                 Path = Path.Combine(DataDir, "AmiBroker"),
                 NotifyFilter = NotifyFilters.FileName | NotifyFilters.LastWrite,
@@ -289,6 +290,14 @@ namespace AmiBroker.Plugin
 
             // Begin watching
             watcher.EnableRaisingEvents = true;
+        }
+
+        /// <summary>
+        /// Stops watching MiriRen's files.
+        /// </summary>
+        public void Dispose()
+        {
+            _watcher?.Dispose();
         }
 
         private string GetTickerFromPath(string path)
@@ -433,7 +442,8 @@ namespace AmiBroker.Plugin
                 }
                 catch
                 {
-                    quotes = new Quotation[] { };
+                    // Not cached: the next request reads the file again.
+                    return new Quotation[] { };
                 }
             }
             else

@@ -64,6 +64,7 @@ namespace AmiBroker.Plugin
                     CreatePluginMenu();
                     break;
                 case PluginNotificationReason.DatabaseUnloaded:
+                    _dataSource?.Dispose();
                     _dataSource = null;
                     break;
                 case PluginNotificationReason.StatusRightMouseButtonClick:

@@ -100,7 +100,7 @@ namespace AmiBroker.Plugin
             {
                 lock (_subscribedSymbols)
                 {
-                    var newSymbols = symbols.Where(s => !_subscribedSymbols.Contains(s)).Select(s => s.ToUpper()).ToList();
+                    var newSymbols = symbols.Select(s => s.ToUpper()).Distinct().Where(s => !_subscribedSymbols.Contains(s)).ToList();
                     if (newSymbols != null && newSymbols.Count > 0)
                     {
                         _subscribedSymbols.AddRange(newSymbols);

@@ -156,7 +156,10 @@ namespace AmiBroker.Plugin.Forms
                 var source = _accounts.Select(a => new { Id = a.Id, Name = string.Format("{0} - {1}", a.Id, a.Name) }).ToList();
                 cbAccounts.DataSource = source;
                 cbAccounts.DropDownWidth = GetDropDownWidth(cbAccounts);
-                cbAccounts.SelectedValue = selectValue;
+                if (selectValue != null)
+                {
+                    cbAccounts.SelectedValue = selectValue;
+                }
                 // The handler is attached only after SelectedValue is set above, so the initial
                 // selection does not fire it and the account is loaded once, by the call below.
                 cbAccounts.SelectedValueChanged += cbAccounts_SelectedValueChanged;
@@ -174,6 +177,8 @@ namespace AmiBroker.Plugin.Forms
         /// </summary>
         private void LoadAccount(string accountId)
         {
+            // Read here, on the UI thread that calls LoadAccount, not on the task below.
+            int count = int.Parse(cbOrderHistoryCount.Text);
             Task.Run(async () =>
             {
                 TradingService.GetTradingClient();
@@ -186,7 +191,7 @@ namespace AmiBroker.Plugin.Forms
                 // Vị thế
                 await LoadPositions(userId, accountId);
                 // Lịch sử lệnh
-                await LoadOrderHistory(userId, accountId, int.Parse(cbOrderHistoryCount.Text));
+                await LoadOrderHistory(userId, accountId, count);
             });
         }
 

@@ -359,8 +359,9 @@ namespace AmiBroker.Plugin.Forms
         }
 
         /// <summary>
-        /// A stop box that is empty or holds 0 is seeded from the last traded price instead of
-        /// being stepped. Stepping from 0 happens only when there is no quote or no last price.
+        /// A stop box that is empty or holds 0 is seeded from the last traded price, multiplied by
+        /// the quote's Unit, instead of being stepped. Stepping from 0 happens only when there is no
+        /// quote or no last price.
         /// </summary>
         private void btnPrevStopPriceStep_Click(object sender, EventArgs e)
         {
@@ -375,7 +376,7 @@ namespace AmiBroker.Plugin.Forms
                     {
                         if (realtime.Last != null)
                         {
-                            currPrice = realtime.Last.Value;
+                            currPrice = realtime.Last.Value * realtime.Unit;
                             txtStopPrice.Text = currPrice.ToString();
                             return;
                         }
@@ -392,7 +393,7 @@ namespace AmiBroker.Plugin.Forms
 
         /// <summary>
         /// As with the previous-step button, an empty or zero stop box is seeded from the last
-        /// price, which here is multiplied by the quote's Unit. Otherwise the value moves up one
+        /// price, multiplied by the quote's Unit. Otherwise the value moves up one
         /// price step for the instrument.
         /// </summary>
         private void btnNextStopPriceStep_Click(object sender, EventArgs e)

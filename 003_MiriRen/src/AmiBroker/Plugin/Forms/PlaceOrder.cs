@@ -44,6 +44,10 @@ namespace AmiBroker.Plugin.Forms
         /// </summary>
         private InstrumentItem _instrument;
         /// <summary>
+        /// Counts the LoadTypes calls, so that only the newest lookup sets _instrument and the types.
+        /// </summary>
+        private volatile int _typesLoad;
+        /// <summary>
         /// Symbol last handed to the quote panel; txtSymbol_Leave compares against it to decide
         /// whether the symbol really changed.
         /// </summary>
@@ -306,7 +310,7 @@ namespace AmiBroker.Plugin.Forms
                 cbAccounts.DataSource = items;
                 cbAccounts.ValueMember = "Id";
                 cbAccounts.DisplayMember = "Name";
-                cbAccounts.SelectedIndex = 0;
+                cbAccounts.SelectedIndex = items.Count > 0 ? 0 : -1;
                 // Widens the drop-down to the longest item text so that long account names are not
                 // cut off.
                 cbAccounts.DropDownWidth = GetDropDownWidth(cbAccounts);
@@ -320,7 +324,10 @@ namespace AmiBroker.Plugin.Forms
                 {
                     selectedAccountId = _accounts[0].Id;
                 }
-                cbAccounts.SelectedValue = selectedAccountId;
+                if (selectedAccountId != null)
+                {
+                    cbAccounts.SelectedValue = selectedAccountId;
+                }
 
                 cbAccounts.SelectedIndexChanged += cbAccounts_SelectedIndexChanged;
 
@@ -552,9 +559,16 @@ namespace AmiBroker.Plugin.Forms
         /// </summary>
         private void LoadTypes(string symbol)
         {
+            var load = ++_typesLoad;
             Task.Run(async () =>
             {
-                _instrument = await TradingService.GetInstrument(symbol);
+                var instrument = await TradingService.GetInstrument(symbol);
+                // A later LoadTypes (the symbol changed again) owns the field and the list.
+                if (load != _typesLoad)
+                {
+                    return;
+                }
+                _instrument = instrument;
                 if (_instrument != null && _instrument.SupportStopOrder == true)
                 {
                     Invoke(new MethodInvoker(()=> { 
@@ -672,7 +686,7 @@ namespace AmiBroker.Plugin.Forms
 
         /// <summary>
         /// With an empty or zero box, it fills in the last traded price instead of stepping,
-        /// copying Last without multiplying by info.Unit. It steps down from the current value only
+        /// Last times info.Unit. It steps down from the current value only
         /// when the box holds one or no last price is available.
         /// </summary>
         private void btnPrevStopPriceStep_Click(object sender, EventArgs e)
@@ -686,6 +700,7 @@ namespace AmiBroker.Plugin.Forms
                     if (info != null && info.Last != null)
                     {
                         stopPrice = (float)info.Last;
+                        stopPrice = stopPrice * info.Unit;
                         txtStopPrice.Text = stopPrice.ToString();
                         return;
                     }

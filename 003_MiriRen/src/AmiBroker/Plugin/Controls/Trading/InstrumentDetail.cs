@@ -30,10 +30,10 @@ namespace AmiBroker.Plugin.Controls.Trading
         /// </summary>
         private InstrumentItem _instrument;
         /// <summary>
-        /// Written on the UI thread in OnHandleDestroyed and read by the blink thread as its only
+        /// Written on the UI thread in OnHandleDestroyed and read by the blink thread as its
         /// stop condition.
         /// </summary>
-        private bool _disposed;
+        private volatile bool _disposed;
         /// <summary>
         /// The last quote painted. Null means the next UpdateForm repaints and highlights every
         /// group; ClearForm resets it to null.
@@ -160,24 +160,33 @@ namespace AmiBroker.Plugin.Controls.Trading
                     var now = DateTime.Now;
                     // The label colours can only be changed on the UI thread, so the check runs
                     // there and this thread waits for it.
-                    this.Invoke(new MethodInvoker(() =>
+                    try
                     {
-                        foreach (var label in labels)
+                        this.Invoke(new MethodInvoker(() =>
                         {
-                            var tag = label.Tag as LabelTag;
-                            // A null LastChangedDate compares false, so labels that have already
-                            // faded are skipped. Example: a label changed at 10:00:00.0 fades on
-                            // the first pass at or after 10:00:02.0, so the highlight lasts
-                            // between two and two and a half seconds.
-                            if (tag != null && tag.LastChangedDate <= now.AddSeconds(-2))
+                            foreach (var label in labels)
                             {
-                                // Clears only the date. The tag itself and its Value stay, so the
-                                // label can still be clicked for an order.
-                                tag.LastChangedDate = null;
-                                label.BackColor = Color.Black;
+                                var tag = label.Tag as LabelTag;
+                                // A null LastChangedDate compares false, so labels that have already
+                                // faded are skipped. Example: a label changed at 10:00:00.0 fades on
+                                // the first pass at or after 10:00:02.0, so the highlight lasts
+                                // between two and two and a half seconds.
+                                if (tag != null && tag.LastChangedDate <= now.AddSeconds(-2))
+                                {
+                                    // Clears only the date. The tag itself and its Value stay, so the
+                                    // label can still be clicked for an order.
+                                    tag.LastChangedDate = null;
+                                    label.BackColor = Color.Black;
+                                }
                             }
-                        }
-                    }));
+                        }));
+                    }
+                    catch (InvalidOperationException)
+                    {
+                        // The handle was destroyed after the check above (ObjectDisposedException
+                        // included): the loop ends as _disposed would have ended it.
+                        break;
+                    }
 
                     Thread.Sleep(500);
                 }
@@ -216,7 +225,8 @@ namespace AmiBroker.Plugin.Controls.Trading
         }
 
         /// <summary>
-        /// Blanks every value label and removes its highlight. Tags are left in place.
+        /// Blanks every value label, removes its highlight and drops its tag, so a blanked price
+        /// cannot be clicked for an order.
         /// </summary>
         private void ClearForm()
         {
@@ -263,6 +273,11 @@ namespace AmiBroker.Plugin.Controls.Trading
             lblAskSize2.BackColor = Color.Black;
             lblAsk3.BackColor = Color.Black;
             lblAskSize3.BackColor = Color.Black;
+
+            foreach (Control control in Controls)
+            {
+                control.Tag = null;
+            }
 
             // Without this, the next UpdateForm would compare against the old quote and leave
             // fields unchanged that now read empty.
@@ -474,8 +489,8 @@ namespace AmiBroker.Plugin.Controls.Trading
         public event PriceSelectedEventHandler PriceSelected;
         /// <summary>
         /// Wired in InitializeComponent only to the ceiling, floor, reference, last and six bid/ask
-        /// price labels. Volume labels are not wired. A label that has never been painted has no
-        /// tag, so clicking it does nothing.
+        /// price labels. Volume labels are not wired. A label that has never been painted, or was
+        /// blanked by ClearForm since, has no tag, so clicking it does nothing.
         /// </summary>
         private void OnPriceClick(object sender, EventArgs e)
         {
