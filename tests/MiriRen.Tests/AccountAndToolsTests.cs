@@ -88,6 +88,18 @@ namespace MiriRen.Tests
             }
         }
 
+        // M3: a phone number in international form reaches the server as typed, and the account reads it back.
+        [Fact]
+        public async Task AnInternationalPhoneNumberIsSavedAsTyped()
+        {
+            using (StandIn.Start(out _))
+            {
+                Assert.True((await AuthService.Login(new LoginInput { Email = "demo@miriren.test", Password = "demo123" })).Succeeded);
+                Assert.True(await AuthService.AddPhoneNumber("+84901234567"));
+                Assert.Equal("+84901234567", (await AuthService.GetPhoneNumber()).PhoneNumber);
+            }
+        }
+
         // M4: saving settings refuses an empty data folder and a relative one (even one that exists) with the
         // error message, and keeps the folder it had.
         [Fact]
@@ -164,7 +176,8 @@ namespace MiriRen.Tests
         }
 
         // M11: the AFL plug-in and the formula scripts come from the server's download addresses into the chosen
-        // AmiBroker folder (the scripts from AmiScriptsUrl + "[x64/]Formulas.zip", unpacked under Formulas).
+        // AmiBroker folder (the scripts from "[x64/]Formulas.zip" beside AmiScriptsUrl, whose default names the
+        // archive itself, unpacked under Formulas).
         [Fact]
         public async Task AflPluginAndScriptsAreInstalledFromTheServer()
         {

@@ -27,7 +27,7 @@ namespace MiriRen.Tests
             Settings.Default["TokenEndpoint"] = baseUrl + "connect/token";
             Settings.Default["SoftwareVersionUrl"] = baseUrl + "Software/version.xml";
             Settings.Default["AmiPluginsBaseUrl"] = baseUrl + "AmiPlugins/";
-            Settings.Default["AmiScriptsUrl"] = baseUrl + "AmiScripts/";
+            Settings.Default["AmiScriptsUrl"] = baseUrl + "AmiScripts/Formulas.zip";
             return server;
         }
     }

@@ -96,6 +96,7 @@ namespace Helpers
 			}
 			catch
 			{
+				File.Delete(tempFile);
 				return false;
 			}
 			Process[] processesByName = QueuedQuoteItem.FindProcessesByName(CreateEditIndex.DecodeString(1731071238), 703, 733);
@@ -111,6 +112,7 @@ namespace Helpers
 				}), 46, 2);
 				if (!proceed)
 				{
+					File.Delete(tempFile);
 					return false;
 				}
 				foreach (Process process in processesByName)
@@ -127,6 +129,10 @@ namespace Helpers
 			catch
 			{
 				return false;
+			}
+			finally
+			{
+				File.Delete(tempFile);
 			}
 		}
 

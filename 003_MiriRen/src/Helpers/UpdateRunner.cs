@@ -63,6 +63,7 @@ namespace Helpers
 								{
 									confirmed = true;
 								}
+								owner.Dispose();
 							}), 130, 174);
 
 							if (confirmed)
@@ -105,6 +106,7 @@ namespace Helpers
 										FormHelper.SetFileName(LoginForm.GetStartInfo(process, 420, 387), tempFile, 98, 70);
 										LoginInput.SetUseShellExecute(LoginForm.GetStartInfo(process, 734, 761), false, 243, 178);
 										LoginForm.StartProcess(process, 148, 251);
+										process.Dispose();
 									}
 									else
 									{

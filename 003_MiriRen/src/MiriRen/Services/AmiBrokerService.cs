@@ -91,6 +91,7 @@ namespace MiriRen.Services
             }
             catch
             {
+                File.Delete(tempFile);
                 return false;
             }
 
@@ -113,6 +114,7 @@ namespace MiriRen.Services
                 }
                 else
                 {
+                    File.Delete(tempFile);
                     return false;
                 }
             }
@@ -126,6 +128,10 @@ namespace MiriRen.Services
             {
                 return false;
             }
+            finally
+            {
+                File.Delete(tempFile);
+            }
         }
 
         public static async Task<bool> InstallScripts(string targetDir)
@@ -136,7 +142,7 @@ namespace MiriRen.Services
             {
                 using (HttpClient client = new HttpClient())
                 {
-                    scriptsData = await client.GetByteArrayAsync(Settings.Default.AmiScriptsUrl + (Environment.Is64BitProcess ? "x64/Formulas.zip" : "Formulas.zip"));
+                    scriptsData = await client.GetByteArrayAsync(new Uri(new Uri(Settings.Default.AmiScriptsUrl), Environment.Is64BitProcess ? "x64/Formulas.zip" : "Formulas.zip"));
                 }
                 if ((scriptsData != null) && (!String.IsNullOrEmpty(targetDir)))
                 {
@@ -162,9 +168,15 @@ namespace MiriRen.Services
                 return;
             }
 
+            string destinationRoot = Path.GetFullPath(destinationDirectoryName);
+            if (!destinationRoot.EndsWith(Path.DirectorySeparatorChar.ToString(), StringComparison.Ordinal))
+                destinationRoot += Path.DirectorySeparatorChar;
+
             foreach (ZipArchiveEntry file in archive.Entries)
             {
-                string completeFileName = Path.Combine(destinationDirectoryName, file.FullName);
+                string completeFileName = Path.GetFullPath(Path.Combine(destinationDirectoryName, file.FullName));
+                if (!completeFileName.StartsWith(destinationRoot, StringComparison.OrdinalIgnoreCase))
+                    throw new IOException("Archive entry is outside the destination folder.");
                 string directory = Path.GetDirectoryName(completeFileName);
 
                 if (!Directory.Exists(directory))

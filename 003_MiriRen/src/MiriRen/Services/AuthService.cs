@@ -369,7 +369,7 @@ namespace MiriRen.Services
                     httpClient.DefaultRequestHeaders.Add("Authorization", GetLoginToken());
                     // The request is a GET that carries the number in the query string rather than
                     // in a body.
-                    using (HttpResponseMessage response = await httpClient.GetAsync($"account/AddPhoneNumber/?phoneNumber={phoneNumber}"))
+                    using (HttpResponseMessage response = await httpClient.GetAsync($"account/AddPhoneNumber/?phoneNumber={Uri.EscapeDataString(phoneNumber)}"))
                     {
                         if (response.IsSuccessStatusCode)
                         {
@@ -409,7 +409,7 @@ namespace MiriRen.Services
                     httpClient.DefaultRequestHeaders.Accept.Clear();
                     httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
                     httpClient.DefaultRequestHeaders.Add("Authorization", GetLoginToken());
-                    using (HttpResponseMessage response = await httpClient.GetAsync($"account/VerifyPhoneNumber/?phoneNumber={phoneNumber}&code={code}"))
+                    using (HttpResponseMessage response = await httpClient.GetAsync($"account/VerifyPhoneNumber/?phoneNumber={Uri.EscapeDataString(phoneNumber)}&code={code}"))
                     {
                         if (response.IsSuccessStatusCode)
                         {

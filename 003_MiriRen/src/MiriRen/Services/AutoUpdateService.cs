@@ -53,7 +53,8 @@ namespace MiriRen.Services
                             bool update = false;
                             MainForm.Instance.Invoke((MethodInvoker)(() =>
                             {
-                                if (DialogResult.Yes == MessageBox.Show(new Form() { TopMost = true }, "Hiện đã có phiên bản mới của phần mềm MiriRen. Bạn có muốn tải phiên bản mới ngay bây giờ không?", "Phiên bản mới", MessageBoxButtons.YesNo, MessageBoxIcon.Information)) update = true;
+                                using (var owner = new Form() { TopMost = true })
+                                    if (DialogResult.Yes == MessageBox.Show(owner, "Hiện đã có phiên bản mới của phần mềm MiriRen. Bạn có muốn tải phiên bản mới ngay bây giờ không?", "Phiên bản mới", MessageBoxButtons.YesNo, MessageBoxIcon.Information)) update = true;
                             }));
                             if (update)
                             {
@@ -95,6 +96,7 @@ namespace MiriRen.Services
                                         process.StartInfo.FileName = updateFilePath;
                                         process.StartInfo.UseShellExecute = false;
                                         process.Start();
+                                        process.Dispose();
                                     }
                                     else
                                     {

@@ -42,6 +42,7 @@ namespace MiriRen.Services
         /// </summary>
         private static bool bDisconnect = false;
         private static bool isConnecting = false;
+        private static readonly object oConnectLock = new object();
         private static System.Threading.SynchronizationContext oContext = System.Threading.SynchronizationContext.Current;
         private static String _strStatus = Resources.Text_Info_Idle;
         /// <summary>
@@ -132,16 +133,20 @@ namespace MiriRen.Services
         {
             // Returns at once while another Connect is still between its start and its end, so
             // retries and close-triggered calls do not build two connections.
-            if (isConnecting)
-                return;
-            isConnecting = true;
+            lock (oConnectLock)
+            {
+                if (isConnecting)
+                    return;
+                isConnecting = true;
+            }
             bDisconnect = false; 
             if (_hubConnection != null)
             {
                 if (_hubConnection.State != ConnectionState.Disconnected)
                 {
                     // Stops the old connection before it is replaced so that only one connection
-                    // stays live.
+                    // stays live; its close handler is taken off first, as this stop is intended.
+                    _hubConnection.Closed -= _hubConnection_Closed;
                     _hubConnection.Stop();
                 }
             }
