@@ -3,6 +3,9 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
@@ -129,6 +132,36 @@ namespace MiriRen.Tests
                 }
         }
 
+        // M5: a download that fails (here the server drops every connection) is tried again after a pause, not at once.
+        [Fact]
+        public void AFailedDownloadIsTriedAgainAfterAPause()
+        {
+            MainForm form = null;
+            f.OnUi(() =>
+            {
+                form = new MainForm(); // not started: only the download below runs
+                form.Handle.ToString();
+                typeof(MainForm).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, f.Form);
+            });
+            f.Set("_symbols", f.Get<List<SymbolItem>>("_symbols").ToList(), form);
+            f.Set("_symbolTypes", f.Get<List<SymbolType>>("_symbolTypes").Where(t => t.Type == "index").ToList(), form);
+            var dropping = new TcpListener(IPAddress.Loopback, 0);
+            dropping.Start();
+            int tries = 0;
+            Task.Run(() => { while (true) using (dropping.AcceptTcpClient()) tries++; });
+            var client = typeof(MarketService).GetField("_client", BindingFlags.Static | BindingFlags.NonPublic);
+            var server = client.GetValue(null);
+            client.SetValue(null, new HttpClient { BaseAddress = new Uri("http://127.0.0.1:" + ((IPEndPoint)dropping.LocalEndpoint).Port + "/api/") });
+            var download = new Thread(() => MainFormFixture.CallOn(form, "DownloadAllData")) { IsBackground = true };
+            download.Start();
+            Thread.Sleep(2000);
+            client.SetValue(null, server);
+            dropping.Stop();
+            Assert.InRange(tries, 1, 3);
+            Assert.True(download.Join(30000), "the download did not finish once the server answered");
+            f.OnUi(() => form.Dispose());
+        }
+
         // M6: quotes the server pushes over the quote hub are queued and written to the same files; the status
         // bar shows the connection; a recovery after a reconnect downloads again.
         [Fact]
@@ -167,6 +200,20 @@ namespace MiriRen.Tests
             f.WaitIdle();
             AssertFileMatchesServer("BKA", "stock", DataType.EOD);
             Assert.All(f.Files.GetQuotes("FTX", "stock", DataType.EOD, 100000).Where(q => q.Date < f.Today), q => Assert.Equal(1f, q.Close));
+
+            // a symbol that the list holds twice cannot be queued: the call fails and frees its download marker
+            MainForm form = null;
+            f.OnUi(() =>
+            {
+                form = new MainForm(); // not started: no download, no writer threads
+                typeof(MainForm).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, f.Form);
+            });
+            f.Set("_dataDir", f.DataDir, form);
+            f.Set("_symbols", f.Get<List<SymbolItem>>("_symbols").Concat(new[] { new SymbolItem { Symbol = "BKA", Type = "stock" } }).ToList(), form);
+            f.Set("_symbolTypes", f.Get<List<SymbolType>>("_symbolTypes").ToList(), form);
+            Assert.False(await (Task<bool>)MainFormFixture.CallOn(form, "DownloadAdjustedData", stock, null));
+            Assert.Null(f.Get<ApplicationStatus>("_applicationStatus", form).DownloadingSymbolType);
+            f.OnUi(() => form.Dispose());
         }
 
         // M8: a type's data folder fills the tree; a search selects the symbol, whose minute bars fill the grid;
@@ -244,8 +291,18 @@ namespace MiriRen.Tests
                 answer = new System.Windows.Forms.Timer { Interval = 300, Enabled = true };
                 answer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(m => m.Modal).ToList().ForEach(m => m.Controls.OfType<Button>().First().PerformClick());
                 f.Set("_userIndices", indexes);
-                f.Get<TextBox>("txtBaseIndexValue").Text = "100";
+                f.Get<TextBox>("txtBaseIndexValue").Text = "1O0";
                 f.Get<DateTimePicker>("dpBaseIndexDate").Value = new DateTime(2024, 1, 3);
+                f.Call("btnCalculate_Click", null, EventArgs.Empty);
+            });
+            // a mistyped base value calculates nothing and gives the button back (its error is answered OK)
+            for (int i = 0; i < 100 && !f.Get<Button>("btnCalculate").Enabled; i++) Thread.Sleep(100);
+            Thread.Sleep(500);
+            Assert.True(f.Get<Button>("btnCalculate").Enabled, "the calculate button stayed disabled");
+            Assert.Equal("", Settings.Default.LastCalculateUserIndexes);
+            f.OnUi(() =>
+            {
+                f.Get<TextBox>("txtBaseIndexValue").Text = "100";
                 f.Call("btnCalculate_Click", null, EventArgs.Empty);
             });
             for (int i = 0; i < 100 && Settings.Default.LastCalculateUserIndexes == ""; i++) Thread.Sleep(100);
@@ -275,6 +332,26 @@ namespace MiriRen.Tests
             Assert.Equal(100f, shown[0].Close);
             Assert.NotNull(f.Files.GetQuotes(new SymbolItem { Symbol = "MYIDX", Type = CustomIndex.DecodeString(1497171631) }, DataType.EOD, 1000));
             Assert.Null(f.Files.GetQuotes(new SymbolItem { Symbol = "MY2", Type = CustomIndex.DecodeString(1497171631) }, DataType.EOD, 1000));
+        }
+
+        // M9: the symbol list that is saved holds each custom index once, and deleting the last index (answered Yes)
+        // takes its symbol out of the symbol list.
+        [Fact]
+        public void DeletingTheLastCustomIndexRemovesItsSymbol()
+        {
+            f.OnUi(() =>
+            {
+                f.Set("_userIndices", new List<CustomIndex> { new CustomIndex { ID = "ONE", Symbol = "ONE", Name = "One", SymbolsInIndex = new[] { "BKA" } } });
+                f.Call("LoadCustomIndicesTab");
+                f.Call("LoadCustomeIndexSymbols");
+                Assert.Single(((List<SymbolItem>)f.Call("GetAllSymbols")).Where(s => s.Type == "custom"));
+                var answer = new System.Windows.Forms.Timer { Interval = 300, Enabled = true };
+                answer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(m => m.Modal).ToList().ForEach(m => m.Controls.OfType<Button>().First().PerformClick());
+                f.Call("dgvCustomIndices_CellContentClick", null, new DataGridViewCellEventArgs(f.Get<DataGridViewLinkColumn>("ColDeleteCustomIndex").Index, 0));
+                answer.Dispose();
+            });
+            Assert.Empty(f.Get<List<CustomIndex>>("_userIndices"));
+            Assert.Empty((List<SymbolItem>)f.Call("GetSymbolsByType", "custom"));
         }
     }
 }

@@ -125,7 +125,7 @@ namespace MiriRen
                 if (index.ID == IndexID)
                     continue;
 
-                if (!(index.Symbol == symbolTextBox.Text.Trim().ToUpper()))
+                if (!(index.Symbol == AmiBrokerFolderForm.DecodeStringC(785570407) + symbolTextBox.Text.Trim().ToUpper()))
                     continue;
 
                 e.Cancel = true;

@@ -35,8 +35,12 @@ namespace MiriRen
 			{
 				return false;
 			}
+			// The marker joins the symbol type name with DataType.Daily, and the guard below tests
+			// whether it is non-null.
+			string downloadingSymbolType = global::Helpers.CommonHelper.ConcatThree(QueuedQuoteItem.GetSymbolTypeName(type, 487, 389), AmiBrokerFolderForm.DecodeStringD(971963435), DataType.Daily.ToString(), 512, 551);
 			// An active download or any queued symbol type makes this call back off instead of
-			// starting a second download.
+			// starting a second download. The marker is set under the same lock as the check, so
+			// two calls cannot both pass it.
 			lock (this.DownloadStatus)
 			{
 				if (this.DownloadStatus.DownloadingSymbolType != null)
@@ -47,38 +51,32 @@ namespace MiriRen
 				{
 					return false;
 				}
+				this.DownloadStatus.DownloadingSymbolType = downloadingSymbolType;
 			}
 			Dictionary<string, List<Quote>> result = null;
 			bool ok = true;
-			// The marker joins the symbol type name with DataType.Daily, and the guard above tests
-			// whether it is non-null.
-			string downloadingSymbolType = global::Helpers.CommonHelper.ConcatThree(QueuedQuoteItem.GetSymbolTypeName(type, 487, 389), AmiBrokerFolderForm.DecodeStringD(971963435), DataType.Daily.ToString(), 512, 551);
-			lock (this.DownloadStatus)
-			{
-				this.DownloadStatus.DownloadingSymbolType = downloadingSymbolType;
-			}
-			// Any exception from the service only sets ok to false, and result stays null, so
-			// nothing is processed.
+			// Any exception from the service or from processing the quotes only sets ok to false,
+			// so the marker below is still cleared.
 			try
 			{
 				Dictionary<string, List<Quote>> dictionary = await MarketService.GetAdjustedHistoricalQuotesAsync(QueuedQuoteItem.GetSymbolTypeName(type, 90, 56), since);
 				result = dictionary;
+				// An empty dictionary is skipped too, so ProcessQuoteRequest only receives at least
+				// one symbol.
+				if (result != null && result.Count > 0)
+				{
+					this.ProcessQuoteRequest(new QueuedQuoteRequest
+					{
+						DataType = DataType.Daily,
+						Overwrite = false,
+						Quotes = result,
+						SymbolType = type
+					});
+				}
 			}
 			catch
 			{
 				ok = false;
-			}
-			// An empty dictionary is skipped too, so ProcessQuoteRequest only receives at least
-			// one symbol.
-			if (result != null && result.Count > 0)
-			{
-				this.ProcessQuoteRequest(new QueuedQuoteRequest
-				{
-					DataType = DataType.Daily,
-					Overwrite = false,
-					Quotes = result,
-					SymbolType = type
-				});
 			}
 			// Clearing the marker lets the next call pass the guard.
 			lock (this.DownloadStatus)
@@ -200,19 +198,34 @@ namespace MiriRen
 			internal void RunCalculations()
 			{
 				DateTime startDate;
-				if (Settings.Default.UpdateMetaStock)
+				try
 				{
-					MLDataWriter writer = new MLDataWriter(global::Helpers.DecompressingHttpHandler.CombinePath(this.Form.dataFolder, CreateEditIndex.DecodeString(1731071275), 414, 482));
-					float tickSpace = global::Helpers.ResourceStrings.ParseFloat(QueuedQuoteItem.GetControlText(this.Form.EndTextBox, 113, 95), 45, 3);
-					startDate = ApplicationStatus.GetPickerValue(this.Form.StartDatePicker, 146, 228);
-					writer.CalculateIndexes(tickSpace, global::Helpers.ResourceStrings.ParseInt(QueuedQuoteItem.FormatDate(ref startDate, CreateEditIndex.DecodeString(1731071274), 209, 255), 578, 608), this.Form.customIndexes, this.SymbolType);
+					if (Settings.Default.UpdateMetaStock)
+					{
+						MLDataWriter writer = new MLDataWriter(global::Helpers.DecompressingHttpHandler.CombinePath(this.Form.dataFolder, CreateEditIndex.DecodeString(1731071275), 414, 482));
+						float tickSpace = global::Helpers.ResourceStrings.ParseFloat(QueuedQuoteItem.GetControlText(this.Form.EndTextBox, 113, 95), 45, 3);
+						startDate = ApplicationStatus.GetPickerValue(this.Form.StartDatePicker, 146, 228);
+						writer.CalculateIndexes(tickSpace, global::Helpers.ResourceStrings.ParseInt(QueuedQuoteItem.FormatDate(ref startDate, CreateEditIndex.DecodeString(1731071274), 209, 255), 578, 608), this.Form.customIndexes, this.SymbolType);
+					}
+					if (Settings.Default.UpdateAmiBroker)
+					{
+						AmiDataManager manager = new AmiDataManager(global::Helpers.DecompressingHttpHandler.CombinePath(this.Form.dataFolder, CreateEditIndex.DecodeString(1731071280), 401, 493));
+						float tickSpace2 = global::Helpers.ResourceStrings.ParseFloat(QueuedQuoteItem.GetControlText(this.Form.EndTextBox, 572, 530), 408, 438);
+						startDate = ApplicationStatus.GetPickerValue(this.Form.StartDatePicker, 217, 175);
+						manager.CalculateIndexes(tickSpace2, Convert.ToInt32(startDate.ToString(CreateEditIndex.DecodeString(1731071274))), this.Form.customIndexes, this.SymbolType);
+					}
 				}
-				if (Settings.Default.UpdateAmiBroker)
+				catch (Exception ex)
 				{
-					AmiDataManager manager = new AmiDataManager(global::Helpers.DecompressingHttpHandler.CombinePath(this.Form.dataFolder, CreateEditIndex.DecodeString(1731071280), 401, 493));
-					float tickSpace2 = global::Helpers.ResourceStrings.ParseFloat(QueuedQuoteItem.GetControlText(this.Form.EndTextBox, 572, 530), 408, 438);
-					startDate = ApplicationStatus.GetPickerValue(this.Form.StartDatePicker, 217, 175);
-					manager.CalculateIndexes(tickSpace2, Convert.ToInt32(startDate.ToString(CreateEditIndex.DecodeString(1731071274))), this.Form.customIndexes, this.SymbolType);
+					// A base value that is no number, or a failed calculation, restores the run
+					// button and shows the error; the timestamp is left as it was.
+					this.Form.Invoke(new MethodInvoker(() =>
+					{
+						this.Form.TestButton.Text = AmiBrokerFolderForm.DecodeStringD(971963430);
+						this.Form.TestButton.Enabled = true;
+						MessageBox.Show(ex.Message, AmiBrokerFolderForm.DecodeStringB(248887306), MessageBoxButtons.OK, MessageBoxIcon.Hand);
+					}));
+					return;
 				}
 				// The timestamp is saved and the symbols are reloaded even when neither setting is
 				// on.

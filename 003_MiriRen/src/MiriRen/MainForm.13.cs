@@ -402,6 +402,7 @@ namespace MiriRen
             lock (_lockObj)
             {
                 var result = _symbols.ToList();
+                result.RemoveAll(s => s.Type == "custom");
                 if (_userIndices != null && _userIndices.Count > 0)
                 {
                     var userIndices = _userIndices.ToList();
@@ -850,7 +851,7 @@ namespace MiriRen
                     this.tvSecurities.SelectedNode = rootNode;
                     return;
                 }
-                if (rootNode.Nodes.Count > 1)
+                if (rootNode.Nodes.Count > 0)
                 {
                     foreach (TreeNode node in rootNode.Nodes)
                     {
@@ -1232,6 +1233,7 @@ namespace MiriRen
                 {
                     // Nếu lỗi down lại sẽ phải down lại
                     downlodingQueue.Add(status);
+                    Thread.Sleep(3000);
                 }
             }
 
@@ -1489,21 +1491,21 @@ namespace MiriRen
                     {
                         quotes = await MarketService.GetAdjustedMinutelyIntradayQuotesAsync(type.Type, clientLastAdjustedDate);
                     }
+
+                    if (quotes != null && quotes.Count > 0)
+                    {
+                        EnqueueQuotesToUpdate(new QueuedQuoteRequest()
+                        {
+                            DataType = dataType,
+                            Overwrite = false,
+                            Quotes = quotes,
+                            SymbolType = type,
+                        });
+                    }
                 }
                 catch
                 {
                     result = false;
-                }
-
-                if (quotes != null && quotes.Count > 0)
-                {
-                    EnqueueQuotesToUpdate(new QueuedQuoteRequest()
-                    {
-                        DataType = dataType,
-                        Overwrite = false,
-                        Quotes = quotes,
-                        SymbolType = type,
-                    });
                 }
                 lock (_applicationStatus)
                 {
@@ -1745,13 +1747,10 @@ namespace MiriRen
                 });
             }
 
-            if (customSymbols.Count > 0)
+            lock (_lockObj)
             {
-                lock (_lockObj)
-                {
-                    _symbols.RemoveAll(i => i.Type == "custom");
-                    _symbols.AddRange(customSymbols);
-                }
+                _symbols.RemoveAll(i => i.Type == "custom");
+                _symbols.AddRange(customSymbols);
             }
         }
 
@@ -1862,8 +1861,21 @@ namespace MiriRen
             btnCalculate.Enabled = false;
             Task.Run(() =>
             {
-                var writer = new AmiDataManager(Path.Combine(_dataDir, "AmiBroker"));
-                writer.CalculateIndexes(Convert.ToSingle(this.txtBaseIndexValue.Text), Convert.ToInt32(dpBaseIndexDate.Value.ToString("yyyyMMdd")), _userIndices, stockType);
+                try
+                {
+                    var writer = new AmiDataManager(Path.Combine(_dataDir, "AmiBroker"));
+                    writer.CalculateIndexes(Convert.ToSingle(this.txtBaseIndexValue.Text), Convert.ToInt32(dpBaseIndexDate.Value.ToString("yyyyMMdd")), _userIndices, stockType);
+                }
+                catch (Exception ex)
+                {
+                    Invoke(new MethodInvoker(() =>
+                    {
+                        btnCalculate.Text = "Tính chỉ số";
+                        btnCalculate.Enabled = true;
+                        MessageBox.Show(ex.Message, "Lỗi", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    }));
+                    return;
+                }
                 Settings.Default.LastCalculateUserIndexes = DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss");
                 Settings.Default.Save();
                 Invoke(new MethodInvoker(() =>

@@ -44,7 +44,8 @@ namespace MiriRen
 			string[] symbols = null;
 			
 			// The folder is saved and the button switched to "Processing" before the platform
-			// flags are checked, so a failed platform check still keeps the new folder.
+			// flags are checked, so a failed platform check still keeps the new folder and
+			// gives the button back.
 			Settings.Default.MT4DataDir = PortTextBox.Text;
 			Settings.Default.Save();
 			SaveButton.Enabled = false;
@@ -59,6 +60,7 @@ namespace MiriRen
 			if(Settings.Default.UpdateAmiBroker == false && Settings.Default.UpdateMetaStock == false ) {
 				
 				MessageBox.Show("Please select one of two platform to update",Application.ProductName, MessageBoxButtons.OK,MessageBoxIcon.Error);
+				ResetUpdateButton();
 				return;
 			}
 			// ExportQuotes runs on a thread-pool thread, so it must not touch controls directly.
@@ -109,8 +111,8 @@ namespace MiriRen
 					symbolTree.EnsureVisibleSelectedNode = true;
 					return;
 				} else {
-					// Children are scanned only when a node has more than one child.
-					if (std.Nodes.Count > 1) {
+					// Children are scanned only when a node has any.
+					if (std.Nodes.Count > 0) {
 						foreach (TreeNodeAdv item in std.Nodes) {
 							if (item.Text.ToUpper().IndexOf(PathTextBox.Text.ToUpper()) == 0) {
 								symbolTree.EnsureVisibleSelectedNode = true;

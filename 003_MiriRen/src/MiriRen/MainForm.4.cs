@@ -57,11 +57,11 @@ namespace MiriRen
                     return null;
                 }
 
-                // Skips items whose symbol type name equals the DownloadingSymbolType string, then
-                // orders by position in the waiting list. IndexOf returns -1 for names not in that
-                // list, so such items sort before waiting ones. Ties are broken by the DataType
-                // enum value.
-                queuedQuoteItem = QueuedItems.Where(q => q.SymbolType.Name != downloadingSymbolType)
+                // Skips items whose symbol type name and data type make the DownloadingSymbolType
+                // key, then orders by position in the waiting list. IndexOf returns -1 for names
+                // not in that list, so such items sort before waiting ones. Ties are broken by the
+                // DataType enum value.
+                queuedQuoteItem = QueuedItems.Where(q => string.Concat(q.SymbolType.Name, " ", q.DataType.ToString()) != downloadingSymbolType)
                                              .OrderBy(q => waitingDownloadSymbolTypes.IndexOf(q.SymbolType.Name))
                                              .ThenBy(q => q.DataType)
                                              .FirstOrDefault();
@@ -249,7 +249,8 @@ namespace MiriRen
             }
 
             // A failed job is added again at the end before the head is removed: jobs A, B, C with
-            // A failing become B, C, A. The loop ends only when every job has succeeded.
+            // A failing become B, C, A, tried again after a pause. The loop ends only when every
+            // job has succeeded.
             while (downloadsSymbolType.Count > 0)
             {
                 QueuedDownload queuedDownload = downloadsSymbolType[0];
@@ -258,6 +259,7 @@ namespace MiriRen
                 if (TryDownloadSymbol(queuedDownload.SymbolType, queuedDownload.DataType, symbolQuotes) == false)
                 {
                     downloadsSymbolType.Add(queuedDownload);
+                    Thread.Sleep(3000);
                 }
 
                 downloadsSymbolType.RemoveAt(0);
@@ -390,13 +392,13 @@ namespace MiriRen
                     }
                 }
 
-                // Only a successful call removes this key from the waiting list, so a failed type
-                // stays there for the retry.
+                // Only a successful call removes the type's name from the waiting list, so a failed
+                // type stays there for the retry.
                 if (status)
                 {
-                    if (DownloadStatus.WaitingDownloadSymbolTypes.Contains(downloadingSymbolType))
+                    if (DownloadStatus.WaitingDownloadSymbolTypes.Contains(symbolType.Name))
                     {
-                        DownloadStatus.WaitingDownloadSymbolTypes.Remove(downloadingSymbolType);
+                        DownloadStatus.WaitingDownloadSymbolTypes.Remove(symbolType.Name);
                     }
                 }
             }

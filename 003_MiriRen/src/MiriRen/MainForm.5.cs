@@ -263,18 +263,14 @@ namespace MiriRen
                 symbolsList.Add(si);
             }
 
-            // Empty customIndexes leaves SymbolItems untouched. Otherwise the removal and the
-            // append happen inside one lock, so code that locks syncLock never sees the list
-            // without index items.
-            if (symbolsList.Count > 0)
+            // The removal and the append happen inside one lock, so code that locks syncLock never
+            // sees the list without index items; empty customIndexes only removes the old ones.
+            lock (syncLock)
             {
-                lock (syncLock)
-                {
-                    //Remove all old index symbols
-                    SymbolItems.RemoveAll(DelegateCache.Instance2.IsItemMatching);
+                //Remove all old index symbols
+                SymbolItems.RemoveAll(DelegateCache.Instance2.IsItemMatching);
 
-                    SymbolItems.AddRange(symbolsList);
-                }
+                SymbolItems.AddRange(symbolsList);
             }
         }
 

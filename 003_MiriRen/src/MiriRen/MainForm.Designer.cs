@@ -44,8 +44,8 @@ namespace MiriRen
             {
                 foreach (ListViewItem item in lvSymbols.Items)
                 {
-                    item.SubItems.Find("quoteNumber",true)[0].Text = pairQuoteNumbers[item.Text].ToString();
-                    item.SubItems.Find("ticklyQuoteNumber", true)[0].Text = pairTickQuoteNumbers[item.Text].ToString();
+                    item.SubItems.Find("quoteNumber",true)[0].Text = pairQuoteNumbers.ContainsKey(item.Text) ? pairQuoteNumbers[item.Text].ToString() : "0";
+                    item.SubItems.Find("ticklyQuoteNumber", true)[0].Text = pairTickQuoteNumbers.ContainsKey(item.Text) ? pairTickQuoteNumbers[item.Text].ToString() : "0";
                 }
             }));
         }

@@ -413,8 +413,9 @@ namespace MiriRen
         }
 
         /// <summary>
-        /// Copies SymbolItems and appends a built item for each custom index. For example, 50
-        /// symbols and 3 indexes return 53 items, while SymbolItems itself keeps 50.
+        /// Copies SymbolItems without its index items and appends a built item for each custom
+        /// index. For example, 50 symbols and 3 indexes return 53 items, while SymbolItems itself
+        /// keeps 50 symbols plus the index items RebuildSymbolItems merged in.
         /// </summary>
         private List<SymbolItem> GetSymbolItemsSnapshot()
         {
@@ -423,6 +424,7 @@ namespace MiriRen
             lock (syncLock)
             {
                 symbolItems = SymbolItems.ToList();
+                symbolItems.RemoveAll(DelegateCache.Instance2.IsItemMatching);
                 // The indexes are copied with ToList before the loop, so the loop walks a separate
                 // list.
                 if (customIndexes != null && customIndexes.Count > 0)
