@@ -154,24 +154,24 @@ namespace TelriDex.Api.Client
             }
         }
 
-        protected void bindConnectionSlow(Connection conn, Action f)
+        protected void bindConnectionSlow(Connection conn, Action handler)
         {
-            conn.ConnectionSlow += f;
+            conn.ConnectionSlow += handler;
         }
 
-        protected void bindConnectionClosed(Connection conn, Action f)
+        protected void bindConnectionClosed(Connection conn, Action handler)
         {
-            conn.Closed += f;
+            conn.Closed += handler;
         }
 
-        protected void bindConnectionReconnecting(Connection conn, Action f)
+        protected void bindConnectionReconnecting(Connection conn, Action handler)
         {
-            conn.Reconnecting += f;
+            conn.Reconnecting += handler;
         }
 
-        protected void bindConnectionReconnected(Connection conn, Action f)
+        protected void bindConnectionReconnected(Connection conn, Action handler)
         {
-            conn.Reconnected += f;
+            conn.Reconnected += handler;
         }
     }
 }
