@@ -400,7 +400,7 @@ namespace AmiBroker.Plugin.Forms
             ShowInTaskbar = false;
             StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             Text = "Sửa lệnh";
-            Load += PlaceOrder_Load;
+            Load += EditOrder_Load;
             groupBox1.ResumeLayout(false);
             groupBox1.PerformLayout();
             groupBox2.ResumeLayout(false);

@@ -129,7 +129,7 @@ namespace AmiBroker.Plugin.Forms
         /// example, a "stop" order shows only the stop row, filled from Order.StopPrice, and clears
         /// the limit box.
         /// </summary>
-        private void PlaceOrder_Load(object sender, EventArgs e)
+        private void EditOrder_Load(object sender, EventArgs e)
         {
             txtSymbol.Text = this.Order.Instrument;
             txtAccountId.Text = AccountId;
