@@ -30,7 +30,7 @@ namespace AmiBroker.Plugin.Forms
         {
             btnOK = new System.Windows.Forms.Button();
             groupBox1 = new System.Windows.Forms.GroupBox();
-            txtAccountId = new System.Windows.Forms.Label();
+            lblAccountId = new System.Windows.Forms.Label();
             lnkAccountInfo = new System.Windows.Forms.LinkLabel();
             label2 = new System.Windows.Forms.Label();
             txtSymbol = new System.Windows.Forms.TextBox();
@@ -79,7 +79,7 @@ namespace AmiBroker.Plugin.Forms
             // 
             // groupBox1
             // 
-            groupBox1.Controls.Add(txtAccountId);
+            groupBox1.Controls.Add(lblAccountId);
             groupBox1.Controls.Add(lnkAccountInfo);
             groupBox1.Controls.Add(label2);
             groupBox1.Controls.Add(txtSymbol);
@@ -91,15 +91,15 @@ namespace AmiBroker.Plugin.Forms
             groupBox1.TabStop = false;
             groupBox1.Text = "Thông tin chung";
             // 
-            // txtAccountId
+            // lblAccountId
             // 
-            txtAccountId.AutoSize = true;
-            txtAccountId.Font = new System.Drawing.Font("Microsoft Sans Serif", 7.8F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
-            txtAccountId.Location = new System.Drawing.Point(374, 40);
-            txtAccountId.Name = "txtAccountId";
-            txtAccountId.Size = new System.Drawing.Size(35, 17);
-            txtAccountId.TabIndex = 5;
-            txtAccountId.Text = "000";
+            lblAccountId.AutoSize = true;
+            lblAccountId.Font = new System.Drawing.Font("Microsoft Sans Serif", 7.8F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
+            lblAccountId.Location = new System.Drawing.Point(374, 40);
+            lblAccountId.Name = "lblAccountId";
+            lblAccountId.Size = new System.Drawing.Size(35, 17);
+            lblAccountId.TabIndex = 5;
+            lblAccountId.Text = "000";
             // 
             // lnkAccountInfo
             // 
@@ -429,7 +429,7 @@ namespace AmiBroker.Plugin.Forms
         private System.Windows.Forms.Label label6;
         private System.Windows.Forms.Button btnCancel;
         private System.Windows.Forms.LinkLabel lnkAccountInfo;
-        private System.Windows.Forms.Label txtAccountId;
+        private System.Windows.Forms.Label lblAccountId;
         private Controls.Trading.InstrumentDetail instrumentDetail;
         private System.Windows.Forms.FlowLayoutPanel flowLayoutPanel1;
         private System.Windows.Forms.Panel pnStopPrice;

@@ -132,7 +132,7 @@ namespace AmiBroker.Plugin.Forms
         private void EditOrder_Load(object sender, EventArgs e)
         {
             txtSymbol.Text = this.Order.Instrument;
-            txtAccountId.Text = AccountId;
+            lblAccountId.Text = AccountId;
             txtQty.Text = this.Order.Qty.ToString();
             // Only "buy" maps to the first side item with a green button; any other side value
             // maps to the second item with a crimson button.
