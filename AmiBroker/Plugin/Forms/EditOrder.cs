@@ -306,7 +306,7 @@ namespace AmiBroker.Plugin.Forms
         /// </summary>
         private void instrumentDetail_PriceSelected(object sender, Controls.Trading.PriceSelectedEventArgs e)
         {
-            if (e.Price != null && e.Price > float.Parse("0"))
+            if (e.Price != null && e.Price > 0)
             {
                 if (selectedPrice == "limit")
                 {
