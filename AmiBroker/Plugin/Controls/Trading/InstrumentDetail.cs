@@ -150,7 +150,7 @@ namespace AmiBroker.Plugin.Controls.Trading
                 lblAsk3, lblAskSize3
             };
 
-            var task = new Thread(() =>
+            var blinkThread = new Thread(() =>
             {
                 // Runs until OnHandleDestroyed sets _disposed, checking about every half second.
                 while (!_disposed)
@@ -192,7 +192,7 @@ namespace AmiBroker.Plugin.Controls.Trading
                 }
             });
 
-            task.Start();
+            blinkThread.Start();
         }
 
         /// <summary>
