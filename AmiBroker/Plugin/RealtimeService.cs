@@ -179,21 +179,21 @@ namespace AmiBroker.Plugin
         {
         }
 
-        private static void ConnectionStateChanged(StateChange obj)
+        private static void ConnectionStateChanged(StateChange change)
         {
-            if (obj.NewState == ConnectionState.Connected)
+            if (change.NewState == ConnectionState.Connected)
                 _state = "Đã kết nối.";
-            else if (obj.NewState == ConnectionState.Connecting)
+            else if (change.NewState == ConnectionState.Connecting)
                 _state = "Đang kết nối...";
-            else if (obj.NewState == ConnectionState.Disconnected)
+            else if (change.NewState == ConnectionState.Disconnected)
                 _state = "Đứt kết nối.";
-            else if (obj.NewState == ConnectionState.Reconnecting)
+            else if (change.NewState == ConnectionState.Reconnecting)
                 _state = "Đang kết nối lại...";
 
             OnStateChanged(_state);
         }
 
-        private static void ConnectionError(Exception obj)
+        private static void ConnectionError(Exception error)
         {
         }
 
