@@ -202,13 +202,13 @@ namespace AmiBroker.Plugin.Forms
         private int GetDropDownWidth(ComboBox combo)
         {
             int maxWidth = 0;
-            int temp = 0;
-            foreach (var obj in combo.Items)
+            int width = 0;
+            foreach (var item in combo.Items)
             {
-                temp = TextRenderer.MeasureText(combo.GetItemText(obj), combo.Font).Width;
-                if (temp > maxWidth)
+                width = TextRenderer.MeasureText(combo.GetItemText(item), combo.Font).Width;
+                if (width > maxWidth)
                 {
-                    maxWidth = temp;
+                    maxWidth = width;
                 }
             }
             return maxWidth;
