@@ -206,12 +206,12 @@ namespace AmiBroker.Plugin.Forms
 
             if (string.IsNullOrEmpty(InitialSymbol))
             {
-                var ibName = TradingService.GetCurrentSymbol();
-                if (string.IsNullOrEmpty(ibName) == false)
+                var currentSymbol = TradingService.GetCurrentSymbol();
+                if (string.IsNullOrEmpty(currentSymbol) == false)
                 {
                     // Blocks the UI thread until the lookup finishes, because the symbol box must
                     // be filled before LoadTypes and LoadInstrumentDetail read it below.
-                    _instrument = TradingService.GetInstrument(ibName).Result;
+                    _instrument = TradingService.GetInstrument(currentSymbol).Result;
                     if (_instrument != null)
                         txtSymbol.Text = _instrument.Instrument;
                 }
