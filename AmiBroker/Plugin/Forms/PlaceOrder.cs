@@ -442,8 +442,8 @@ namespace AmiBroker.Plugin.Forms
         /// </summary>
         private void txtStopPrice_TextChanged(object sender, EventArgs e)
         {
-            double outdecimal;
-            if (double.TryParse(txtStopPrice.Text, out outdecimal) == false)
+            double price;
+            if (double.TryParse(txtStopPrice.Text, out price) == false)
             {
                 txtStopPrice.Text = "";
             }
@@ -474,8 +474,8 @@ namespace AmiBroker.Plugin.Forms
         /// </summary>
         private void txtQty_TextChanged(object sender, EventArgs e)
         {
-            int outint;
-            if (int.TryParse(txtQty.Text, out outint) == false)
+            int qty;
+            if (int.TryParse(txtQty.Text, out qty) == false)
             {
                 txtQty.Text = "";
             }
@@ -486,8 +486,8 @@ namespace AmiBroker.Plugin.Forms
         /// </summary>
         private void txtLimitPrice_TextChanged(object sender, EventArgs e)
         {
-            double outdecimal;
-            if (double.TryParse(txtLimitPrice.Text, out outdecimal) == false)
+            double price;
+            if (double.TryParse(txtLimitPrice.Text, out price) == false)
             {
                 txtLimitPrice.Text = "";
             }
