@@ -284,8 +284,8 @@ namespace AmiBroker.Plugin.Forms
         {
             // The prompt names the opposite side of the position: "buy" shows the sell wording,
             // and any other side shows the buy wording.
-            var r = MessageBox.Show(string.Format("Hệ thống sẽ gửi 1 lệnh thị trường {0} toàn bộ số lượng ({1}) của {2}. Bạn chắc muốn đóng vị thế này không?", e.Position.Side == "buy" ? "Bán ra" : "Mua vào", e.Position.Qty, e.Position.Instrument), "Dong vi the", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
-            if (r == DialogResult.Yes)
+            var answer = MessageBox.Show(string.Format("Hệ thống sẽ gửi 1 lệnh thị trường {0} toàn bộ số lượng ({1}) của {2}. Bạn chắc muốn đóng vị thế này không?", e.Position.Side == "buy" ? "Bán ra" : "Mua vào", e.Position.Qty, e.Position.Instrument), "Dong vi the", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+            if (answer == DialogResult.Yes)
             {
                 int userId = TradingService.GetDefaultUserId();
                 var accountId = (string)cbAccounts.SelectedValue;
