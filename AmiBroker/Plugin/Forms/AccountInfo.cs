@@ -53,7 +53,7 @@ namespace AmiBroker.Plugin.Forms
 
             Task.Run(async () =>
             {
-                var tradingClient = TradingService.GetTradingClient();
+                TradingService.GetTradingClient();
                 int userId = TradingService.GetDefaultUserId();
                 // A negative id means no default trading user is set, which goes to the else
                 // branch and leaves only a label message.
@@ -411,7 +411,7 @@ namespace AmiBroker.Plugin.Forms
 
         private void LoadOrders(int userId, string accountId)
         {
-            var tradingClient = TradingService.GetTradingClient();
+            TradingService.GetTradingClient();
             var orders = TradingService.GetOrders(accountId);
             this.Invoke(new MethodInvoker(() =>
             {
