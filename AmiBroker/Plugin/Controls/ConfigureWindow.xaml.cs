@@ -39,16 +39,16 @@ namespace AmiBroker.Plugin.Controls
             try
             {
                 // Load data
-                var ok = dataSource.LoadSymbolList();
-                var ok2 = dataSource.LoadSymbolInfo();
-                if (!ok || !ok2)
+                var symbolsLoaded = dataSource.LoadSymbolList();
+                var symbolInfoLoaded = dataSource.LoadSymbolInfo();
+                if (!symbolsLoaded || !symbolInfoLoaded)
                 {
                     MessageBox.Show("Không tải được danh sách mã. Bạn hãy thử lại sau.", "Lỗi");
                     return;
                 }
                 // Clone data
                 var symbols = dataSource.Symbols.ToList();
-                var symbols_info = dataSource.SymbolInfo.ToList();
+                var symbolInfos = dataSource.SymbolInfo.ToList();
                 var icbMap = ReadICBMap();
                 // Process symbols
                 var exchanges = new Dictionary<string, int>();
@@ -86,7 +86,7 @@ namespace AmiBroker.Plugin.Controls
                     infoSite.SetCategoryName(1, groupID, ConvertVietnameseTextToUnsignText(type.Name));
                     foreach (var symbol in symbols.Where(s => s.Type == type.Type).ToList())
                     {
-                        var symbolInfo = symbols_info.Where(i => i.Symbol == symbol.Symbol && i.Type == type.Type).FirstOrDefault();
+                        var symbolInfo = symbolInfos.Where(i => i.Symbol == symbol.Symbol && i.Type == type.Type).FirstOrDefault();
                         var stock = infoSite.AddStockNew(symbol.Symbol);
                         var stockInfo = (StockInfo)Marshal.PtrToStructure(stock, typeof(StockInfo));
                         stockInfo.GroupID = groupID;
