@@ -195,8 +195,7 @@ namespace AmiBroker.Plugin.Controls
                 var stockQty = infoSite.GetStockQty();
                 this.lblStockQty.Content = string.Format("Hiện có {0} mã.", stockQty);
                 MessageBox.Show(string.Format("Đã cập nhật xong danh sách mã ({0} mã).", stockQty), "Thông báo");
-                Window win = Window.GetWindow(this);
-                win.Close();
+                Window.GetWindow(this).Close();
 
             }
             catch (Exception ex)
