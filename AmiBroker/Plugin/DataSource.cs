@@ -343,8 +343,7 @@ namespace AmiBroker.Plugin
             var key = $"{ticker}_{type}";
             if (_quotes.ContainsKey(key))
             {
-                Quotation[] existingQuotes = null;
-                _quotes.TryRemove(key, out existingQuotes);
+                _quotes.TryRemove(key, out _);
             }
             OnDataSourceChanged(ticker);
         }
