@@ -109,7 +109,7 @@ namespace Plugin.Tests
             return source.GetQuotes(ticker, periodicity, limit, null);
         }
 
-        // P1: quotes come from MiriRen's files, newest last, as many as asked, one-minute bars and ticks each from
+        // Quotes come from MiriRen's files, newest last, as many as asked, one-minute bars and ticks each from
         // their own file; GetQuotesEx fills no more than the host's buffer; at the free level only index symbols get any.
         [Fact]
         public void ServesTheNewestQuotesOfAnIndexAndNoneOfAStockAtTheFreeLevel()
@@ -127,7 +127,7 @@ namespace Plugin.Tests
             Assert.Empty(Quotes(source, "FTX", Periodicity.EndOfDay, 3));
         }
 
-        // P2: a file that MiriRen's writer rewrites drops the cached quotes and raises DataSourceChanged.
+        // A file that MiriRen's writer rewrites drops the cached quotes and raises DataSourceChanged.
         [Fact]
         public void ARewrittenFileDropsTheCacheAndAsksForARefresh()
         {
@@ -142,7 +142,7 @@ namespace Plugin.Tests
             Assert.Equal(8, Quotes(source, "HNXINDEX", Periodicity.EndOfDay, 10).Last().DateTime.ToDateTime().Day);
         }
 
-        // P1: a file that can't be read at the moment (another program holds it) gives no quotes now, but is read
+        // A file that can't be read at the moment (another program holds it) gives no quotes now, but is read
         // again at the next request.
         [Fact]
         public void AFileThatCannotBeReadNowIsReadAtTheNextRequest()
@@ -155,7 +155,7 @@ namespace Plugin.Tests
             Assert.Equal(3, Quotes(source, "VNINDEX", Periodicity.EndOfDay, 3).Length);
         }
 
-        // P4: the realtime service connects to the hub at the registry's address with the user's token,
+        // The realtime service connects to the hub at the registry's address with the user's token,
         // subscribes symbols and keeps each symbol's latest quote as the server's timer pushes new ones.
         [Fact]
         public void LiveQuotesKeepTheLatestPushOfEachSymbol()
@@ -239,7 +239,7 @@ namespace Plugin.Tests
             }
         }
 
-        // P6: the order form refuses a missing symbol, quantity, stop or limit price with its message.
+        // The order form refuses a missing symbol, quantity, stop or limit price with its message.
         [Theory]
         [InlineData("", "", "market", "Thiếu mã chứng khoán.")]
         [InlineData("FTX", "", "market", "Thiếu khối lượng giao dịch.")]
@@ -258,7 +258,7 @@ namespace Plugin.Tests
             }
         }
 
-        // P6 and P7: the order form, opened with a symbol and quantity, sends the order to the default
+        // The order form, opened with a symbol and quantity, sends the order to the default
         // user's account, and the account's orders list it.
         [Fact]
         public void AnOrderSentFromTheFormIsListed()
@@ -282,7 +282,7 @@ namespace Plugin.Tests
             Assert.Equal(new object[] { "FTX", 100.0, "buy", "market" }, new object[] { order.Instrument, order.Qty, order.Side, order.Type });
         }
 
-        // P9: after the first read, each order that is new or changed since the last read comes once
+        // After the first read, each order that is new or changed since the last read comes once
         // in OrdersChanged; an unchanged book raises nothing.
         [Fact]
         public async Task EachChangedOrderIsReportedOnce()
@@ -312,7 +312,7 @@ namespace Plugin.Tests
             Assert.Equal(env.Account, reported[1].AccountId);
         }
 
-        // P7: in the account form, a working order cancelled from the order list shows as cancelled once
+        // In the account form, a working order cancelled from the order list shows as cancelled once
         // the orders are polled, and a position closed from the position list leaves it. (Everything
         // runs inside MessagesOf so that an unexpected message box fails the test instead of hanging it.)
         [Fact]
@@ -341,7 +341,7 @@ namespace Plugin.Tests
             Assert.Equal("cancelled", orders().Single(o => o.Id == id).Status);
         }
 
-        // P8: a broker user linked through the server's address joins the Accounts form's list of the
+        // A broker user linked through the server's address joins the Accounts form's list of the
         // signed-in user's broker users ("Làm mới"); made the default there, it is the user trading
         // uses; deleted there, it leaves the list and is the default no longer.
         [Fact]
@@ -382,7 +382,7 @@ namespace Plugin.Tests
             }
         }
 
-        // P4: the quote panel offers a clicked price of the shown security (times its unit); switched to a security
+        // The quote panel offers a clicked price of the shown security (times its unit); switched to a security
         // that has no quote yet, its blanked labels offer none of the old one's prices.
         [Fact]
         public void TheQuotePanelOffersNoPriceOfTheSecurityShownBefore()
@@ -403,7 +403,7 @@ namespace Plugin.Tests
             }
         }
 
-        // P6 and P7: an empty stop price box, stepped down, starts from the last price times the quote's unit, as
+        // An empty stop price box, stepped down, starts from the last price times the quote's unit, as
         // stepping up does, in the order form and in the edit form.
         [Fact]
         public void AnEmptyStopPriceStepsFromTheLastPriceTimesTheUnit()
