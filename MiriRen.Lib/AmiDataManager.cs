@@ -36,7 +36,7 @@ namespace MiriRen.Lib
 
         #region private methods
 
-        private string GetQuoteDirectory(SymbolItem symbol, DataType dataType)
+        private string GetQuoteFilePath(SymbolItem symbol, DataType dataType)
         {
             return Path.Combine(
                 DataStatus.JoinPaths(
@@ -48,7 +48,7 @@ namespace MiriRen.Lib
                 symbol.Symbol + CustomIndex.DecodeString(1497171630));
         }
 
-        private string GetQuoteDirectory(string symbol, string symbolType, DataType dataType)
+        private string GetQuoteFilePath(string symbol, string symbolType, DataType dataType)
         {
             return Path.Combine(
                 DataStatus.JoinPaths(
@@ -60,12 +60,12 @@ namespace MiriRen.Lib
                 symbol + CustomIndex.DecodeString(1497171630));
         }
 
-        private object GetObject(string directory)
+        private object GetQuoteFileLocker(string quoteFilePath)
         {
             string key;
             lock (QuoteFileLockers)
             {
-                key = MetaTrader.ApplyStringOperation(directory, 783, 801);
+                key = MetaTrader.ApplyStringOperation(quoteFilePath, 783, 801);
                 if (!QuoteFileLockers.ContainsKey(key))
                 {
                     QuoteFileLockers.Add(key, new object());
@@ -78,19 +78,19 @@ namespace MiriRen.Lib
 
         public void Write(SymbolItem symbol, DataType dataType, List<Quote> quotes, bool sort)
         {
-            var quoteDirectory = GetQuoteDirectory(symbol, dataType);
-            var lockObject = GetObject(quoteDirectory);
-            var path = MetaTrader.ApplyStringOperation(quoteDirectory, 810, 773);
-            if (!DataStatus.CheckPathState(path, 169, 211))
+            var quoteFilePath = GetQuoteFilePath(symbol, dataType);
+            var lockObject = GetQuoteFileLocker(quoteFilePath);
+            var directory = MetaTrader.ApplyStringOperation(quoteFilePath, 810, 773);
+            if (!DataStatus.CheckPathState(directory, 169, 211))
             {
-                QuoteAggregator.EnsureDirectory(path, 595, 559);
+                QuoteAggregator.EnsureDirectory(directory, 595, 559);
             }
 
             try
             {
                 lock (lockObject)
                 {
-                    using (var concretWriter = new AmiWriter(quoteDirectory))
+                    using (var concretWriter = new AmiWriter(quoteFilePath))
                     {
                         concretWriter.WriteQuotes(quotes, sort);
                     }
@@ -103,14 +103,14 @@ namespace MiriRen.Lib
 
         public void UpdateLast(SymbolItem symbol, DataType dataType, Quote quote)
         {
-            var quoteDirectory = GetQuoteDirectory(symbol, dataType);
-            var lockObject = GetObject(quoteDirectory);
+            var quoteFilePath = GetQuoteFilePath(symbol, dataType);
+            var lockObject = GetQuoteFileLocker(quoteFilePath);
 
             try
             {
                 lock (lockObject)
                 {
-                    using (var concretWriter = new AmiWriter(quoteDirectory))
+                    using (var concretWriter = new AmiWriter(quoteFilePath))
                     {
                         CustomIndex.SetLastQuote(concretWriter, quote, 754, 698);
                     }
@@ -123,13 +123,13 @@ namespace MiriRen.Lib
 
         public List<Quote> GetQuotes(string symbol, string symbolType, DataType dataType, int count)
         {
-            var quoteDirectory = GetQuoteDirectory(symbol, symbolType, dataType);
+            var quoteFilePath = GetQuoteFilePath(symbol, symbolType, dataType);
 
             List<Quote> list = null;
 
             try
             {
-                using (var writer = new AmiReader(quoteDirectory))
+                using (var writer = new AmiReader(quoteFilePath))
                 {
                     list = writer.ReadQuotes(count);
                 }
@@ -144,16 +144,16 @@ namespace MiriRen.Lib
 
         public string GetQuotePath(string symbol, string symbolType, DataType dataType)
         {
-            return GetQuoteDirectory(symbol, symbolType, dataType);
+            return GetQuoteFilePath(symbol, symbolType, dataType);
         }
 
         public List<Quote> GetQuotes(SymbolItem symbol, DataType dataType, int count)
         {
-            var quoteDirectory = GetQuoteDirectory(symbol, dataType);
+            var quoteFilePath = GetQuoteFilePath(symbol, dataType);
             List<Quote> list = null;
             try
             {
-                using (var writer = new AmiReader(quoteDirectory))
+                using (var writer = new AmiReader(quoteFilePath))
                 {
                     list = writer.ReadQuotes(count);
                 }
@@ -187,7 +187,7 @@ namespace MiriRen.Lib
                 MetaTrader.SetSymbolField(symbolItem, item.Symbol, 143, 254);
                 MetaTrader.SetSymbolField(symbolItem, CustomIndex.DecodeString(1497171631), 292, 342);
 
-                var path = this.GetQuoteDirectory(symbolItem, DataType.EOD);
+                var path = this.GetQuoteFilePath(symbolItem, DataType.EOD);
                 if (DataStatus.CheckPathState(path, 297, 338))
                 {
                     using (var indexWriter = new AmiWriter(path))
@@ -212,10 +212,10 @@ namespace MiriRen.Lib
             {
                 try
                 {
-                    var quoteDirectory = this.GetQuoteDirectory(symbol, QuoteAggregator.GetSymbolTypeName(symbolType, 214, 186), DataType.EOD);
+                    var quoteFilePath = this.GetQuoteFilePath(symbol, QuoteAggregator.GetSymbolTypeName(symbolType, 214, 186), DataType.EOD);
                     List<Quote> quotes = null;
 
-                    using (var writer = new AmiReader(quoteDirectory))
+                    using (var writer = new AmiReader(quoteFilePath))
                     {
                         quotes = writer.ReadQuotes(10000);
                     }
