@@ -90,9 +90,9 @@ namespace MiriRen.Lib
             {
                 lock (lockObject)
                 {
-                    using (var concretWriter = new AmiWriter(quoteFilePath))
+                    using (var writer = new AmiWriter(quoteFilePath))
                     {
-                        concretWriter.WriteQuotes(quotes, sort);
+                        writer.WriteQuotes(quotes, sort);
                     }
                 }
             }
@@ -110,9 +110,9 @@ namespace MiriRen.Lib
             {
                 lock (lockObject)
                 {
-                    using (var concretWriter = new AmiWriter(quoteFilePath))
+                    using (var writer = new AmiWriter(quoteFilePath))
                     {
-                        CustomIndex.SetLastQuote(concretWriter, quote, 754, 698);
+                        CustomIndex.SetLastQuote(writer, quote, 754, 698);
                     }
                 }
             }
@@ -129,9 +129,9 @@ namespace MiriRen.Lib
 
             try
             {
-                using (var writer = new AmiReader(quoteFilePath))
+                using (var reader = new AmiReader(quoteFilePath))
                 {
-                    list = writer.ReadQuotes(count);
+                    list = reader.ReadQuotes(count);
                 }
             }
             catch
@@ -153,9 +153,9 @@ namespace MiriRen.Lib
             List<Quote> list = null;
             try
             {
-                using (var writer = new AmiReader(quoteFilePath))
+                using (var reader = new AmiReader(quoteFilePath))
                 {
-                    list = writer.ReadQuotes(count);
+                    list = reader.ReadQuotes(count);
                 }
             }
             catch
@@ -215,9 +215,9 @@ namespace MiriRen.Lib
                     var quoteFilePath = this.GetQuoteFilePath(symbol, QuoteAggregator.GetSymbolTypeName(symbolType, 214, 186), DataType.EOD);
                     List<Quote> quotes = null;
 
-                    using (var writer = new AmiReader(quoteFilePath))
+                    using (var reader = new AmiReader(quoteFilePath))
                     {
-                        quotes = writer.ReadQuotes(10000);
+                        quotes = reader.ReadQuotes(10000);
                     }
 
                     if (quotes != null)
