@@ -206,7 +206,7 @@ namespace MiriRen.Lib
             CustomIndex index,
             SymbolType symbolType)
         {
-            var symbolToQuotes = new Dictionary<int, List<Quote>>();
+            var quotesByDate = new Dictionary<int, List<Quote>>();
 
             foreach (var symbol in index.SymbolsInIndex)
             {
@@ -254,12 +254,12 @@ namespace MiriRen.Lib
                             continue;
                         }
 
-                        if (!symbolToQuotes.ContainsKey(DataStatus.PickDateOrTime(quote, 68, 121)))
+                        if (!quotesByDate.ContainsKey(DataStatus.PickDateOrTime(quote, 68, 121)))
                         {
-                            symbolToQuotes.Add(DataStatus.PickDateOrTime(quote, 852, 873), new List<Quote>());
+                            quotesByDate.Add(DataStatus.PickDateOrTime(quote, 852, 873), new List<Quote>());
                         }
 
-                        symbolToQuotes[DataStatus.PickDateOrTime(quote, 178, 143)].Add(quote);
+                        quotesByDate[DataStatus.PickDateOrTime(quote, 178, 143)].Add(quote);
                     }
                 }
                 catch
@@ -267,7 +267,7 @@ namespace MiriRen.Lib
                 }
             }
 
-            return QuoteAggregator.AggregateQuotes(symbolToQuotes, baseIndexValue, baseIndexDate, index, symbolType);
+            return QuoteAggregator.AggregateQuotes(quotesByDate, baseIndexValue, baseIndexDate, index, symbolType);
         }
     }
 }

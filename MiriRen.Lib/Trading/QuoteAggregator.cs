@@ -23,14 +23,14 @@ namespace Trading.Analytics
         /// each later date moves the index by the price change of the symbols that traded on both days.
         /// Volume is the sum of the symbols' volumes.
         /// </summary>
-        public static Dictionary<int, Quote> AggregateQuotes(Dictionary<int, List<Quote>> symbolToQuotes, float baseIndexValue, int baseIndexDate, CustomIndex index, SymbolType symbolType)
+        public static Dictionary<int, Quote> AggregateQuotes(Dictionary<int, List<Quote>> quotesByDate, float baseIndexValue, int baseIndexDate, CustomIndex index, SymbolType symbolType)
         {
             var result = new Dictionary<int, Quote>();
             var previousCloses = new Dictionary<string, float>();
             var value = baseIndexValue;
-            foreach (var date in symbolToQuotes.Keys.OrderBy(d => d))
+            foreach (var date in quotesByDate.Keys.OrderBy(d => d))
             {
-                var quotes = symbolToQuotes[date];
+                var quotes = quotesByDate[date];
                 var common = previousCloses.Count == 0 ? quotes : quotes.Where(q => previousCloses.ContainsKey(q.Symbol)).ToList();
                 if (common.Count == 0)
                 {
