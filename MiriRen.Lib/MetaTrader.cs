@@ -115,11 +115,9 @@ namespace MiriRen.Lib
         }
 
 
-        private void ExportInternal(object obj)
+        private void ExportInternal(string filePath)
         {
             var ic = new System.Globalization.CultureInfo("en-US");
-
-            string filePath = (string)obj;
 
             foreach (var kvp in _dicQuotes)
             {
@@ -144,7 +142,7 @@ namespace MiriRen.Lib
                             low = mt5Quote.Low,
                             open = mt5Quote.Open,
                             vol = mt5Quote.Volume,                            
-                            ctm = (int)DateTimeToUnixTimestamp(temp)
+                            ctm = DateTimeToUnixTimestamp(temp)
                         };
 
                         if (lastCtm == -1)
@@ -180,7 +178,7 @@ namespace MiriRen.Lib
                                 low = low,
                                 close = close,
                                 vol = volume,
-                                ctm = (int)DateTimeToUnixTimestamp(temp),
+                                ctm = DateTimeToUnixTimestamp(temp),
                             };
 
                             if (lastCtm != -1 && quote.ctm >= lastCtm)
@@ -240,14 +238,12 @@ namespace MiriRen.Lib
 
         private int DateTimeToUnixTimestamp(DateTime dateTime)
         {
-            var dt = (dateTime - _dateBase);
-            return (int)dt.TotalSeconds;
+            return (int)(dateTime - _dateBase).TotalSeconds;
         }
 
         private DateTime UnixTimestampToDateTime(int unixTimestamp)
         {
-            var dtBaseCopy = _dateBase;
-            return dtBaseCopy.AddSeconds(unixTimestamp);
+            return _dateBase.AddSeconds(unixTimestamp);
         }
         #region Stuct MT4
 
