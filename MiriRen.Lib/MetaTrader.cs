@@ -125,46 +125,46 @@ namespace MiriRen.Lib
                 {
                     string symbol = kvp.Key;
                     if (symbol == "MT5") continue;
-                    var m15Quotes = kvp.Value;
+                    var quotes = kvp.Value;
 
                     int lastCtm = -1;
-                    List<MT4Quote> listMT5AlreadyExportedQuote = new List<MT4Quote>();
+                    List<MT4Quote> exportQuotes = new List<MT4Quote>();
 
-                    foreach (var mt5Quote in m15Quotes)
+                    foreach (var source in quotes)
                     {
-                        DateTime temp = DateTime.ParseExact(mt5Quote.Date.ToString(), "yyyyMMdd", null)
-                            .Add(TimeSpan.ParseExact(mt5Quote.Time.ToString().PadLeft(6, '0'), "hhmmss", null));
+                        DateTime time = DateTime.ParseExact(source.Date.ToString(), "yyyyMMdd", null)
+                            .Add(TimeSpan.ParseExact(source.Time.ToString().PadLeft(6, '0'), "hhmmss", null));
                         var quote = new MT4Quote()
                         {
                             
-                            close = mt5Quote.Close,
-                            high = mt5Quote.High,
-                            low = mt5Quote.Low,
-                            open = mt5Quote.Open,
-                            vol = mt5Quote.Volume,                            
-                            ctm = DateTimeToUnixTimestamp(temp)
+                            close = source.Close,
+                            high = source.High,
+                            low = source.Low,
+                            open = source.Open,
+                            vol = source.Volume,                            
+                            ctm = DateTimeToUnixTimestamp(time)
                         };
 
                         if (lastCtm == -1)
                         {
                             lastCtm = quote.ctm;
                         }
-                        listMT5AlreadyExportedQuote.Add(quote);
+                        exportQuotes.Add(quote);
                     }
 
-                    List<MT4Quote> mt5NewQuote = new List<MT4Quote>();
+                    List<MT4Quote> historyQuotes = new List<MT4Quote>();
 
-                    string mt5File = _sBasePath + @"\" + symbol + ".csv";
-                    if (File.Exists(mt5File))
+                    string historyFile = _sBasePath + @"\" + symbol + ".csv";
+                    if (File.Exists(historyFile))
                     {
-                        string[] reader = File.ReadAllLines(mt5File);
-                        foreach (var r in reader)
+                        string[] lines = File.ReadAllLines(historyFile);
+                        foreach (var line in lines)
                         {
-                            if (Regex.IsMatch(r, @"[a-zA-Z]")) continue;
-                            var data = r.Split(',');
+                            if (Regex.IsMatch(line, @"[a-zA-Z]")) continue;
+                            var data = line.Split(',');
                             if (data.Length != 6) continue;
 
-                            DateTime temp = DateTime.ParseExact(data[0], "dd/MM/yyyy HH:mm:ss", System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat);
+                            DateTime time = DateTime.ParseExact(data[0], "dd/MM/yyyy HH:mm:ss", System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat);
                             double open = Convert.ToDouble(data[1], ic);
                             double high = Convert.ToDouble(data[2], ic);
                             double low = Convert.ToDouble(data[3], ic);
@@ -178,24 +178,24 @@ namespace MiriRen.Lib
                                 low = low,
                                 close = close,
                                 vol = volume,
-                                ctm = DateTimeToUnixTimestamp(temp),
+                                ctm = DateTimeToUnixTimestamp(time),
                             };
 
                             if (lastCtm != -1 && quote.ctm >= lastCtm)
                             {
                                 continue;
                             }
-                            mt5NewQuote.Add(quote);
+                            historyQuotes.Add(quote);
                         }
                     }
 
-                    if (listMT5AlreadyExportedQuote.Count > 0)
+                    if (exportQuotes.Count > 0)
                     {
-                        for (int i = mt5NewQuote.Count - 1; i >= 0; i--)
+                        for (int i = historyQuotes.Count - 1; i >= 0; i--)
                         {
-                            if (mt5NewQuote[mt5NewQuote.Count - 1].ctm >= listMT5AlreadyExportedQuote[0].ctm)
+                            if (historyQuotes[historyQuotes.Count - 1].ctm >= exportQuotes[0].ctm)
                             {
-                                mt5NewQuote.RemoveAt(mt5NewQuote.Count - 1);
+                                historyQuotes.RemoveAt(historyQuotes.Count - 1);
                             }
                             else
                             {
@@ -203,11 +203,11 @@ namespace MiriRen.Lib
                             }
                         }
 
-                        mt5NewQuote.AddRange(listMT5AlreadyExportedQuote);
+                        historyQuotes.AddRange(exportQuotes);
                     }
 
                     StringBuilder sb = new StringBuilder();
-                    foreach (var content in mt5NewQuote)
+                    foreach (var content in historyQuotes)
                     {
                         sb
                             .Append(UnixTimestampToDateTime(content.ctm).ToString("dd/MM/yyyy HH:mm:ss"))
@@ -223,11 +223,11 @@ namespace MiriRen.Lib
                             .AppendLine(content.vol.ToString(ic))
                             ;
                     }
-                    File.WriteAllText(mt5File, sb.ToString());
+                    File.WriteAllText(historyFile, sb.ToString());
 
                     string hstPath = filePath + @"\" + symbol + "1440.hst";
 
-                    Write(mt5NewQuote, symbol, hstPath);
+                    Write(historyQuotes, symbol, hstPath);
 
                 }
                 catch (Exception)
