@@ -232,8 +232,8 @@ namespace MiriRen.Lib
         public static string ConvertVietnameseTextToUnsignText(string text)
         {
             Regex regex = new Regex("\\p{IsCombiningDiacriticalMarks}+");
-            string @string = text.Normalize(NormalizationForm.FormD);
-            return regex.Replace(@string, string.Empty).Replace('đ', 'd').Replace('Đ', 'D');
+            string decomposed = text.Normalize(NormalizationForm.FormD);
+            return regex.Replace(decomposed, string.Empty).Replace('đ', 'd').Replace('Đ', 'D');
         }
     }
 }
