@@ -29,15 +29,15 @@ namespace MiriRen.AmiLib
 
 		private void _WriteHeaderNew()
 		{
-			var unk = new byte[28];
+			var padding = new byte[28];
 
 			_bw.BaseStream.Seek(0x00, SeekOrigin.Begin);
 			_bw.Write(0);
 
-			for (var i=0; i<unk.Length; i++)
-				unk[i] = 0x00;
+			for (var i=0; i<padding.Length; i++)
+				padding[i] = 0x00;
 
-			_bw.Write(unk);
+			_bw.Write(padding);
 
 			_header = new FileHeader();
 		}
