@@ -18,7 +18,7 @@ using Xunit;
 
 namespace MiriRen.Tests
 {
-    /// <summary>M3, M4, M9, M11 and M12 through the program's own classes, against the stand-in server.</summary>
+    /// <summary>Account, settings, custom index, install and update jobs through the program's own classes, against the stand-in server.</summary>
     public class AccountAndToolsTests
     {
         private const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
@@ -65,7 +65,7 @@ namespace MiriRen.Tests
             return captions;
         }
 
-        // M3: a second quote-hub connection of the same user (a sign-in elsewhere) makes the server tell this one,
+        // A second quote-hub connection of the same user (a sign-in elsewhere) makes the server tell this one,
         // which signs out: token gone from the settings and from the registry key the plug-in reads.
         [Fact]
         public async Task ASessionTakenOverElsewhereSignsOut()
@@ -88,7 +88,7 @@ namespace MiriRen.Tests
             }
         }
 
-        // M3: a phone number in international form reaches the server as typed, and the account reads it back.
+        // A phone number in international form reaches the server as typed, and the account reads it back.
         [Fact]
         public async Task AnInternationalPhoneNumberIsSavedAsTyped()
         {
@@ -100,7 +100,7 @@ namespace MiriRen.Tests
             }
         }
 
-        // M4: saving settings refuses an empty data folder and a relative one (even one that exists) with the
+        // Saving settings refuses an empty data folder and a relative one (even one that exists) with the
         // error message, and keeps the folder it had.
         [Fact]
         public void SettingsRefuseAnEmptyOrRelativeDataFolder()
@@ -141,7 +141,7 @@ namespace MiriRen.Tests
             return dialog;
         }
 
-        // M9: CreateEditIndex adds an index of the chosen symbols and edits it; it refuses an empty symbol and,
+        // CreateEditIndex adds an index of the chosen symbols and edits it; it refuses an empty symbol and,
         // with its message, a duplicate one; LocalDataService saves the list and reads it back.
         [Fact]
         public void CustomIndexesAreCreatedEditedAndSavedButEmptyOrDuplicateSymbolsAreRefused()
@@ -175,7 +175,7 @@ namespace MiriRen.Tests
             Assert.Equal(index.SymbolsInIndex, saved.SymbolsInIndex);
         }
 
-        // M11: the AFL plug-in and the formula scripts come from the server's download addresses into the chosen
+        // The AFL plug-in and the formula scripts come from the server's download addresses into the chosen
         // AmiBroker folder (the scripts from "[x64/]Formulas.zip" beside AmiScriptsUrl, whose default names the
         // archive itself, unpacked under Formulas).
         [Fact]
@@ -192,7 +192,7 @@ namespace MiriRen.Tests
             Assert.True(File.Exists(Path.Combine(amiBroker, "Formulas", "MiriRen", "MACross.afl")));
         }
 
-        // M12: the server's version file names a newer version than SoftwareVersion, so the download is offered.
+        // The server's version file names a newer version than SoftwareVersion, so the download is offered.
         [Fact]
         public void UpdateCheckOffersTheNewerVersion()
         {

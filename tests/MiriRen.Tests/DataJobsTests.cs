@@ -110,7 +110,7 @@ namespace MiriRen.Tests
             Assert.Equal(ServerSeries(symbol, dataType).Where(q => q.Date < f.Today).Select(q => Key(q) + ":" + q.Close), written.Where(q => q.Date < f.Today).Select(q => Key(q) + ":" + q.Close));
         }
 
-        // M5: symbol lists, then EOD, tick and one-minute quotes of every type written as AmiBroker files; the
+        // Symbol lists, then EOD, tick and one-minute quotes of every type written as AmiBroker files; the
         // next run asks the server only for quotes after the last one written.
         [Fact]
         public void UpdateDataWritesEveryTypeAndASecondRunOnlyFetchesWhatIsNew()
@@ -132,7 +132,7 @@ namespace MiriRen.Tests
                 }
         }
 
-        // M5: a download that fails (here the server drops every connection) is tried again after a pause, not at once.
+        // A download that fails (here the server drops every connection) is tried again after a pause, not at once.
         [Fact]
         public void AFailedDownloadIsTriedAgainAfterAPause()
         {
@@ -162,7 +162,7 @@ namespace MiriRen.Tests
             f.OnUi(() => form.Dispose());
         }
 
-        // M6: quotes the server pushes over the quote hub are queued and written to the same files; the status
+        // Quotes the server pushes over the quote hub are queued and written to the same files; the status
         // bar shows the connection; a recovery after a reconnect downloads again.
         [Fact]
         public void RealTimeQuotesAreWrittenAndARecoveryDownloadsAgain()
@@ -183,7 +183,7 @@ namespace MiriRen.Tests
             f.WaitIdle();
         }
 
-        // M7: adjusted quotes of the adjusted symbol (BKA) are fetched again and overwrite what was written; a
+        // Adjusted quotes of the adjusted symbol (BKA) are fetched again and overwrite what was written; a
         // symbol without an adjustment (FTX) is left as it is.
         [Fact]
         public async Task AdjustedQuotesOverwriteTheOldOnes()
@@ -216,7 +216,7 @@ namespace MiriRen.Tests
             f.OnUi(() => form.Dispose());
         }
 
-        // M8: a type's data folder fills the tree; a search selects the symbol, whose minute bars fill the grid;
+        // A type's data folder fills the tree; a search selects the symbol, whose minute bars fill the grid;
         // refresh reloads them, also after the symbol list was fetched again.
         [Fact]
         public void ViewDataFindsASymbolAndShowsItsQuotes()
@@ -246,7 +246,7 @@ namespace MiriRen.Tests
             Assert.NotSame(shown, f.Get<List<Quote>>("_viewingQuotes"));
         }
 
-        // The rule under M5 and M6: quotes are queued per symbol, type and data type; a later batch of the same kind
+        // The queueing rule: quotes are queued per symbol, type and data type; a later batch of the same kind
         // merges into the queued one (a pushed bar replaces the downloaded one, a download adds only missing bars);
         // a type that is still downloading is not written yet.
         [Fact]
@@ -277,8 +277,8 @@ namespace MiriRen.Tests
             });
         }
 
-        // M10: from a base value and date, the index of the chosen symbols is computed from their files and
-        // written as an AmiBroker file; the last calculation date is shown; the view tab shows it (M8), and a
+        // From a base value and date, the index of the chosen symbols is computed from their files and
+        // written as an AmiBroker file; the last calculation date is shown; the view tab shows it, and a
         // right-clicked index's "Xóa dữ liệu" deletes that index's file, not the selected one's.
         [Fact]
         public void CalculateIndexesWritesTheIndexFile()
@@ -334,7 +334,7 @@ namespace MiriRen.Tests
             Assert.Null(f.Files.GetQuotes(new SymbolItem { Symbol = "MY2", Type = CustomIndex.DecodeString(1497171631) }, DataType.EOD, 1000));
         }
 
-        // M9: the symbol list that is saved holds each custom index once, and deleting the last index (answered Yes)
+        // The symbol list that is saved holds each custom index once, and deleting the last index (answered Yes)
         // takes its symbol out of the symbol list.
         [Fact]
         public void DeletingTheLastCustomIndexRemovesItsSymbol()

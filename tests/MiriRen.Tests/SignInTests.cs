@@ -34,7 +34,7 @@ namespace MiriRen.Tests
 
     public class SignInTests
     {
-        // M2 through the program's own AuthService against the stand-in server: a wrong password is
+        // Sign-in through the program's own AuthService against the stand-in server: a wrong password is
         // refused with its message; a good one saves the tokens in the settings and in the registry
         // key the AmiBroker plug-in reads.
         [Fact]
