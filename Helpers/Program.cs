@@ -29,11 +29,11 @@ namespace Helpers
             AddPhoneNumberForm.InitializeResolver();
             try
             {
-                bool flag;
-                // The mutex is created owned by this process. The flag is true only when the name
+                bool createdNew;
+                // The mutex is created owned by this process. createdNew is true only when the name
                 // did not already exist, so false means another running copy created it first.
-                mutex = new Mutex(true, AmiBrokerFolderForm.DecodeStringD(971963401), out flag);
-                if (!flag)
+                mutex = new Mutex(true, AmiBrokerFolderForm.DecodeStringD(971963401), out createdNew);
+                if (!createdNew)
                 {
                     CommonHelper.ShowMessageBox(AmiBrokerFolderForm.DecodeStringC(785570430), AmiBrokerFolderForm.DecodeStringC(785570431), 393, 415);
                     return;
@@ -54,72 +54,72 @@ namespace Helpers
             }
         }
 
-        internal static void AddClickHandler(Control value, EventHandler value2, int num, int num2)
+        internal static void AddClickHandler(Control control, EventHandler handler, int num, int num2)
         {
-            value.Click += value2;
+            control.Click += handler;
         }
 
-        internal static string GetDisplayText(SymbolItem value, int num, int num2)
+        internal static string GetDisplayText(SymbolItem item, int num, int num2)
         {
             // For example, num 8 and num2 32 give 40, so the item's Name is shown; any other pair
             // falls back to Symbol.
             if ((num2 ^ num) == 40)
             {
-                return value.Name;
+                return item.Name;
             }
-            return value.Symbol;
+            return item.Symbol;
         }
 
         /// <summary>
         /// The date passed in stays unchanged, because AddDays returns a new value; a fractional
-        /// value2 moves it by part of a day and a negative one moves it back.
+        /// days value moves it by part of a day and a negative one moves it back.
         /// </summary>
-        internal static DateTime OffsetDate(ref DateTime value, double value2, int num, int num2)
+        internal static DateTime OffsetDate(ref DateTime date, double days, int num, int num2)
         {
-            return value.AddDays(value2);
+            return date.AddDays(days);
         }
 
-        internal static object InvokeOnControl(Control value, Delegate value2, int num, int num2)
+        internal static object InvokeOnControl(Control control, Delegate method, int num, int num2)
         {
             // Control.Invoke runs the delegate synchronously on the thread that owns the control's
             // handle and returns the delegate's result.
-            return value.Invoke(value2);
+            return control.Invoke(method);
         }
 
-        internal static void ApplySymbolTypeFlag(SymbolType value, bool flag, int num, int num2)
+        internal static void ApplySymbolTypeFlag(SymbolType symbolType, bool value, int num, int num2)
         {
             // For example, num 2 and num2 120 give 122 and set HasEOD; every other pair sets
             // GroupInAlphabeticalFolders instead.
             if ((num2 ^ num) == 122)
             {
-                value.HasEOD = flag;
+                symbolType.HasEOD = value;
                 return;
             }
-            value.GroupInAlphabeticalFolders = flag;
+            symbolType.GroupInAlphabeticalFolders = value;
         }
 
-        internal static void SaveBytesToFile(string value, byte[] value2, int num, int num2)
+        internal static void SaveBytesToFile(string path, byte[] bytes, int num, int num2)
         {
-            File.WriteAllBytes(value, value2);
+            File.WriteAllBytes(path, bytes);
         }
 
-        internal static object ReadRegistryValue(RegistryKey value, string text, int num, int num2)
+        internal static object ReadRegistryValue(RegistryKey key, string name, int num, int num2)
         {
-            return value.GetValue(text);
+            return key.GetValue(name);
         }
 
         /// <summary>
         /// Returns the number of bytes actually read, which can be less than count and is 0 at the
         /// end of the stream.
         /// </summary>
-        internal static int ReadBytes(Stream value, byte[] array, int offset, int count, int num, int num2)
+        internal static int ReadBytes(Stream stream, byte[] array, int offset, int count, int num, int num2)
         {
-            return value.Read(array, offset, count);
+            return stream.Read(array, offset, count);
         }
 
-        internal static string GetEntryFullName(ZipArchiveEntry value, int num, int num2)
+        internal static string GetEntryFullName(ZipArchiveEntry entry, int num, int num2)
         {
-            return value.FullName;
+            return entry.FullName;
         }
 
         /// <summary>
@@ -131,26 +131,26 @@ namespace Helpers
             return int.Parse(s);
         }
 
-        internal static void SetPhoneNumber(PhoneNumberResult value, string value2, int num, int num2)
+        internal static void SetPhoneNumber(PhoneNumberResult result, string phoneNumber, int num, int num2)
         {
-            value.PhoneNumber = value2;
+            result.PhoneNumber = phoneNumber;
         }
 
         /// <summary>
-        /// ParseExact requires s to match the format s2 exactly under ifp and throws
+        /// ParseExact requires s to match the format exactly under provider and throws
         /// FormatException otherwise.
         /// </summary>
-        internal static TimeSpan ParseTimeSpan(string s, string s2, IFormatProvider ifp, int num, int num2)
+        internal static TimeSpan ParseTimeSpan(string s, string format, IFormatProvider provider, int num, int num2)
         {
-            return TimeSpan.ParseExact(s, s2, ifp);
+            return TimeSpan.ParseExact(s, format, provider);
         }
 
         /// <summary>
         /// Background threads do not keep the process alive once the main form closes.
         /// </summary>
-        internal static void SetThreadBackground(Thread thread, bool flag, int num, int num2)
+        internal static void SetThreadBackground(Thread thread, bool isBackground, int num, int num2)
         {
-            thread.IsBackground = flag;
+            thread.IsBackground = isBackground;
         }
 
         internal static void SetCellFormat(DataGridViewCellStyle cellStyle, string format, int num, int num2)
@@ -158,14 +158,14 @@ namespace Helpers
             cellStyle.Format = format;
         }
 
-        internal static void SetTabBackColor(TabPageAdv c, Color c2, int num, int num2)
+        internal static void SetTabBackColor(TabPageAdv tabPage, Color color, int num, int num2)
         {
-            c.TabBackColor = c2;
+            tabPage.TabBackColor = color;
         }
 
-        internal static void SetGroupBoxTabStop(System.Windows.Forms.GroupBox item, bool flag, int num, int num2)
+        internal static void SetGroupBoxTabStop(System.Windows.Forms.GroupBox groupBox, bool tabStop, int num, int num2)
         {
-            item.TabStop = flag;
+            groupBox.TabStop = tabStop;
         }
 
         internal static ToolStripItemCollection GetToolStripItems(ToolStrip toolStrip, int num, int num2)
@@ -173,9 +173,9 @@ namespace Helpers
             return toolStrip.Items;
         }
 
-        internal static void SetTreeViewBorderStyle(TreeViewAdv treeView2, System.Windows.Forms.BorderStyle borderStyle, int num, int num2)
+        internal static void SetTreeViewBorderStyle(TreeViewAdv treeView, System.Windows.Forms.BorderStyle borderStyle, int num, int num2)
         {
-            treeView2.BorderStyle = borderStyle;
+            treeView.BorderStyle = borderStyle;
         }
     }
 }
