@@ -49,13 +49,13 @@ namespace Helpers
 			Monitor.Enter(DataStore.syncRoot);
 			try
 			{
-				string text = Path.Combine(Settings.Default.DataDir, AmiBrokerFolderForm.DecodeStringC(785570392));
-				string directoryName = Path.GetDirectoryName(text);
+				string path = Path.Combine(Settings.Default.DataDir, AmiBrokerFolderForm.DecodeStringC(785570392));
+				string directoryName = Path.GetDirectoryName(path);
 				if (!Directory.Exists(directoryName))
 				{
 					Directory.CreateDirectory(directoryName);
 				}
-				FileStream fileStream = File.Open(text, FileMode.Create, FileAccess.Write, FileShare.None);
+				FileStream fileStream = File.Open(path, FileMode.Create, FileAccess.Write, FileShare.None);
 				try
 				{
 					BinaryFormatter binaryFormatter = new BinaryFormatter();
@@ -80,13 +80,13 @@ namespace Helpers
 			Monitor.Enter(DataStore.syncRoot);
 			try
 			{
-				string text = Path.Combine(Settings.Default.DataDir, AmiBrokerFolderForm.DecodeStringB(248887340));
-				string directoryName = Path.GetDirectoryName(text);
+				string path = Path.Combine(Settings.Default.DataDir, AmiBrokerFolderForm.DecodeStringB(248887340));
+				string directoryName = Path.GetDirectoryName(path);
 				if (!Directory.Exists(directoryName))
 				{
 					Directory.CreateDirectory(directoryName);
 				}
-				FileStream fileStream = File.Open(text, FileMode.Create, FileAccess.Write, FileShare.None);
+				FileStream fileStream = File.Open(path, FileMode.Create, FileAccess.Write, FileShare.None);
 				try
 				{
 					BinaryFormatter binaryFormatter = new BinaryFormatter();
@@ -112,9 +112,9 @@ namespace Helpers
 			lock (DataStore.syncRoot)
 			{
 				FileInfo fileInfo = new FileInfo(Path.Combine(Settings.Default.DataDir, CreateEditIndex.DecodeString(1731071282)));
-				FileInfo fileInfo2 = new FileInfo(Path.Combine(Settings.Default.DataDir, AmiBrokerFolderForm.DecodeStringA(1054844002)));
+				FileInfo fallbackFile = new FileInfo(Path.Combine(Settings.Default.DataDir, AmiBrokerFolderForm.DecodeStringA(1054844002)));
 				DataStatus dataStatus = null;
-				bool flag = false;
+				bool loaded = false;
 				try
 				{
 					FileStream fileStream = File.Open(fileInfo.FullName, FileMode.Open, FileAccess.Read, FileShare.Read);
@@ -129,16 +129,16 @@ namespace Helpers
 							((IDisposable)fileStream).Dispose();
 						}
 					}
-					flag = true;
+					loaded = true;
 				}
 				catch
 				{
 				}
-				if (!flag)
+				if (!loaded)
 				{
 					try
 					{
-						FileStream fileStream = File.Open(fileInfo2.FullName, FileMode.Open, FileAccess.Read, FileShare.Read);
+						FileStream fileStream = File.Open(fallbackFile.FullName, FileMode.Open, FileAccess.Read, FileShare.Read);
 						try
 						{
 							dataStatus = (DataStatus)new BinaryFormatter().Deserialize(fileStream);
@@ -150,13 +150,13 @@ namespace Helpers
 								((IDisposable)fileStream).Dispose();
 							}
 						}
-						flag = true;
+						loaded = true;
 					}
 					catch
 					{
 					}
 				}
-				if (!flag)
+				if (!loaded)
 				{
 					dataStatus = new DataStatus();
 					dataStatus.LastAdjustedDate = new Dictionary<string, long>();
@@ -174,7 +174,7 @@ namespace Helpers
 			{
 				path = Path.Combine(Settings.Default.DataDir, AmiBrokerFolderForm.DecodeStringA(1054844003));
 				FileInfo fileInfo = new FileInfo(path);
-				string text = Path.Combine(Settings.Default.DataDir, AmiBrokerFolderForm.DecodeStringD(971963445));
+				string copyPath = Path.Combine(Settings.Default.DataDir, AmiBrokerFolderForm.DecodeStringD(971963445));
 				string directoryName = fileInfo.DirectoryName;
 				if (!Directory.Exists(directoryName))
 				{
@@ -193,7 +193,7 @@ namespace Helpers
 						((IDisposable)fileStream).Dispose();
 					}
 				}
-				File.Copy(path, text, true);
+				File.Copy(path, copyPath, true);
 			}
 		}
 
