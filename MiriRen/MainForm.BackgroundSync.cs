@@ -107,8 +107,8 @@ namespace MiriRen
             // Handlers are attached before Connect so that events raised while connecting reach
             // this form; calling this method twice attaches them twice.
             QuoteService.RecoveryRequired += this.RefreshDownloadStatus;
-            QuoteService.QuoteChanged += this.QueueIntradayQuotes;
-            QuoteService.IntradayQuoteChanged += this.QueueDailyQuotes;
+            QuoteService.QuoteChanged += this.QueueDailyQuotes;
+            QuoteService.IntradayQuoteChanged += this.QueueIntradayQuotes;
             QuoteService.StateChanged += this.ShowStatusMessage;
 
             await QuoteService.Connect();

@@ -24,7 +24,7 @@ namespace MiriRen
 {
     public partial class MainForm : MetroForm
     {
-        private void QueueDailyQuotes(string symbolTypeName, Quote[] quotes)
+        private void QueueIntradayQuotes(string symbolTypeName, Quote[] quotes)
         {
             // Returns when LoginForm.IsValidPath reports true for dataFolder.
             if (LoginForm.IsValidPath(dataFolder, 366, 343)) return;
@@ -51,7 +51,7 @@ namespace MiriRen
             });
         }
 
-        private void QueueIntradayQuotes(string symbolTypeName, Quote[] quotes)
+        private void QueueDailyQuotes(string symbolTypeName, Quote[] quotes)
         {
             if (LoginForm.IsValidPath(dataFolder, 987, 994)) return;
 
