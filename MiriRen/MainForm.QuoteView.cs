@@ -81,7 +81,7 @@ namespace MiriRen
 				}
 			}
 		}
-		void BrowseAmiBrokerFolder(object sender, LinkLabelLinkClickedEventArgs e)
+		void BrowseMt4Folder(object sender, LinkLabelLinkClickedEventArgs e)
 		{
 			FolderDialog.SelectedPath = PortTextBox.Text;
 			if (FolderDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
@@ -89,7 +89,7 @@ namespace MiriRen
 				PortTextBox.Text = FolderDialog.SelectedPath;
 			}
 		}
-		void BrowseMt4Folder(object sender, LinkLabelLinkClickedEventArgs e)
+		void BrowseDataFolder(object sender, LinkLabelLinkClickedEventArgs e)
 		{
 			// This handler reads and writes searchTextBox, not PortTextBox.
 			FolderDialog.SelectedPath = searchTextBox.Text;
