@@ -85,7 +85,7 @@ namespace MiriRen
             }
         }
 
-        private async Task CheckSubscriptionAsync()
+        private async Task RefreshQueueCountsAsync()
         {
             while (!this.IsRefreshing)
             {
@@ -117,7 +117,7 @@ namespace MiriRen
             this.ReloadData();
             this.StartSymbolTypeRefresh();
             // The task is not awaited, so this method returns while the loop keeps running.
-            Task.Run(new Func<Task>(this.CheckSubscriptionAsync));
+            Task.Run(new Func<Task>(this.RefreshQueueCountsAsync));
             this.RunInBackground();
         }
 
