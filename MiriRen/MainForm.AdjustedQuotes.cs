@@ -27,7 +27,7 @@ namespace MiriRen
 		/// </summary>
 		private async Task<bool> TryToDownloadAndSaveAdjustedQuotes(SymbolType type, long? since = null)
 		{
-			if (this.GetDataDirectory(true) != null)
+			if (this.ValidateDataFolder(true) != null)
 			{
 				return false;
 			}

@@ -56,7 +56,7 @@ namespace MiriRen
                 if (global::Helpers.ResourceStrings.IsTrialRequestSucceeded(trialContext.TrialResult, 285, 359))
                 {
                     await this.RunStartupAsync();
-                    if (!LoginForm.IsValidPath(this.GetDataDirectory(true), 279, 302))
+                    if (!LoginForm.IsValidPath(this.ValidateDataFolder(true), 279, 302))
                     {
                         // IsBusy is set only around the one-time queue pass and cleared once its
                         // follow-up steps finish.
@@ -99,7 +99,7 @@ namespace MiriRen
         {
             await this.ProcessQuoteQueueAsync();
             this.LoadQuoteCache();
-            if (this.GetDataDirectory(true) == null)
+            if (this.ValidateDataFolder(true) == null)
             {
                 this.RefreshWaitingSymbolTypes();
             }

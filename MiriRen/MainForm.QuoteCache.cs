@@ -328,7 +328,7 @@ namespace MiriRen
         private void ConfirmAndSync(object sender, EventArgs e)
         {
             // Unlike the queue methods, this returns when IsValidPath reports false.
-            if (!LoginForm.IsValidPath(GetDataDirectory(false), 746, 723))
+            if (!LoginForm.IsValidPath(ValidateDataFolder(false), 746, 723))
                 return;
 
             // Anything other than Yes leaves the queue and the cache untouched.

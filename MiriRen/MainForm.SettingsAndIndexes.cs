@@ -141,7 +141,7 @@ namespace MiriRen
         /// Returns null whenever a data folder is set. silent only suppresses the message box; the
         /// returned string is the same either way.
         /// </summary>
-        private string GetDataDirectory(bool silent = false)
+        private string ValidateDataFolder(bool silent = false)
         {
             if (!string.IsNullOrEmpty(dataFolder))
                 return null;

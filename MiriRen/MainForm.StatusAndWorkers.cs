@@ -233,9 +233,9 @@ namespace MiriRen
             writers.AmiManager = new AmiDataManager(Path.Combine(this.dataFolder, AmiBrokerFolderForm.DecodeStringD(971963429)));
             while (!this.IsRefreshing)
             {
-                // Work proceeds only when GetDataDirectory(true) returns null. Otherwise the loop
+                // Work proceeds only when ValidateDataFolder(true) returns null. Otherwise the loop
                 // sleeps 500 ms and checks again.
-                bool ready = this.GetDataDirectory(true) == null;
+                bool ready = this.ValidateDataFolder(true) == null;
                 if (ready)
                 {
                     QuoteSaveContext context = new QuoteSaveContext();
