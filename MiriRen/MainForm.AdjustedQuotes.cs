@@ -173,9 +173,9 @@ namespace MiriRen
 				MLDataWriter writer = new MLDataWriter(global::Helpers.DecompressingHttpHandler.CombinePath(this.Context.Form.dataFolder, AmiBrokerFolderForm.DecodeStringC(785570394), 414, 482));
 				if (global::Helpers.ResourceStrings.DeleteSymbolFromWriter(writer, ApplicationStatus.GetSymbol(this.Context.Index, 113, 53), this.SymbolType, DataType.Daily, 45, 3))
 				{
-					// On success, OnSymbolSelected runs on the form's thread. On failure, the
+					// On success, RepopulateSymbolTree runs on the form's thread. On failure, the
 					// message is shown through Invoke, which waits until the dialog closes.
-					ApplicationStatus.InvokeOnControl(this.Context.Form, new MethodInvoker(this.Context.Form.OnSymbolSelected), 146, 228);
+					ApplicationStatus.InvokeOnControl(this.Context.Form, new MethodInvoker(this.Context.Form.RepopulateSymbolTree), 146, 228);
 					return;
 				}
 				if (this.Context.Invoker == null)

@@ -3,7 +3,7 @@
  * comma-separated symbol list to ExportQuotes on a background task. They also search a symbol tree
  * by prefix and load the chosen symbol's quotes into a virtual-mode grid filtered by a date range.
  * Each tree node's Tag holds an object array of symbol item, symbol type and data type.
- * LoadSelectedSymbol caches that array so SelectNextMatchingNode can rebuild the tree and find the
+ * LoadSelectedSymbol caches that array so RefreshSymbolTree can rebuild the tree and find the
  * symbol again even with no node selected. The grid reads Quotes on demand, so Quotes must be
  * replaced before RowCount changes.
  */
@@ -148,7 +148,7 @@ namespace MiriRen
 			CachedArguments = args;
 			LoadQuotes(symbol.Symbol, type, dataType);
 		}
-		void SelectNextMatchingNode(object sender, EventArgs e)
+		void RefreshSymbolTree(object sender, EventArgs e)
 		{
 			object[] value = null;
 			if (symbolTree.SelectedNode == null) {

@@ -299,7 +299,7 @@ namespace MiriRen
             }
         }
 
-        private void OnSymbolSelected()
+        private void RepopulateSymbolTree()
         {
             // The node tag must be an object array holding the symbol type at index 1 and the data
             // type at index 2.
