@@ -4,7 +4,7 @@
  * them to EnqueueQuoteRequest, and both stop early while IsBusy is set. Quote and adjustment state
  * lives in the shared dataStatus object, guarded by syncLock and written through
  * DataStore.SaveDataStatus after each change, with QuoteCache as its in-memory copy.
- * ConfirmAndSync sets IsBusy while it clears the queue and the cache, so queueing and saving are
+ * ConfirmAndReloadData sets IsBusy while it clears the queue and the cache, so queueing and saving are
  * skipped during a reset.
  */
 using System;
@@ -120,7 +120,7 @@ namespace MiriRen
         private void SaveQuoteCache()
         {
             // Saving is skipped while IsBusy is set, for example during a reset from
-            // ConfirmAndSync.
+            // ConfirmAndReloadData.
             if (IsBusy)
                 return;
 
@@ -325,7 +325,7 @@ namespace MiriRen
             Process.Start(Settings.Default.PurchaseUrl);
         }
 
-        private void ConfirmAndSync(object sender, EventArgs e)
+        private void ConfirmAndReloadData(object sender, EventArgs e)
         {
             // Unlike the queue methods, this returns when IsValidPath reports false.
             if (!LoginForm.IsValidPath(ValidateDataFolder(false), 746, 723))
