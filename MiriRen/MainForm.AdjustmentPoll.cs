@@ -22,7 +22,7 @@ namespace MiriRen
             {
                 await Task.Delay(30000);
 
-                foreach (var groupType in GetSortedSymbolTypes())
+                foreach (var groupType in GetSymbolTypesWithoutParents())
                 {
                     long? latestTimestamp = await MarketService.GetLastAdjustedDateAsync(QueuedQuoteItem.GetSymbolTypeName(groupType, 593, 563));
                     long? timestamp = GetLastAdjustedDate(groupType);

@@ -169,13 +169,13 @@ namespace MiriRen
         #region Quote downloader
 
         /// <summary>
-        /// Rebuilds the waiting list from the sorted symbol types, names with Order 1 first, then
+        /// Rebuilds the waiting list from the symbol types without parents, names with Order 1 first, then
         /// Order 2. Types with any other Order are left out, and each group keeps the order
-        /// GetSortedSymbolTypes returned.
+        /// GetSymbolTypesWithoutParents returned.
         /// </summary>
         private void RefreshWaitingSymbolTypes()
         {
-            List<SymbolType> symbolTypes = GetSortedSymbolTypes();
+            List<SymbolType> symbolTypes = GetSymbolTypesWithoutParents();
 
             lock (DownloadStatus)
             {
@@ -222,7 +222,7 @@ namespace MiriRen
 
             Invoke(new MethodInvoker(DisableControls));
 
-            List<SymbolType> waitingDownloadSymbolTypes = GetSortedSymbolTypes();
+            List<SymbolType> waitingDownloadSymbolTypes = GetSymbolTypesWithoutParents();
             List<QueuedDownload> downloadsSymbolType = new List<QueuedDownload>();
 
             // Each symbol type adds a historical job, an intraday job, both or neither, depending

@@ -18,7 +18,7 @@ namespace MiriRen
             Dictionary<string, int> pairQuoteNumbers = new Dictionary<string, int>();
             Dictionary<string, int> pairTickQuoteNumbers = new Dictionary<string, int>();
 
-            List<SymbolType> symbolTypes = GetSortedSymbolTypes();
+            List<SymbolType> symbolTypes = GetSymbolTypesWithoutParents();
 
             lock (QueuedItems)
             {

@@ -241,8 +241,8 @@ namespace MiriRen
 
             // Runs after the reload because folder sync, symbol validation, the quote cache and
             // the grid all depend on the new data folder and index list.
-            SyncSymbolFolders();
-            ValidateAndLoadSymbols();
+            SaveSymbolList();
+            SaveSymbolInfos();
             LoadQuoteCache();
             RefreshIndexGrid();
         }
@@ -335,7 +335,7 @@ namespace MiriRen
                     global::Helpers.DataStore.SaveIndexes(customIndexes);
                     RefreshIndexGrid();
                     RebuildSymbolItems();
-                    SyncSymbolFolders();
+                    SaveSymbolList();
                 }
                 return;
             }
@@ -377,7 +377,7 @@ namespace MiriRen
             global::Helpers.DataStore.SaveIndexes(customIndexes);
             RefreshIndexGrid();
             RebuildSymbolItems();
-            SyncSymbolFolders();
+            SaveSymbolList();
 
             // The refresh runs on the thread pool after the UI has already been updated. The
             // symbol type is not checked for null here.
@@ -400,7 +400,7 @@ namespace MiriRen
                 global::Helpers.DataStore.SaveIndexes(customIndexes);
                 RefreshIndexGrid();
                 RebuildSymbolItems();
-                SyncSymbolFolders();
+                SaveSymbolList();
             }
         }
 

@@ -2,7 +2,7 @@
  * Main tray-resident window that gates startup on sign-in, then holds the in-memory symbol items,
  * symbol types, custom indexes and download queue state shared by its background work. Every read
  * of SymbolItems, SymbolTypes and customIndexes goes through syncLock, and callers get copies
- * built by the snapshot helpers, so the lists can be used outside the lock. SyncSymbolFolders
+ * built by the snapshot helpers, so the lists can be used outside the lock. SaveSymbolList
  * joins the item and type snapshots and passes them to Helpers.DataStore. The start methods launch
  * async work on the thread pool without awaiting it. RefreshDownloadStatus checks the shared
  * DownloadStatus under its own lock and only moves on to the waiting symbol types when nothing is
@@ -286,7 +286,7 @@ namespace MiriRen
         /// for dataFolder. Any exception from the check or the save is caught and dropped, so the
         /// caller never sees a failure.
         /// </summary>
-        private void ValidateAndLoadSymbols()
+        private void SaveSymbolInfos()
         {
             try
             {
@@ -300,7 +300,7 @@ namespace MiriRen
             }
         }
 
-        private void SyncSymbolFolders()
+        private void SaveSymbolList()
         {
             // The same early-return check on dataFolder runs here before anything is copied.
             if (LoginForm.IsValidPath(this.dataFolder, 500, 461)) return;
@@ -395,7 +395,7 @@ namespace MiriRen
         /// Same as the snapshot, but leaves out types whose IsParent is true. For example, 8 types
         /// with 2 parents return 6.
         /// </summary>
-        private List<SymbolType> GetSortedSymbolTypes()
+        private List<SymbolType> GetSymbolTypesWithoutParents()
         {
             List<SymbolType> symbolTypeAliases;
 

@@ -46,7 +46,7 @@ namespace MiriRen
 
             // These run after the lock is released and work from the stored lists, which are the
             // old ones when a fetch came back empty.
-            SyncSymbolFolders();
+            SaveSymbolList();
             RebuildSymbolItems();
 
             if (symbolTypes != null)
@@ -120,7 +120,7 @@ namespace MiriRen
             // The fetched list replaces SymbolInfos as returned, and only then are the symbols
             // validated and loaded.
             this.SymbolInfos = symbolInfo;
-            ValidateAndLoadSymbols();
+            SaveSymbolInfos();
         }
 
         #endregion
