@@ -5,7 +5,7 @@
  * QueuedRequests. ProcessQuoteRequest later merges a request into QueuedItems by symbol type, data
  * type and symbol name. DequeueNextQuoteItem hands out one item at a time, ranked by the waiting
  * list in DownloadStatus. Each shared collection is read or changed only under its own lock, and
- * FlushCachedQuotes saves pending timestamps only once QueuedItems is empty.
+ * SaveLastAdjustedDates saves pending timestamps only once QueuedItems is empty.
  */
 using MiriRen.Entities;
 using MiriRen.Lib;
@@ -254,7 +254,7 @@ namespace MiriRen
             while (downloadsSymbolType.Count > 0)
             {
                 QueuedDownload queuedDownload = downloadsSymbolType[0];
-                Dictionary<string, Quote> symbolQuotes = GetQuotesForSymbol(queuedDownload.SymbolType, queuedDownload.DataType);
+                Dictionary<string, Quote> symbolQuotes = GetLastQuotesBySymbol(queuedDownload.SymbolType, queuedDownload.DataType);
 
                 if (TryDownloadSymbol(queuedDownload.SymbolType, queuedDownload.DataType, symbolQuotes) == false)
                 {
@@ -277,7 +277,7 @@ namespace MiriRen
         /// <summary>
         /// Saves the cached timestamps for each symbol, but only while no quote items are queued.
         /// </summary>
-        private void FlushCachedQuotes()
+        private void SaveLastAdjustedDates()
         {
             bool isTest = false;
 

@@ -145,7 +145,7 @@ namespace MiriRen
 
         private void AddOrUpdateQuote(SymbolItem symbol, DataType dataType, Quote quote)
         {
-            // Builds the cache key by joining five strings. GetQuotesForSymbol rebuilds the
+            // Builds the cache key by joining five strings. GetLastQuotesBySymbol rebuilds the
             // leading part as its prefix, so the two key layouts must stay in step.
             var key = string.Concat(new string[]
             {
@@ -160,7 +160,7 @@ namespace MiriRen
             QuoteCache.AddOrUpdate(key, quote, (k, v) => quote);
         }
 
-        private Dictionary<string, Quote> GetQuotesForSymbol(SymbolType symbolType, DataType dataType)
+        private Dictionary<string, Quote> GetLastQuotesBySymbol(SymbolType symbolType, DataType dataType)
         {
             var prefix = string.Concat(
                 dataType.ToString(AmiBrokerFolderForm.DecodeStringC(785570384)),

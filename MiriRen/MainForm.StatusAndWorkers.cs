@@ -290,7 +290,7 @@ namespace MiriRen
                             Quote lastQuote = context.Item.Quotes[context.Item.Quotes.Count - 1];
                             this.AddOrUpdateQuote(context.Item.Symbol, context.Item.DataType, lastQuote);
                         }
-                        this.FlushCachedQuotes();
+                        this.SaveLastAdjustedDates();
                         // Skipping the sleep lets a backlog of items drain without delay.
                         continue;
                     }
