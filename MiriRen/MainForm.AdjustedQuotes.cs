@@ -155,18 +155,18 @@ namespace MiriRen
 			/// </summary>
 			public MethodInvoker Invoker;
 
-			internal void ShowLoginError()
+			internal void ShowDeleteError()
 			{
 				MessageBox.Show(MiriRen.Models.LoginResult.ConcatStrings(AmiBrokerFolderForm.DecodeStringD(971963434), ApplicationStatus.GetSymbol(this.Index, 414, 474), 113, 98), AmiBrokerFolderForm.DecodeStringC(785570393), MessageBoxButtons.OK);
 			}
 		}
 
-		private sealed class DownloadInvokeContext
+		private sealed class IndexDeleteContext
 		{
 			public SymbolType SymbolType;
 			public IndexErrorContext Context;
 
-			internal void InvokeRefresh()
+			internal void DeleteIndexData()
 			{
 				// Opens a writer on a folder under dataFolder and tries to delete this index's
 				// daily data for the symbol type.
@@ -180,7 +180,7 @@ namespace MiriRen
 				}
 				if (this.Context.Invoker == null)
 				{
-					this.Context.Invoker = new MethodInvoker(this.Context.ShowLoginError);
+					this.Context.Invoker = new MethodInvoker(this.Context.ShowDeleteError);
 				}
 				this.Context.Form.Invoke(this.Context.Invoker);
 			}

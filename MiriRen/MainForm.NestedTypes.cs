@@ -24,17 +24,17 @@ namespace MiriRen
   public partial class MainForm : MetroForm
   {
     /// <summary>
-    /// Pairs a stored Key with two string helpers: DownloadText tests a value against Key through
+    /// Pairs a stored Key with two string helpers: StartsWithKey tests a value against Key through
     /// QueuedDownload.StartsWithPrefix, and SkipPrefix cuts from value the number of leading
     /// characters that LoginResult.GetStringLength reports for Key. Substring throws
     /// ArgumentOutOfRangeException when that count exceeds value's length, so SkipPrefix belongs
-    /// after a DownloadText check succeeds.
+    /// after a StartsWithKey check succeeds.
     /// </summary>
-    private sealed class DownloadContext
+    private sealed class KeyPrefixContext
     {
       public string Key;
 
-      internal bool DownloadText(string value)
+      internal bool StartsWithKey(string value)
       {
           return QueuedDownload.StartsWithPrefix(value, this.Key, 479, 400);
       }
@@ -302,19 +302,19 @@ namespace MiriRen
         }
 
         /// <summary>
-        /// Both predicates compare symbol type names against Type. HasSameType keeps only EndOfDay
-        /// items and HasSameName only Intraday items, so each item lands in at most one of the two.
+        /// Both predicates compare symbol type names against Type. IsEndOfDayOfType keeps only EndOfDay
+        /// items and IsIntradayOfType only Intraday items, so each item lands in at most one of the two.
         /// </summary>
         private sealed class SymbolCountContext
         {
             public SymbolType Type;
 
-            internal bool HasSameType(QueuedQuoteItem item)
+            internal bool IsEndOfDayOfType(QueuedQuoteItem item)
             {
                 return item.DataType == DataType.EndOfDay && QueuedQuoteItem.GetSymbolTypeName(item.SymbolType, 703, 733) == QueuedQuoteItem.GetSymbolTypeName(this.Type, 738, 640);
             }
 
-            internal bool HasSameName(QueuedQuoteItem item)
+            internal bool IsIntradayOfType(QueuedQuoteItem item)
             {
                 return item.DataType == DataType.Intraday && QueuedQuoteItem.GetSymbolTypeName(item.SymbolType, 110, 12) == QueuedQuoteItem.GetSymbolTypeName(this.Type, 685, 719);
             }
@@ -322,16 +322,16 @@ namespace MiriRen
 
         /// <summary>
         /// Form, SymbolTypes and both dictionaries must be set before BuildSymbolLabels runs.
-        /// CountsByName feeds the end-of-day column and CountsByType the intraday column, both
+        /// EndOfDayCounts feeds the end-of-day column and IntradayCounts the intraday column, both
         /// keyed by symbol type name.
         /// </summary>
         private sealed class SymbolCountCollector
         {
             public List<SymbolType> SymbolTypes;
 
-            public Dictionary<string, int> CountsByName;
+            public Dictionary<string, int> EndOfDayCounts;
 
-            public Dictionary<string, int> CountsByType;
+            public Dictionary<string, int> IntradayCounts;
 
             public MainForm Form;
 
@@ -358,15 +358,15 @@ namespace MiriRen
                             if (eodLabel != null)
                             {
                                 string countText;
-                                // A type absent from CountsByName shows 0 instead of throwing
+                                // A type absent from EndOfDayCounts shows 0 instead of throwing
                                 // KeyNotFoundException.
-                                if (!this.CountsByName.ContainsKey(QueuedQuoteItem.GetSymbolTypeName(type, 987, 953)))
+                                if (!this.EndOfDayCounts.ContainsKey(QueuedQuoteItem.GetSymbolTypeName(type, 987, 953)))
                                 {
                                     countText = "0";
                                 }
                                 else
                                 {
-                                    countText = this.CountsByName[QueuedQuoteItem.GetSymbolTypeName(type, 351, 317)].ToString();
+                                    countText = this.EndOfDayCounts[QueuedQuoteItem.GetSymbolTypeName(type, 351, 317)].ToString();
                                 }
                                 global::Helpers.FingerprintRegistry.SetControlNameOrText(eodLabel, countText, 644, 744);
                             }
@@ -384,13 +384,13 @@ namespace MiriRen
                                 QueuedQuoteItem.ApplyControlFlag(label, true, 58, 21);
                                 QueuedQuoteRequest.SetControlLocation(label, new Point(left + 150, top + row * 25), 765, 767);
                                 string countText;
-                                if (!this.CountsByName.ContainsKey(QueuedQuoteItem.GetSymbolTypeName(type, 130, 224)))
+                                if (!this.EndOfDayCounts.ContainsKey(QueuedQuoteItem.GetSymbolTypeName(type, 130, 224)))
                                 {
                                     countText = "0";
                                 }
                                 else
                                 {
-                                    countText = this.CountsByName[QueuedQuoteItem.GetSymbolTypeName(type, 901, 999)].ToString();
+                                    countText = this.EndOfDayCounts[QueuedQuoteItem.GetSymbolTypeName(type, 901, 999)].ToString();
                                 }
                                 global::Helpers.FingerprintRegistry.SetControlNameOrText(label, countText, 825, 853);
                                 global::Helpers.ResourceStrings.SetControlFont(label, new Font("Microsoft Sans Serif", 7.8f, FontStyle.Bold, GraphicsUnit.Point, 0), 44, 116);
@@ -405,15 +405,15 @@ namespace MiriRen
                             if (intradayLabel != null)
                             {
                                 string countText;
-                                // A type absent from CountsByType shows a fixed fallback text
+                                // A type absent from IntradayCounts shows a fixed fallback text
                                 // rather than throwing.
-                                if (!this.CountsByType.ContainsKey(QueuedQuoteItem.GetSymbolTypeName(type, 546, 576)))
+                                if (!this.IntradayCounts.ContainsKey(QueuedQuoteItem.GetSymbolTypeName(type, 546, 576)))
                                 {
                                     countText = AmiBrokerFolderForm.DecodeStringD(971963440);
                                 }
                                 else
                                 {
-                                    countText = this.CountsByType[QueuedQuoteItem.GetSymbolTypeName(type, 360, 266)].ToString();
+                                    countText = this.IntradayCounts[QueuedQuoteItem.GetSymbolTypeName(type, 360, 266)].ToString();
                                 }
                                 global::Helpers.FingerprintRegistry.SetControlNameOrText(intradayLabel, countText, 917, 1017);
                             }
@@ -432,13 +432,13 @@ namespace MiriRen
                                 label.AutoSize = true;
                                 label.Location = new Point(left + 365, top + row * 25);
                                 string countText;
-                                if (!this.CountsByType.ContainsKey(type.Type))
+                                if (!this.IntradayCounts.ContainsKey(type.Type))
                                 {
                                     countText = AmiBrokerFolderForm.DecodeStringB(248887331);
                                 }
                                 else
                                 {
-                                    countText = this.CountsByType[type.Type].ToString();
+                                    countText = this.IntradayCounts[type.Type].ToString();
                                 }
                                 label.Text = countText;
                                 label.Font = new Font(CreateEditIndex.DecodeString(1731071283), 7.8f, FontStyle.Bold, GraphicsUnit.Point, 0);

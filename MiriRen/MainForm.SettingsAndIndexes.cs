@@ -367,12 +367,12 @@ namespace MiriRen
             if (context.Index == null)
                 return;
 
-            DownloadInvokeContext invokeContext = new DownloadInvokeContext();
-            invokeContext.Context = context;
+            IndexDeleteContext deleteContext = new IndexDeleteContext();
+            deleteContext.Context = context;
 
             // Removes the index, then persists the list and refreshes the views in the same order
             // as the add and edit paths.
-            customIndexes.Remove(invokeContext.Context.Index);
+            customIndexes.Remove(deleteContext.Context.Index);
 
             global::Helpers.DataStore.SaveIndexes(customIndexes);
             RefreshIndexGrid();
@@ -381,8 +381,8 @@ namespace MiriRen
 
             // The refresh runs on the thread pool after the UI has already been updated. The
             // symbol type is not checked for null here.
-            invokeContext.SymbolType = FindSymbolType(CreateEditIndex.DecodeString(1731071312));
-            Task.Run(new Action(invokeContext.InvokeRefresh));
+            deleteContext.SymbolType = FindSymbolType(CreateEditIndex.DecodeString(1731071312));
+            Task.Run(new Action(deleteContext.DeleteIndexData));
         }
 
         private void OnAddIndexClicked(object sender, EventArgs e)
