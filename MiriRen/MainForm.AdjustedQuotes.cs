@@ -237,22 +237,22 @@ namespace MiriRen
 			}
 		}
 
-		private sealed class FolderSaveWorker
+		private sealed class ScriptsInstallWorker
 		{
-			public string FilePath;
+			public string Folder;
 			public MainForm Form;
 
 			internal async Task RunAsync()
 			{
 				// Scripts are updated only after plugins succeed. A plugin failure shows the error
 				// dialog on the form's thread and returns.
-				bool pluginsUpdated = await global::Helpers.PluginUpdater.UpdatePluginsAsync(this.FilePath);
+				bool pluginsUpdated = await global::Helpers.PluginUpdater.UpdatePluginsAsync(this.Folder);
 				if (!pluginsUpdated)
 				{
 					ApplicationStatus.InvokeOnControl(this.Form, new MethodInvoker(MainForm.DelegateCache.Instance2.ShowErrorDialog), 247, 129);
 					return;
 				}
-				bool scriptsUpdated = await global::Helpers.PluginUpdater.UpdateScriptsAsync(this.FilePath);
+				bool scriptsUpdated = await global::Helpers.PluginUpdater.UpdateScriptsAsync(this.Folder);
 				if (scriptsUpdated)
 				{
 					ApplicationStatus.InvokeOnControl(this.Form, new MethodInvoker(MainForm.DelegateCache.Instance2.ShowInfo), 524, 634);

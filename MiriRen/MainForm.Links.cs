@@ -1,8 +1,8 @@
 /*
- * Handles the main window's link clicks. The browse link records dataFolder under the MiriRen key
+ * Handles the main window's link clicks. The plug-in link records dataFolder under the MiriRen key
  * in the current user's registry, then asks for a folder, pre-filled from
- * PluginUpdater.ResolveInstallDirectory, and installs the plugin there. The sync-folder link hands
- * the chosen folder to a FolderSaveWorker on a thread-pool task. The account link fetches the
+ * PluginUpdater.ResolveInstallDirectory, and installs the plugin there. The scripts link hands
+ * the chosen folder to a ScriptsInstallWorker on a thread-pool task. The account link fetches the
  * current user and, while the password is still the default one, offers a password change.
  */
 using System;
@@ -20,7 +20,7 @@ namespace MiriRen
 
     public partial class MainForm : MetroForm
     {
-        private void HandleBrowseFolderLinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
+        private void HandleInstallPluginLinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
 
             var registryKey = AuthService.OpenOrCreateSubKey(Registry.CurrentUser
@@ -54,7 +54,7 @@ namespace MiriRen
             AddPhoneNumberForm.StartProcess(helpUrl);
         }
 
-        private void HandleSyncFolderLinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
+        private void HandleInstallScriptsLinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
             var selectedFolder = PluginUpdater.ResolveInstallDirectory();
             var amiBrokerFolderForm = new AmiBrokerFolderForm { SelectedFolder = selectedFolder };
@@ -69,7 +69,7 @@ namespace MiriRen
                 return;
             }
 
-            var worker = new FolderSaveWorker { Form = this, FilePath = amiBrokerFolderForm.SelectedFolder };
+            var worker = new ScriptsInstallWorker { Form = this, Folder = amiBrokerFolderForm.SelectedFolder };
             // The worker runs on the thread pool, so this handler returns at once without waiting
             // for it.
             Task.Run(() => worker.RunAsync());
@@ -80,7 +80,7 @@ namespace MiriRen
         /// Being async void, the handler returns to the UI at the await, and the dialog appears
         /// only once GetUser completes.
         /// </summary>
-        private async void HandleAsyncLinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
+        private async void HandleAccountLinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
             var currentUser = await UserClient.GetUser();
 
