@@ -233,7 +233,7 @@ namespace MiriRen
 				DateTime value = DateTime.Now;
 				settings.LastCalculateUserIndexes = value.ToString(CreateEditIndex.DecodeString(1731071277));
 				Settings.Default.Save();
-				this.Form.Invoke(new MethodInvoker(this.Form.ReloadSymbols));
+				this.Form.Invoke(new MethodInvoker(this.Form.OnCalculationComplete));
 			}
 		}
 

@@ -273,12 +273,12 @@ namespace MiriRen
             ScheduleUiRefresh();
 
             // Handlers are attached only after the fields above are filled, so those initial
-            // changes don't raise OnRadioSelectionChanged.
-            searchTextBox.TextChanged += OnRadioSelectionChanged;
-            DailyRadio.CheckedChanged += OnRadioSelectionChanged;
-            WeeklyRadio.CheckedChanged += OnRadioSelectionChanged;
-            MonthlyRadio.CheckedChanged += OnRadioSelectionChanged;
-            AutoRefreshCheckBox.CheckedChanged += OnRadioSelectionChanged;
+            // changes don't raise OnSettingsChanged.
+            searchTextBox.TextChanged += OnSettingsChanged;
+            DailyRadio.CheckedChanged += OnSettingsChanged;
+            WeeklyRadio.CheckedChanged += OnSettingsChanged;
+            MonthlyRadio.CheckedChanged += OnSettingsChanged;
+            AutoRefreshCheckBox.CheckedChanged += OnSettingsChanged;
 
             StartQuoteRefresh();
 

@@ -120,7 +120,7 @@ namespace MiriRen
         /// grouping checkbox. This matches LoadSettings, which shows the checkbox only when
         /// UpdateMetaStock is on.
         /// </summary>
-        private void OnRadioSelectionChanged(object sender, EventArgs e)
+        private void OnSettingsChanged(object sender, EventArgs e)
         {
             if (WeeklyRadio.Checked || MonthlyRadio.Checked)
                 AutoRefreshCheckBox.Visible = true;
@@ -422,7 +422,7 @@ namespace MiriRen
                 return;
 
             // The button is disabled during the background calculation so it cannot be started
-            // twice. ShowUpdateComplete restores it.
+            // twice. ShowCalculationComplete restores it.
             TestButton.Text = CreateEditIndex.DecodeString(1731071314);
             TestButton.Enabled = false;
             Task.Run(new Action(context.RunCalculations));
@@ -432,7 +432,7 @@ namespace MiriRen
         /// Restores the run button and shows the new last-calculation time. It touches controls
         /// directly, so it must run on the UI thread.
         /// </summary>
-        private void ShowUpdateComplete()
+        private void ShowCalculationComplete()
         {
             TestButton.Text = AmiBrokerFolderForm.DecodeStringD(971963430);
             TestButton.Enabled = true;

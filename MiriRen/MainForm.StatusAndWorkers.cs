@@ -309,9 +309,9 @@ namespace MiriRen
             this.PopulateSymbolTree(symbolType, dataType);
         }
 
-        private void ReloadSymbols()
+        private void OnCalculationComplete()
         {
-            this.ShowUpdateComplete();
+            this.ShowCalculationComplete();
         }
     }
 }
