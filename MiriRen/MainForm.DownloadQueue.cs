@@ -93,16 +93,16 @@ namespace MiriRen
         {
             lock (QueuedItems)
             {
-                foreach (string pairQuotes in queuedQuoteRequest.Quotes.Keys)
+                foreach (string symbol in queuedQuoteRequest.Quotes.Keys)
                 {
                     // At most one queued item is expected per symbol type, data type and symbol
                     // name, and this lookup finds it.
                     QueuedQuoteItem queuedQuoteItem = QueuedItems.Where(q => q.SymbolType == queuedQuoteRequest.SymbolType &&
                                                                              q.DataType == queuedQuoteRequest.DataType &&
-                                                                             q.Symbol.Name == pairQuotes)
+                                                                             q.Symbol.Name == symbol)
                                                                  .FirstOrDefault();
 
-                    SymbolItem symbolItem = FindSymbolItem(pairQuotes, queuedQuoteRequest.SymbolType.Name);
+                    SymbolItem symbolItem = FindSymbolItem(symbol, queuedQuoteRequest.SymbolType.Name);
 
                     // Quotes for a symbol that FindSymbolItem cannot resolve are dropped without
                     // being queued.
@@ -121,7 +121,7 @@ namespace MiriRen
                             DataType = queuedQuoteRequest.DataType,
                             Symbol = symbolItem,
                             SymbolType = queuedQuoteRequest.SymbolType,
-                            Quotes = queuedQuoteRequest.Quotes[pairQuotes]
+                            Quotes = queuedQuoteRequest.Quotes[symbol]
                         };
 
                         QueuedItems.Add(queuedQuoteItem);
@@ -135,24 +135,24 @@ namespace MiriRen
                     {
                         queuedQuoteItem.Quotes.RemoveAll(q =>
                         {
-                            return queuedQuoteRequest.Quotes[pairQuotes].Select(qq => qq.DateTime)
+                            return queuedQuoteRequest.Quotes[symbol].Select(qq => qq.DateTime)
                                                    .Contains(q.DateTime);
                         });
 
-                        queuedQuoteItem.Quotes.AddRange(queuedQuoteRequest.Quotes[pairQuotes]);
+                        queuedQuoteItem.Quotes.AddRange(queuedQuoteRequest.Quotes[symbol]);
                     }
                     else
                     {
                         // Without Overwrite, queued quotes win: incoming quotes whose DateTime is
                         // already queued are removed from the request's list before the rest are
                         // appended.
-                        queuedQuoteRequest.Quotes[pairQuotes].RemoveAll(q =>
+                        queuedQuoteRequest.Quotes[symbol].RemoveAll(q =>
                         {
                             return queuedQuoteItem.Quotes.Select(qq => qq.DateTime)
                                                    .Contains(q.DateTime);
                         });
 
-                        queuedQuoteItem.Quotes.AddRange(queuedQuoteRequest.Quotes[pairQuotes]);
+                        queuedQuoteItem.Quotes.AddRange(queuedQuoteRequest.Quotes[symbol]);
                         queuedQuoteItem.Append = false;
                     }
 
@@ -279,15 +279,15 @@ namespace MiriRen
         /// </summary>
         private void SaveLastAdjustedDates()
         {
-            bool isTest = false;
+            bool isQueueEmpty = false;
 
             lock (QueuedItems)
             {
-                // isTest is true only when QueuedItems is empty at the time of this check.
-                isTest = QueuedItems.Count == 0;
+                // isQueueEmpty is true only when QueuedItems is empty at the time of this check.
+                isQueueEmpty = QueuedItems.Count == 0;
             }
 
-            if (!isTest)
+            if (!isQueueEmpty)
             {
                 return;
             }

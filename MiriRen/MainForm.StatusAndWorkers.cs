@@ -198,19 +198,19 @@ namespace MiriRen
             while (!this.IsRefreshing)
             {
                 object syncRootObject = this.QueuedRequests;
-                bool mingLogging = false;
+                bool lockTaken = false;
                 List<QueuedQuoteRequest> list;
                 try
                 {
                     // The flag becomes true only if the lock is actually taken, so the finally
                     // block releases only a lock this thread holds.
-                    Monitor.Enter(syncRootObject, ref mingLogging);
+                    Monitor.Enter(syncRootObject, ref lockTaken);
                     list = this.QueuedRequests.ToList<QueuedQuoteRequest>();
                     this.QueuedRequests.Clear();
                 }
                 finally
                 {
-                    if (mingLogging)
+                    if (lockTaken)
                     {
                         Monitor.Exit(syncRootObject);
                     }
