@@ -105,15 +105,15 @@ namespace MiriRen
 		/// </summary>
 		void FindNodeBySearch(object sender, EventArgs e)
 		{
-			foreach (TreeNodeAdv std in symbolTree.Nodes) {
-				if (std.Text.ToUpper().IndexOf(PathTextBox.Text.ToUpper()) == 0) {
-					symbolTree.SelectedNode = std;
+			foreach (TreeNodeAdv rootNode in symbolTree.Nodes) {
+				if (rootNode.Text.ToUpper().IndexOf(PathTextBox.Text.ToUpper()) == 0) {
+					symbolTree.SelectedNode = rootNode;
 					symbolTree.EnsureVisibleSelectedNode = true;
 					return;
 				} else {
 					// Children are scanned only when a node has any.
-					if (std.Nodes.Count > 0) {
-						foreach (TreeNodeAdv item in std.Nodes) {
+					if (rootNode.Nodes.Count > 0) {
+						foreach (TreeNodeAdv item in rootNode.Nodes) {
 							if (item.Text.ToUpper().IndexOf(PathTextBox.Text.ToUpper()) == 0) {
 								symbolTree.EnsureVisibleSelectedNode = true;
 								symbolTree.SelectedNode = item;
@@ -127,7 +127,7 @@ namespace MiriRen
 		void SearchKeyDown(object sender, KeyEventArgs e)
 		{
 			if (e.KeyCode == Keys.Return) {
-				FindNodeBySearch((object)this,new EventArgs());
+				FindNodeBySearch(this,new EventArgs());
 			}
 		}
 		void TreeKeyDown(object sender, KeyEventArgs e)
@@ -150,17 +150,17 @@ namespace MiriRen
 		}
 		void RefreshSymbolTree(object sender, EventArgs e)
 		{
-			object[] value = null;
+			object[] tag = null;
 			if (symbolTree.SelectedNode == null) {
-				value = CachedArguments;
+				tag = CachedArguments;
 			} else {
-				value = (object[])symbolTree.SelectedNode.Tag;
+				tag = (object[])symbolTree.SelectedNode.Tag;
 			}
-			if (value == null) return;
+			if (tag == null) return;
 
-			var symbol = (SymbolItem)value[0];
-			var type = (SymbolType)value[1];
-			var dataType = (DataType)value[2];
+			var symbol = (SymbolItem)tag[0];
+			var type = (SymbolType)tag[1];
+			var dataType = (DataType)tag[2];
 
 			// The tree is rebuilt for the same type and data type before the symbol is searched
 			// for again.
@@ -168,22 +168,22 @@ namespace MiriRen
 
 			int index = 0;
 			for (index = 0; index < symbolTree.Nodes.Count; index++) {
-				value = (object[])symbolTree.Nodes[index].Tag;
-				// value[0] is typed object, so == compares references. A match therefore needs
+				tag = (object[])symbolTree.Nodes[index].Tag;
+				// tag[0] is typed object, so == compares references. A match therefore needs
 				// FindSymbolItems to return the same SymbolItem instances.
-				if (value[0] == symbol) {
+				if (tag[0] == symbol) {
 					symbolTree.SelectedNode = symbolTree.Nodes[index];
 					break;
 				}
 			}
 		}
-		void PopulateSymbolTree(SymbolType Type,  DataType DataType)
+		void PopulateSymbolTree(SymbolType symbolType,  DataType dataType)
 		{
-			var quoteFile = FindSymbolItems(Type.Name);
+			var symbols = FindSymbolItems(symbolType.Name);
 			symbolTree.Nodes.Clear();
-			foreach (var item in quoteFile){
+			foreach (var item in symbols){
 				TreeNodeAdv node = new TreeNodeAdv(item.Code + " - " + item.Name);
-				node.Tag = (new object[] { item, Type, DataType });
+				node.Tag = (new object[] { item, symbolType, dataType });
 				symbolTree.Nodes.Add(node);
 			}
 		}
