@@ -59,8 +59,7 @@ namespace MiriRen
 			// so the marker below is still cleared.
 			try
 			{
-				Dictionary<string, List<Quote>> dictionary = await MarketService.GetAdjustedHistoricalQuotesAsync(QueuedQuoteItem.GetSymbolTypeName(type, 90, 56), since);
-				result = dictionary;
+				result = await MarketService.GetAdjustedHistoricalQuotesAsync(QueuedQuoteItem.GetSymbolTypeName(type, 90, 56), since);
 				// An empty dictionary is skipped too, so ProcessQuoteRequest only receives at least
 				// one symbol.
 				if (result != null && result.Count > 0)
@@ -203,16 +202,16 @@ namespace MiriRen
 					if (Settings.Default.UpdateMetaStock)
 					{
 						MLDataWriter writer = new MLDataWriter(global::Helpers.DecompressingHttpHandler.CombinePath(this.Form.dataFolder, CreateEditIndex.DecodeString(1731071275), 414, 482));
-						float tickSpace = global::Helpers.ResourceStrings.ParseFloat(QueuedQuoteItem.GetControlText(this.Form.EndTextBox, 113, 95), 45, 3);
+						float baseValue = global::Helpers.ResourceStrings.ParseFloat(QueuedQuoteItem.GetControlText(this.Form.EndTextBox, 113, 95), 45, 3);
 						startDate = ApplicationStatus.GetPickerValue(this.Form.StartDatePicker, 146, 228);
-						writer.CalculateIndexes(tickSpace, global::Helpers.ResourceStrings.ParseInt(QueuedQuoteItem.FormatDate(ref startDate, CreateEditIndex.DecodeString(1731071274), 209, 255), 578, 608), this.Form.customIndexes, this.SymbolType);
+						writer.CalculateIndexes(baseValue, global::Helpers.ResourceStrings.ParseInt(QueuedQuoteItem.FormatDate(ref startDate, CreateEditIndex.DecodeString(1731071274), 209, 255), 578, 608), this.Form.customIndexes, this.SymbolType);
 					}
 					if (Settings.Default.UpdateAmiBroker)
 					{
 						AmiDataManager manager = new AmiDataManager(global::Helpers.DecompressingHttpHandler.CombinePath(this.Form.dataFolder, CreateEditIndex.DecodeString(1731071280), 401, 493));
-						float tickSpace2 = global::Helpers.ResourceStrings.ParseFloat(QueuedQuoteItem.GetControlText(this.Form.EndTextBox, 572, 530), 408, 438);
+						float baseValue = global::Helpers.ResourceStrings.ParseFloat(QueuedQuoteItem.GetControlText(this.Form.EndTextBox, 572, 530), 408, 438);
 						startDate = ApplicationStatus.GetPickerValue(this.Form.StartDatePicker, 217, 175);
-						manager.CalculateIndexes(tickSpace2, Convert.ToInt32(startDate.ToString(CreateEditIndex.DecodeString(1731071274))), this.Form.customIndexes, this.SymbolType);
+						manager.CalculateIndexes(baseValue, Convert.ToInt32(startDate.ToString(CreateEditIndex.DecodeString(1731071274))), this.Form.customIndexes, this.SymbolType);
 					}
 				}
 				catch (Exception ex)
@@ -229,9 +228,7 @@ namespace MiriRen
 				}
 				// The timestamp is saved and the symbols are reloaded even when neither setting is
 				// on.
-				Settings settings = Settings.Default;
-				DateTime value = DateTime.Now;
-				settings.LastCalculateUserIndexes = value.ToString(CreateEditIndex.DecodeString(1731071277));
+				Settings.Default.LastCalculateUserIndexes = DateTime.Now.ToString(CreateEditIndex.DecodeString(1731071277));
 				Settings.Default.Save();
 				this.Form.Invoke(new MethodInvoker(this.Form.OnCalculationComplete));
 			}

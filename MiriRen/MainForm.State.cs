@@ -397,19 +397,19 @@ namespace MiriRen
         /// </summary>
         private List<SymbolType> GetSymbolTypesWithoutParents()
         {
-            List<SymbolType> symbolTypeAliases;
+            List<SymbolType> symbolTypes;
 
             lock (syncLock)
             {
-                symbolTypeAliases = SymbolTypes.ToList();
-                symbolTypeAliases.RemoveAll((f) => f.IsParent);
+                symbolTypes = SymbolTypes.ToList();
+                symbolTypes.RemoveAll((f) => f.IsParent);
                 if (!MiriRen.Properties.Settings.Default.GroupMetaStockInAlphabeticalFolders)
                 {
-                    symbolTypeAliases.ForEach(s => global::Helpers.Program.ApplySymbolTypeFlag(s, false, 960, 953));
+                    symbolTypes.ForEach(s => global::Helpers.Program.ApplySymbolTypeFlag(s, false, 960, 953));
                 }
             }
 
-            return symbolTypeAliases;
+            return symbolTypes;
         }
 
         /// <summary>
@@ -498,10 +498,9 @@ namespace MiriRen
         private void RefreshDownloadStatus()
         {
             bool isIdle = false;
-            var cmdStatus = this.DownloadStatus;
             // Locks on the status object itself instead of syncLock, so any code that changes
             // DownloadStatus must take the same lock for this check to be consistent.
-            lock (cmdStatus)
+            lock (this.DownloadStatus)
             {
                 isIdle = (this.DownloadStatus.DownloadingSymbolType == null &&
                     (this.DownloadStatus.WaitingDownloadSymbolTypes == null ||
