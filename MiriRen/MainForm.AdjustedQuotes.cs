@@ -202,15 +202,15 @@ namespace MiriRen
 					if (Settings.Default.UpdateMetaStock)
 					{
 						MLDataWriter writer = new MLDataWriter(global::Helpers.DecompressingHttpHandler.CombinePath(this.Form.dataFolder, CreateEditIndex.DecodeString(1731071275), 414, 482));
-						float baseValue = global::Helpers.ResourceStrings.ParseFloat(QueuedQuoteItem.GetControlText(this.Form.EndTextBox, 113, 95), 45, 3);
-						startDate = ApplicationStatus.GetPickerValue(this.Form.StartDatePicker, 146, 228);
+						float baseValue = global::Helpers.ResourceStrings.ParseFloat(QueuedQuoteItem.GetControlText(this.Form.BaseValueTextBox, 113, 95), 45, 3);
+						startDate = ApplicationStatus.GetPickerValue(this.Form.BaseDatePicker, 146, 228);
 						writer.CalculateIndexes(baseValue, global::Helpers.ResourceStrings.ParseInt(QueuedQuoteItem.FormatDate(ref startDate, CreateEditIndex.DecodeString(1731071274), 209, 255), 578, 608), this.Form.customIndexes, this.SymbolType);
 					}
 					if (Settings.Default.UpdateAmiBroker)
 					{
 						AmiDataManager manager = new AmiDataManager(global::Helpers.DecompressingHttpHandler.CombinePath(this.Form.dataFolder, CreateEditIndex.DecodeString(1731071280), 401, 493));
-						float baseValue = global::Helpers.ResourceStrings.ParseFloat(QueuedQuoteItem.GetControlText(this.Form.EndTextBox, 572, 530), 408, 438);
-						startDate = ApplicationStatus.GetPickerValue(this.Form.StartDatePicker, 217, 175);
+						float baseValue = global::Helpers.ResourceStrings.ParseFloat(QueuedQuoteItem.GetControlText(this.Form.BaseValueTextBox, 572, 530), 408, 438);
+						startDate = ApplicationStatus.GetPickerValue(this.Form.BaseDatePicker, 217, 175);
 						manager.CalculateIndexes(baseValue, Convert.ToInt32(startDate.ToString(CreateEditIndex.DecodeString(1731071274))), this.Form.customIndexes, this.SymbolType);
 					}
 				}
@@ -220,8 +220,8 @@ namespace MiriRen
 					// button and shows the error; the timestamp is left as it was.
 					this.Form.Invoke(new MethodInvoker(() =>
 					{
-						this.Form.TestButton.Text = AmiBrokerFolderForm.DecodeStringD(971963430);
-						this.Form.TestButton.Enabled = true;
+						this.Form.CalculateButton.Text = AmiBrokerFolderForm.DecodeStringD(971963430);
+						this.Form.CalculateButton.Enabled = true;
 						MessageBox.Show(ex.Message, AmiBrokerFolderForm.DecodeStringB(248887306), MessageBoxButtons.OK, MessageBoxIcon.Hand);
 					}));
 					return;

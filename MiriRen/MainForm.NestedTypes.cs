@@ -5,7 +5,7 @@
  * MetaTrader.Export and then asks the UI thread to reset the update button. The filter and matcher
  * classes hold a target, bounds or keys set by the caller and expose methods used as LINQ
  * predicates over quotes and queued items. SymbolCountCollector walks the symbol types and creates
- * or refreshes per-type count labels inside the form's ProxyGroup, one row per type.
+ * or refreshes per-type count labels inside the form's DataStatusGroup, one row per type.
  */
 using MiriRen.Entities;
 using MiriRen.Lib;
@@ -348,13 +348,13 @@ namespace MiriRen
                     while (enumerator.MoveNext())
                     {
                         SymbolType type = enumerator.Current;
-                        // Looks in ProxyGroup for an existing count label keyed by this type's
+                        // Looks in DataStatusGroup for an existing count label keyed by this type's
                         // name. A hit only gets its text refreshed, so repeated calls update
                         // rather than duplicate. A miss builds a plain name label and a bold count
                         // label for this row.
                         if (global::Helpers.ResourceStrings.HasEodSymbol(type, 703, 733))
                         {
-                            Label eodLabel = AmiBrokerFolderForm.FindControls(LoginForm.GetControls(this.Form.ProxyGroup, 738, 762), global::Helpers.CommonHelper.ConcatThree(AmiBrokerFolderForm.DecodeStringB(248887329), QueuedQuoteItem.GetSymbolTypeName(type, 110, 12), AmiBrokerFolderForm.DecodeStringA(1054844007), 685, 650), true, 169, 201).FirstOrDefault() as Label;
+                            Label eodLabel = AmiBrokerFolderForm.FindControls(LoginForm.GetControls(this.Form.DataStatusGroup, 738, 762), global::Helpers.CommonHelper.ConcatThree(AmiBrokerFolderForm.DecodeStringB(248887329), QueuedQuoteItem.GetSymbolTypeName(type, 110, 12), AmiBrokerFolderForm.DecodeStringA(1054844007), 685, 650), true, 169, 201).FirstOrDefault() as Label;
                             if (eodLabel != null)
                             {
                                 string countText;
@@ -376,7 +376,7 @@ namespace MiriRen
                                 QueuedQuoteItem.ApplyControlFlag(label, true, 734, 753);
                                 QueuedQuoteRequest.SetControlLocation(label, new Point(left, top + row * 25), 563, 561);
                                 global::Helpers.FingerprintRegistry.SetControlNameOrText(label, QueuedQuoteItem.GetSymbolName(type, 638, 552), 169, 197);
-                                QueuedQuoteRequest.AddControl(LoginForm.GetControls(this.Form.ProxyGroup, 417, 441), label, 110, 22);
+                                QueuedQuoteRequest.AddControl(LoginForm.GetControls(this.Form.DataStatusGroup, 417, 441), label, 110, 22);
                                 label = new Label();
                                 // This count label gets the same key the lookup above searches
                                 // for, which lets the next call find it.
@@ -394,14 +394,14 @@ namespace MiriRen
                                 }
                                 global::Helpers.FingerprintRegistry.SetControlNameOrText(label, countText, 825, 853);
                                 global::Helpers.ResourceStrings.SetControlFont(label, new Font("Microsoft Sans Serif", 7.8f, FontStyle.Bold, GraphicsUnit.Point, 0), 44, 116);
-                                QueuedQuoteRequest.AddControl(LoginForm.GetControls(this.Form.ProxyGroup, 706, 730), label, 947, 971);
+                                QueuedQuoteRequest.AddControl(LoginForm.GetControls(this.Form.DataStatusGroup, 706, 730), label, 947, 971);
                             }
                         }
                         // The intraday column is handled independently, so a type may show one
                         // column, both or neither.
                         if (global::Helpers.DecompressingHttpHandler.HasIntradayData(type, 853, 809))
                         {
-                            Label intradayLabel = AmiBrokerFolderForm.FindControls(LoginForm.GetControls(this.Form.ProxyGroup, 343, 335), global::Helpers.CommonHelper.ConcatThree(AmiBrokerFolderForm.DecodeStringA(1054844005), QueuedQuoteItem.GetSymbolTypeName(type, 805, 839), AmiBrokerFolderForm.DecodeStringC(785570375), 652, 683), true, 833, 801).FirstOrDefault() as Label;
+                            Label intradayLabel = AmiBrokerFolderForm.FindControls(LoginForm.GetControls(this.Form.DataStatusGroup, 343, 335), global::Helpers.CommonHelper.ConcatThree(AmiBrokerFolderForm.DecodeStringA(1054844005), QueuedQuoteItem.GetSymbolTypeName(type, 805, 839), AmiBrokerFolderForm.DecodeStringC(785570375), 652, 683), true, 833, 801).FirstOrDefault() as Label;
                             if (intradayLabel != null)
                             {
                                 string countText;
@@ -423,7 +423,7 @@ namespace MiriRen
                                 label.AutoSize = true;
                                 label.Location = new Point(left + 215, top + row * 25);
                                 label.Text = type.Name;
-                                this.Form.ProxyGroup.Controls.Add(label);
+                                this.Form.DataStatusGroup.Controls.Add(label);
                                 label = new Label();
                                 // The name is built from the same kind of pieces the lookup in
                                 // this branch searches with, so later calls can find and refresh
@@ -442,7 +442,7 @@ namespace MiriRen
                                 }
                                 label.Text = countText;
                                 label.Font = new Font(CreateEditIndex.DecodeString(1731071283), 7.8f, FontStyle.Bold, GraphicsUnit.Point, 0);
-                                this.Form.ProxyGroup.Controls.Add(label);
+                                this.Form.DataStatusGroup.Controls.Add(label);
                             }
                         }
                         // The row advances for every type, even one that got no labels, which

@@ -249,16 +249,16 @@ namespace MiriRen
 
         private void InitializeForm(object Sender, EventArgs Args)
         {
-            FingerprintRegistry.SetControlNameOrText(EmptyStateLabel,
+            FingerprintRegistry.SetControlNameOrText(SoftwareVersionLabel,
                 string.Concat(CreateEditIndex.DecodeString(1731071271), Settings.Default.SoftwareVersionCode), 914, 1022);
 
             var today = PluginUpdater.GetToday(972, 1002);
-            // FilterBox gets today's date and SearchBox the date one month earlier, each with its
+            // ToDateBox gets today's date and FromDateBox the date one month earlier, each with its
             // own format.
-            FilterBox.Text = today.ToString(AmiBrokerFolderForm.DecodeStringB(248887338));
+            ToDateBox.Text = today.ToString(AmiBrokerFolderForm.DecodeStringB(248887338));
 
             var monthAgo = PluginUpdater.GetToday(350, 376).AddMonths(-1);
-            SearchBox.Text = monthAgo.ToString(AmiBrokerFolderForm.DecodeStringD(971963437));
+            FromDateBox.Text = monthAgo.ToString(AmiBrokerFolderForm.DecodeStringD(971963437));
 
             // Status and indexes are loaded before LoadSettings and the grid refresh, which come
             // after them in this method.
@@ -274,11 +274,11 @@ namespace MiriRen
 
             // Handlers are attached only after the fields above are filled, so those initial
             // changes don't raise OnSettingsChanged.
-            searchTextBox.TextChanged += OnSettingsChanged;
-            DailyRadio.CheckedChanged += OnSettingsChanged;
-            WeeklyRadio.CheckedChanged += OnSettingsChanged;
-            MonthlyRadio.CheckedChanged += OnSettingsChanged;
-            AutoRefreshCheckBox.CheckedChanged += OnSettingsChanged;
+            DataFolderTextBox.TextChanged += OnSettingsChanged;
+            AmiBrokerRadio.CheckedChanged += OnSettingsChanged;
+            MetaStockRadio.CheckedChanged += OnSettingsChanged;
+            BothPlatformsRadio.CheckedChanged += OnSettingsChanged;
+            GroupInFoldersCheckBox.CheckedChanged += OnSettingsChanged;
 
             StartQuoteRefresh();
 
@@ -304,15 +304,15 @@ namespace MiriRen
 
         private void HandleTrayMenuClick(object Sender, ToolStripItemClickedEventArgs Args)
         {
-            // In code, FileMenuItem exits the application and ExitMenuItem restores the window.
-            if (Args.ClickedItem == FileMenuItem)
+            // In code, ExitMenuItem exits the application and RestoreMenuItem restores the window.
+            if (Args.ClickedItem == ExitMenuItem)
             {
                 UpdateForm.ExitApplication(0, 998, 1011);
 
                 return;
             }
 
-            if (Args.ClickedItem == ExitMenuItem)
+            if (Args.ClickedItem == RestoreMenuItem)
             {
                 RestoreWindow();
 

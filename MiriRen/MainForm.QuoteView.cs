@@ -33,12 +33,12 @@ namespace MiriRen
 	{
 		void SaveSettingsClick(object sender, EventArgs e)
 		{
-			if (string.IsNullOrEmpty(PortTextBox.Text)) {
+			if (string.IsNullOrEmpty(Mt4FolderTextBox.Text)) {
 				MessageBox.Show("Please select the data folder.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
 				return;
 			}
-			if (!Directory.Exists(PortTextBox.Text)) {
-				MessageBox.Show("Folder " + PortTextBox.Text + " does not exist.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+			if (!Directory.Exists(Mt4FolderTextBox.Text)) {
+				MessageBox.Show("Folder " + Mt4FolderTextBox.Text + " does not exist.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
 				return;
 			}
 			string[] symbols = null;
@@ -46,15 +46,15 @@ namespace MiriRen
 			// The folder is saved and the button switched to "Processing" before the platform
 			// flags are checked, so a failed platform check still keeps the new folder and
 			// gives the button back.
-			Settings.Default.MT4DataDir = PortTextBox.Text;
+			Settings.Default.MT4DataDir = Mt4FolderTextBox.Text;
 			Settings.Default.Save();
-			SaveButton.Enabled = false;
-			SaveButton.Text = "Processing";
+			UpdateMt4Button.Enabled = false;
+			UpdateMt4Button.Text = "Processing";
 			
 			// Example: " EURUSD , GBPUSD" gives ["EURUSD", "GBPUSD"]. A blank box leaves symbols
 			// null, and null is what ExportQuotes receives.
-			if(RetryTextBox.Text.Trim() != string.Empty) {
-				symbols = RetryTextBox.Text.Trim().Split(',');
+			if(Mt4SymbolsTextBox.Text.Trim() != string.Empty) {
+				symbols = Mt4SymbolsTextBox.Text.Trim().Split(',');
 				symbols = symbols.Select(p=>p.Trim()).ToArray();
 			}
 			if(Settings.Default.UpdateAmiBroker == false && Settings.Default.UpdateMetaStock == false ) {
@@ -83,19 +83,19 @@ namespace MiriRen
 		}
 		void BrowseMt4Folder(object sender, LinkLabelLinkClickedEventArgs e)
 		{
-			FolderDialog.SelectedPath = PortTextBox.Text;
+			FolderDialog.SelectedPath = Mt4FolderTextBox.Text;
 			if (FolderDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
 			{
-				PortTextBox.Text = FolderDialog.SelectedPath;
+				Mt4FolderTextBox.Text = FolderDialog.SelectedPath;
 			}
 		}
 		void BrowseDataFolder(object sender, LinkLabelLinkClickedEventArgs e)
 		{
-			// This handler reads and writes searchTextBox, not PortTextBox.
-			FolderDialog.SelectedPath = searchTextBox.Text;
+			// This handler reads and writes DataFolderTextBox, not Mt4FolderTextBox.
+			FolderDialog.SelectedPath = DataFolderTextBox.Text;
 			if (FolderDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
 			{
-				searchTextBox.Text = FolderDialog.SelectedPath;
+				DataFolderTextBox.Text = FolderDialog.SelectedPath;
 			}
 		}
 		/// <summary>
@@ -106,7 +106,7 @@ namespace MiriRen
 		void FindNodeBySearch(object sender, EventArgs e)
 		{
 			foreach (TreeNodeAdv rootNode in symbolTree.Nodes) {
-				if (rootNode.Text.ToUpper().IndexOf(PathTextBox.Text.ToUpper()) == 0) {
+				if (rootNode.Text.ToUpper().IndexOf(SymbolSearchBox.Text.ToUpper()) == 0) {
 					symbolTree.SelectedNode = rootNode;
 					symbolTree.EnsureVisibleSelectedNode = true;
 					return;
@@ -114,7 +114,7 @@ namespace MiriRen
 					// Children are scanned only when a node has any.
 					if (rootNode.Nodes.Count > 0) {
 						foreach (TreeNodeAdv item in rootNode.Nodes) {
-							if (item.Text.ToUpper().IndexOf(PathTextBox.Text.ToUpper()) == 0) {
+							if (item.Text.ToUpper().IndexOf(SymbolSearchBox.Text.ToUpper()) == 0) {
 								symbolTree.EnsureVisibleSelectedNode = true;
 								symbolTree.SelectedNode = item;
 								return;
@@ -261,8 +261,8 @@ namespace MiriRen
 				format = "MM-dd-yyyy";
 				DateTime startTime, endTime;
 				// Both boxes must parse as MM-dd-yyyy. If either fails, the grid stays empty.
-				if (DateTime.TryParseExact(SearchBox.Text, format, null, DateTimeStyles.None, out startTime) == false
-				    || DateTime.TryParseExact(FilterBox.Text, format, null, DateTimeStyles.None, out endTime) == false)
+				if (DateTime.TryParseExact(FromDateBox.Text, format, null, DateTimeStyles.None, out startTime) == false
+				    || DateTime.TryParseExact(ToDateBox.Text, format, null, DateTimeStyles.None, out endTime) == false)
 				{
 					MessageBox.Show("Invalid date format.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
 					return;

@@ -52,13 +52,13 @@ namespace MiriRen
         /// </summary>
         private void OnSaveClicked(object sender, EventArgs e)
         {
-            if (string.IsNullOrEmpty(searchTextBox.Text))
+            if (string.IsNullOrEmpty(DataFolderTextBox.Text))
             {
                 MessageBox.Show(AmiBrokerFolderForm.DecodeStringB(248887349), AmiBrokerFolderForm.DecodeStringB(248887306), MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 return;
             }
 
-            if (!Directory.Exists(searchTextBox.Text))
+            if (!Directory.Exists(DataFolderTextBox.Text))
             {
                 MessageBox.Show(CreateEditIndex.DecodeString(1731071327), CreateEditIndex.DecodeString(1731071292), MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 return;
@@ -116,22 +116,22 @@ namespace MiriRen
         }
 
         /// <summary>
-        /// Weekly and Monthly are the choices that include MetaStock, so only they show the
+        /// MetaStockRadio and BothPlatformsRadio are the choices that include MetaStock, so only they show the
         /// grouping checkbox. This matches LoadSettings, which shows the checkbox only when
         /// UpdateMetaStock is on.
         /// </summary>
         private void OnSettingsChanged(object sender, EventArgs e)
         {
-            if (WeeklyRadio.Checked || MonthlyRadio.Checked)
-                AutoRefreshCheckBox.Visible = true;
+            if (MetaStockRadio.Checked || BothPlatformsRadio.Checked)
+                GroupInFoldersCheckBox.Visible = true;
             else
-                AutoRefreshCheckBox.Visible = false;
+                GroupInFoldersCheckBox.Visible = false;
 
-            BrowseButton.Enabled = true;
+            SaveSettingsButton.Enabled = true;
 
             // Compares the saved grouping setting with the unsaved checkbox. The message appears
             // when grouping is stored as on but the box is now unchecked.
-            if (Properties.Settings.Default.GroupMetaStockInAlphabeticalFolders && !AutoRefreshCheckBox.Checked)
+            if (Properties.Settings.Default.GroupMetaStockInAlphabeticalFolders && !GroupInFoldersCheckBox.Checked)
             {
                 MessageBox.Show(AmiBrokerFolderForm.DecodeStringA(1054844022), AmiBrokerFolderForm.DecodeStringA(1054844023));
             }
@@ -161,42 +161,42 @@ namespace MiriRen
         {
             dataFolder = Properties.Settings.Default.DataDir;
 
-            searchTextBox.Text = dataFolder;
+            DataFolderTextBox.Text = dataFolder;
 
-            PortTextBox.Text = Properties.Settings.Default.MT4DataDir;
+            Mt4FolderTextBox.Text = Properties.Settings.Default.MT4DataDir;
 
-            // The two platform flags map onto the three radios: AmiBroker alone is Daily,
-            // MetaStock alone is Weekly, and both is Monthly. With both flags off, no radio is
+            // The two platform flags map onto the three radios: AmiBroker alone is AmiBrokerRadio,
+            // MetaStock alone is MetaStockRadio, and both is BothPlatformsRadio. With both flags off, no radio is
             // checked.
-            DailyRadio.Checked = (Properties.Settings.Default.UpdateAmiBroker &&
+            AmiBrokerRadio.Checked = (Properties.Settings.Default.UpdateAmiBroker &&
                 !Properties.Settings.Default.UpdateMetaStock);
 
-            WeeklyRadio.Checked = (Properties.Settings.Default.UpdateMetaStock &&
+            MetaStockRadio.Checked = (Properties.Settings.Default.UpdateMetaStock &&
                 !Properties.Settings.Default.UpdateAmiBroker);
 
-            MonthlyRadio.Checked = (Properties.Settings.Default.UpdateAmiBroker &&
+            BothPlatformsRadio.Checked = (Properties.Settings.Default.UpdateAmiBroker &&
                 Properties.Settings.Default.UpdateMetaStock);
 
-            AutoRefreshCheckBox.Checked = Properties.Settings.Default.GroupMetaStockInAlphabeticalFolders;
+            GroupInFoldersCheckBox.Checked = Properties.Settings.Default.GroupMetaStockInAlphabeticalFolders;
 
             if (Properties.Settings.Default.UpdateMetaStock)
             {
-                AutoRefreshCheckBox.Visible = true;
+                GroupInFoldersCheckBox.Visible = true;
             }
             else
             {
-                AutoRefreshCheckBox.Visible = false;
+                GroupInFoldersCheckBox.Visible = false;
             }
 
             // Shows the time of the last index calculation, or a fixed text when it has never run.
             string dt = Properties.Settings.Default.LastCalculateUserIndexes;
             if (string.IsNullOrEmpty(dt))
             {
-                PortLabel.Text = CreateEditIndex.DecodeString(1731071326);
+                LastCalculatedLabel.Text = CreateEditIndex.DecodeString(1731071326);
             }
             else
             {
-                PortLabel.Text = dt;
+                LastCalculatedLabel.Text = dt;
             }
 
             // With no data folder configured, the user is warned and sent to the Settings tab so a
@@ -204,7 +204,7 @@ namespace MiriRen
             if (string.IsNullOrEmpty(dataFolder))
             {
                 MessageBox.Show(AmiBrokerFolderForm.DecodeStringC(785570346), AmiBrokerFolderForm.DecodeStringC(785570410), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
-                BrowseButton.Enabled = true;
+                SaveSettingsButton.Enabled = true;
                 MainTabs.SelectedTab = SettingsTab;
             }
         }
@@ -214,19 +214,19 @@ namespace MiriRen
         /// </summary>
         private void SaveSettings()
         {
-            Properties.Settings.Default.DataDir = searchTextBox.Text;
+            Properties.Settings.Default.DataDir = DataFolderTextBox.Text;
 
-            // This is the inverse of the radio mapping in LoadSettings: Monthly turns both
+            // This is the inverse of the radio mapping in LoadSettings: BothPlatformsRadio turns both
             // platforms on.
-            Properties.Settings.Default.UpdateMetaStock = (WeeklyRadio.Checked || MonthlyRadio.Checked);
-            Properties.Settings.Default.UpdateAmiBroker = (DailyRadio.Checked || MonthlyRadio.Checked);
-            Properties.Settings.Default.GroupMetaStockInAlphabeticalFolders = AutoRefreshCheckBox.Checked;
+            Properties.Settings.Default.UpdateMetaStock = (MetaStockRadio.Checked || BothPlatformsRadio.Checked);
+            Properties.Settings.Default.UpdateAmiBroker = (AmiBrokerRadio.Checked || BothPlatformsRadio.Checked);
+            Properties.Settings.Default.GroupMetaStockInAlphabeticalFolders = GroupInFoldersCheckBox.Checked;
 
             Properties.Settings.Default.Save();
 
-            BrowseButton.Enabled = false;
+            SaveSettingsButton.Enabled = false;
 
-            dataFolder = searchTextBox.Text;
+            dataFolder = DataFolderTextBox.Text;
 
             // CreateSubKey opens the key under HKEY_CURRENT_USER or creates it if missing. The
             // data folder is also stored there, in addition to the application settings.
@@ -285,26 +285,26 @@ namespace MiriRen
 
             // Layout is suspended while every row is rebuilt, so the grid redraws once instead of
             // once per row.
-            SymbolGrid.SuspendLayout();
+            IndexGrid.SuspendLayout();
 
             //Clear all the indexes
-            SymbolGrid.Rows.Clear();
+            IndexGrid.Rows.Clear();
 
             //Add the indexes
             foreach (CustomIndex ci in customIndexes)
             {
-                int r = SymbolGrid.Rows.Add();
-                SymbolGrid[EditLinkColumn.Index, r].Value = AmiBrokerFolderForm.DecodeStringB(248887351);
-                SymbolGrid[DeleteLinkColumn.Index, r].Value = AmiBrokerFolderForm.DecodeStringD(971963428);
-                SymbolGrid[IndexNameColumn.Index, r].Value = ApplicationStatus.GetSymbol(ci, 634, 574);
+                int r = IndexGrid.Rows.Add();
+                IndexGrid[DeleteLinkColumn.Index, r].Value = AmiBrokerFolderForm.DecodeStringB(248887351);
+                IndexGrid[EditLinkColumn.Index, r].Value = AmiBrokerFolderForm.DecodeStringD(971963428);
+                IndexGrid[IndexSymbolColumn.Index, r].Value = ApplicationStatus.GetSymbol(ci, 634, 574);
 
                 // The Tag keeps the index ID, which the cell-click handler uses to find the
                 // matching CustomIndex. The displayed name is not unique enough for that.
-                SymbolGrid[IndexNameColumn.Index, r].Tag = ci.ID;
-                SymbolGrid[IndexValueColumn.Index, r].Value = ci.Name;
-                SymbolGrid[IndexStatusColumn.Index, r].Value = string.Join(AmiBrokerFolderForm.DecodeStringD(971963431), ci.SymbolsInIndex);
+                IndexGrid[IndexSymbolColumn.Index, r].Tag = ci.ID;
+                IndexGrid[IndexNameColumn.Index, r].Value = ci.Name;
+                IndexGrid[IndexSymbolsColumn.Index, r].Value = string.Join(AmiBrokerFolderForm.DecodeStringD(971963431), ci.SymbolsInIndex);
             }
-            SymbolGrid.ResumeLayout();
+            IndexGrid.ResumeLayout();
         }
 
         private void OnIndexGridCellClick(object sender, DataGridViewCellEventArgs e)
@@ -315,13 +315,13 @@ namespace MiriRen
 
             // Tag and Value are read before the column is checked, so every data row must have
             // been filled by RefreshIndexGrid.
-            string idxID = SymbolGrid[IndexNameColumn.Index, e.RowIndex].Tag.ToString();
-            string indexName = SymbolGrid[IndexNameColumn.Index, e.RowIndex].Value.ToString();
+            string idxID = IndexGrid[IndexSymbolColumn.Index, e.RowIndex].Tag.ToString();
+            string indexName = IndexGrid[IndexSymbolColumn.Index, e.RowIndex].Value.ToString();
 
             // A click in this column opens the CreateEditIndex dialog for the row's IndexID. It
             // gets the same customIndexes list object, and on OK that list is saved and the grid,
             // symbols and folders are refreshed.
-            if (e.ColumnIndex == DeleteLinkColumn.Index)
+            if (e.ColumnIndex == EditLinkColumn.Index)
             {
                 CreateEditIndex ci = new CreateEditIndex
                 {
@@ -340,9 +340,9 @@ namespace MiriRen
                 return;
             }
 
-            // Any other column except EditLinkColumn does nothing. A click in EditLinkColumn
+            // Any other column except DeleteLinkColumn does nothing. A click in DeleteLinkColumn
             // removes the index after a Yes/No confirmation.
-            if (e.ColumnIndex != EditLinkColumn.Index)
+            if (e.ColumnIndex != DeleteLinkColumn.Index)
                 return;
 
             //Delete confirm message box
@@ -423,8 +423,8 @@ namespace MiriRen
 
             // The button is disabled during the background calculation so it cannot be started
             // twice. ShowCalculationComplete restores it.
-            TestButton.Text = CreateEditIndex.DecodeString(1731071314);
-            TestButton.Enabled = false;
+            CalculateButton.Text = CreateEditIndex.DecodeString(1731071314);
+            CalculateButton.Enabled = false;
             Task.Run(new Action(context.RunCalculations));
         }
 
@@ -434,9 +434,9 @@ namespace MiriRen
         /// </summary>
         private void ShowCalculationComplete()
         {
-            TestButton.Text = AmiBrokerFolderForm.DecodeStringD(971963430);
-            TestButton.Enabled = true;
-            PortLabel.Text = Properties.Settings.Default.LastCalculateUserIndexes;
+            CalculateButton.Text = AmiBrokerFolderForm.DecodeStringD(971963430);
+            CalculateButton.Enabled = true;
+            LastCalculatedLabel.Text = Properties.Settings.Default.LastCalculateUserIndexes;
             MessageBox.Show(CreateEditIndex.DecodeString(1731071317), CreateEditIndex.DecodeString(1731071256));
         }
 

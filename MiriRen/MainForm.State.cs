@@ -69,7 +69,7 @@ namespace MiriRen
 
             // The tree and the tray icon each get their own context menu, so right-clicking the
             // symbol tree and right-clicking the tray icon show different menus.
-            this.symbolTree.ContextMenuStrip = this.GridContextMenu;
+            this.symbolTree.ContextMenuStrip = this.TreeContextMenu;
 
             this.TrayIcon.ContextMenuStrip = this.TrayContextMenu;
 
@@ -148,7 +148,7 @@ namespace MiriRen
         private IContainer Components;
         private NotifyIcon TrayIcon;
         private Label ServerLabel;
-        private Label PortLabel;
+        private Label LastCalculatedLabel;
         private TabPageAdv SettingsTab;
         private Label LastUpdateLabel;
         private Label SymbolCountLabel;
@@ -162,8 +162,8 @@ namespace MiriRen
         private Label ModeLabel;
         private TabPageAdv LogTab;
         private Label LogLabel;
-        private ToolStripMenuItem FileMenuItem;
         private ToolStripMenuItem ExitMenuItem;
+        private ToolStripMenuItem RestoreMenuItem;
         private ContextMenuStrip TrayContextMenu;
         private FolderBrowserDialog FolderDialog;
         private ToolStripSeparator TrayMenuSeparator;
@@ -172,13 +172,13 @@ namespace MiriRen
         private TabPageAdv QuotesTab;
         private Panel ContentPanel;
         private ToolStrip MainToolStrip;
-        private ToolStripDropDownButton FilterDropDown;
+        private ToolStripDropDownButton OpenFolderDropDown;
         private ToolStripButton RefreshButton;
         private ToolStripSeparator ToolbarSeparator;
         private ToolStripLabel SearchLabel;
-        private ToolStripTextBox SearchBox;
+        private ToolStripTextBox FromDateBox;
         private ToolStripLabel FilterLabel;
-        private ToolStripTextBox FilterBox;
+        private ToolStripTextBox ToDateBox;
         private ToolStripLabel CountLabel;
         private Label NoteLabel;
         private TabPageAdv InfoTab;
@@ -187,15 +187,15 @@ namespace MiriRen
         private ToolStripStatusLabel StatusCountLabel;
         private StatusStrip StatusBar;
         private GradientPanel HeaderPanel;
-        private LinkLabel HelpLink;
-        private TextBox searchTextBox;
+        private LinkLabel BrowseDataFolderLink;
+        private TextBox DataFolderTextBox;
         private Label EmailLabel;
-        private DateTimePicker StartDatePicker;
+        private DateTimePicker BaseDatePicker;
         private Label StartLabel;
-        private TextBox EndTextBox;
+        private TextBox BaseValueTextBox;
         private Label EndLabel;
         private Label PeriodLabel;
-        private ContextMenuStripEx GridContextMenu;
+        private ContextMenuStripEx TreeContextMenu;
         private ToolStripMenuItem CopyMenuItem;
         private DataGridViewTextBoxColumn SymbolColumn;
         private DataGridViewTextBoxColumn NameColumn;
@@ -207,16 +207,16 @@ namespace MiriRen
         private DataGridViewTextBoxColumn OpenColumn;
         private DataGridViewTextBoxColumn HighColumn;
         private DataGridViewTextBoxColumn LowColumn;
-        private DataGridView SymbolGrid;
-        private DataGridViewLinkColumn EditLinkColumn;
+        private DataGridView IndexGrid;
         private DataGridViewLinkColumn DeleteLinkColumn;
+        private DataGridViewLinkColumn EditLinkColumn;
+        private DataGridViewTextBoxColumn IndexSymbolColumn;
         private DataGridViewTextBoxColumn IndexNameColumn;
-        private DataGridViewTextBoxColumn IndexValueColumn;
-        private DataGridViewTextBoxColumn IndexStatusColumn;
+        private DataGridViewTextBoxColumn IndexSymbolsColumn;
         private LinkLabel ResetLink;
         private GroupBox FilterGroup;
         private SplitContainer MainSplitter;
-        private TextBoxExt PathTextBox;
+        private TextBoxExt SymbolSearchBox;
         private AutoLabel PathAutoLabel;
         private PictureBox LogoPicture;
         private TreeViewAdv symbolTree;
@@ -224,38 +224,34 @@ namespace MiriRen
         private ToolStripStatusLabel ProgressStatusLabel;
         private Label ProgressLabel;
         private Label DetailLabel;
-        private Button BrowseButton;
+        private Button SaveSettingsButton;
         private GroupBox OptionsGroup;
         private Label OptionsLabel;
         private LinkLabel OptionsLink;
-        private TextBox PortTextBox;
-        private Button SaveButton;
-        /// <summary>
-        /// Declared with new, so it hides Form.CancelButton and does not set the form's Escape-key
-        /// button.
-        /// </summary>
-        private new Button CancelButton;
+        private TextBox Mt4FolderTextBox;
+        private Button UpdateMt4Button;
+        private Button CaptureButton;
         private Label HostLabel;
         private Label TimeoutLabel;
         private Label RetryLabel;
-        private TextBox RetryTextBox;
+        private TextBox Mt4SymbolsTextBox;
         private Label DelayLabel;
         private LinkLabel ProxyLink;
-        private GroupBox ProxyGroup;
+        private GroupBox DataStatusGroup;
         private Label ProxyHostLabel;
         private Label ProxyPortLabel;
         private Label ProxyUserLabel;
         private Label ProxyPasswordLabel;
         private Label ProxyDomainLabel;
         private LinkLabel TestLink;
-        private Button TestButton;
+        private Button CalculateButton;
         private Button ResetButton;
         private DataGridView QuoteGrid;
         private LinkLabel SelectAllLink;
         private LinkLabel ClearLink;
-        private RadioButton DailyRadio;
-        private RadioButton WeeklyRadio;
-        private RadioButton MonthlyRadio;
+        private RadioButton AmiBrokerRadio;
+        private RadioButton MetaStockRadio;
+        private RadioButton BothPlatformsRadio;
         private DataGridViewTextBoxColumn QuoteSymbolColumn;
         private DataGridViewTextBoxColumn QuoteDateColumn;
         private DataGridViewTextBoxColumn QuoteOpenColumn;
@@ -264,8 +260,8 @@ namespace MiriRen
         private DataGridViewTextBoxColumn QuoteCloseColumn;
         private DataGridViewTextBoxColumn QuoteVolumeColumn;
         private DataGridViewTextBoxColumn QuoteStatusColumn;
-        private Label EmptyStateLabel;
-        private CheckBox AutoRefreshCheckBox;
+        private Label SoftwareVersionLabel;
+        private CheckBox GroupInFoldersCheckBox;
         private LinkLabel ReportLink;
 
         #endregion

@@ -117,8 +117,8 @@ namespace MiriRen
 
         private void ResetUpdateButton()
         {
-            this.SaveButton.Enabled = true;
-            this.SaveButton.Text = "登入帳號";
+            this.UpdateMt4Button.Enabled = true;
+            this.UpdateMt4Button.Text = "登入帳號";
         }
 
         /// <summary>
@@ -138,28 +138,28 @@ namespace MiriRen
         /// </summary>
         private void DisableControls()
         {
-            this.CancelButton.Text = "停止擷取";
-            this.CancelButton.Enabled = false;
-            this.searchTextBox.Enabled = false;
-            this.HelpLink.Enabled = false;
-            this.DailyRadio.Enabled = false;
-            this.WeeklyRadio.Enabled = false;
-            this.MonthlyRadio.Enabled = false;
-            this.AutoRefreshCheckBox.Enabled = false;
-            this.BrowseButton.Enabled = false;
+            this.CaptureButton.Text = "停止擷取";
+            this.CaptureButton.Enabled = false;
+            this.DataFolderTextBox.Enabled = false;
+            this.BrowseDataFolderLink.Enabled = false;
+            this.AmiBrokerRadio.Enabled = false;
+            this.MetaStockRadio.Enabled = false;
+            this.BothPlatformsRadio.Enabled = false;
+            this.GroupInFoldersCheckBox.Enabled = false;
+            this.SaveSettingsButton.Enabled = false;
         }
 
         private void EnableControls()
         {
-            this.CancelButton.Text = "啟動擷取";
-            this.CancelButton.Enabled = true;
-            this.searchTextBox.Enabled = true;
-            this.DailyRadio.Enabled = true;
-            this.WeeklyRadio.Enabled = true;
-            this.MonthlyRadio.Enabled = true;
-            this.AutoRefreshCheckBox.Enabled = true;
-            this.HelpLink.Enabled = true;
-            this.BrowseButton.Enabled = true;
+            this.CaptureButton.Text = "啟動擷取";
+            this.CaptureButton.Enabled = true;
+            this.DataFolderTextBox.Enabled = true;
+            this.AmiBrokerRadio.Enabled = true;
+            this.MetaStockRadio.Enabled = true;
+            this.BothPlatformsRadio.Enabled = true;
+            this.GroupInFoldersCheckBox.Enabled = true;
+            this.BrowseDataFolderLink.Enabled = true;
+            this.SaveSettingsButton.Enabled = true;
         }
 
         private void UpdateStatusText()

@@ -62,17 +62,17 @@ namespace MiriRen
 
         private void BuildToolbarMenus(List<SymbolType> symbolTypes)
         {
-            var ddAccount = (ToolStripDropDownMenu)FilterDropDown.DropDown;
+            var ddAccount = (ToolStripDropDownMenu)OpenFolderDropDown.DropDown;
 
             ddAccount.ShowImageMargin = false;
             ddAccount.ShowCheckMargin = false;
             // Clearing first keeps repeated loads from piling up duplicate buttons.
-            FilterDropDown.DropDownItems.Clear();
+            OpenFolderDropDown.DropDownItems.Clear();
 
             var equity = new ToolStripLabel(AmiBrokerFolderForm.DecodeStringB(248887332));
             equity.DisplayStyle = ToolStripItemDisplayStyle.Text;
             equity.Font = new System.Drawing.Font(equity.Font, System.Drawing.FontStyle.Bold);
-            FilterDropDown.DropDownItems.Add(equity);
+            OpenFolderDropDown.DropDownItems.Add(equity);
 
             foreach (var type in symbolTypes.Where(a => ResourceStrings.HasEodSymbol(a, 446, 476)).ToList())
             {
@@ -83,17 +83,17 @@ namespace MiriRen
                 button.Tag = new object[] { type, DataType.Quote };
                 button.Click += OnFolderMenuItemClick;
 
-                FilterDropDown.DropDownItems.Add(button);
+                OpenFolderDropDown.DropDownItems.Add(button);
             }
 
             var separator = new ToolStripSeparator();
             separator.DisplayStyle = ToolStripItemDisplayStyle.Text;
-            FilterDropDown.DropDownItems.Add(separator);
+            OpenFolderDropDown.DropDownItems.Add(separator);
 
             var status = new ToolStripLabel(AmiBrokerFolderForm.DecodeStringA(1054843992));
             status.DisplayStyle = ToolStripItemDisplayStyle.Text;
             status.Font = new System.Drawing.Font(status.Font, System.Drawing.FontStyle.Bold);
-            FilterDropDown.DropDownItems.Add(status);
+            OpenFolderDropDown.DropDownItems.Add(status);
 
             // The filters are independent, so one category can get a button in both groups.
             foreach (var type in symbolTypes.Where(a => DecompressingHttpHandler.HasIntradayData(a, 62, 66)).ToList())
@@ -103,7 +103,7 @@ namespace MiriRen
                 button.Tag = new object[] { type, DataType.CFD };
                 button.Click += OnFolderMenuItemClick;
 
-                FilterDropDown.DropDownItems.Add(button);
+                OpenFolderDropDown.DropDownItems.Add(button);
             }
         }
 
