@@ -287,7 +287,7 @@ namespace MiriRen
             }
 
             this.PersistSymbolList();
-            this.LoadCustomeIndexSymbols();
+            this.LoadCustomIndexSymbols();
             // Update data cho window giao diện chính
             if (types != null)
             {
@@ -1211,28 +1211,28 @@ namespace MiriRen
 
             var symbolTypes = GetMainSymbolTypes();
 
-            var downlodingQueue = new List<QueuedDownload>();
+            var downloadingQueue = new List<QueuedDownload>();
             foreach (var symbolType in symbolTypes)
             {
-                if (symbolType.HasEOD) downlodingQueue.Add(new QueuedDownload() { SymbolType = symbolType, DataType = DataType.EOD, });
+                if (symbolType.HasEOD) downloadingQueue.Add(new QueuedDownload() { SymbolType = symbolType, DataType = DataType.EOD, });
                 if (symbolType.HasIntraday)
                 {
-                    downlodingQueue.Add(new QueuedDownload() { SymbolType = symbolType, DataType = DataType.IntradayTick, });
-                    downlodingQueue.Add(new QueuedDownload() { SymbolType = symbolType, DataType = DataType.IntradayOneMinuteBar, });
+                    downloadingQueue.Add(new QueuedDownload() { SymbolType = symbolType, DataType = DataType.IntradayTick, });
+                    downloadingQueue.Add(new QueuedDownload() { SymbolType = symbolType, DataType = DataType.IntradayOneMinuteBar, });
                 }
             }
 
-            while (downlodingQueue.Count > 0)
+            while (downloadingQueue.Count > 0)
             {
-                var status = downlodingQueue[0];
+                var status = downloadingQueue[0];
                 Dictionary<string, Quote> lastUpdated = this.GetSymbolLastUpdated(status.SymbolType, status.DataType);
                 bool success = this.DownloadData(status.SymbolType, status.DataType, lastUpdated);
                 // Xóa item ra khỏi mảng
-                downlodingQueue.RemoveAt(0);
+                downloadingQueue.RemoveAt(0);
                 if (!success)
                 {
                     // Nếu lỗi down lại sẽ phải down lại
-                    downlodingQueue.Add(status);
+                    downloadingQueue.Add(status);
                     Thread.Sleep(3000);
                 }
             }
@@ -1721,9 +1721,9 @@ namespace MiriRen
             MiriRen.Properties.Settings.Default.Save();
             this.btnSaveSettings.Enabled = false;
             _dataDir = this.txtDataDir.Text;
-            RegistryKey folderpath = Registry.CurrentUser.CreateSubKey(@"SOFTWARE\TelriDex\MiriRen");
-            folderpath.SetValue("DataDir", _dataDir);
-            folderpath.Close();
+            RegistryKey regKey = Registry.CurrentUser.CreateSubKey(@"SOFTWARE\TelriDex\MiriRen");
+            regKey.SetValue("DataDir", _dataDir);
+            regKey.Close();
 
             _dataStatus = LocalDataService.LoadDataStatus();
             _userIndices = LocalDataService.LoadUserIndices();
@@ -1733,7 +1733,7 @@ namespace MiriRen
             this.LoadCustomIndicesTab();
         }
 
-        private void LoadCustomeIndexSymbols()
+        private void LoadCustomIndexSymbols()
         {
             var customSymbols = new List<SymbolItem>();
             foreach (var index in _userIndices)
@@ -1793,7 +1793,7 @@ namespace MiriRen
                     {
                         LocalDataService.SaveUserIndices(_userIndices);
                         this.LoadCustomIndicesTab();
-                        this.LoadCustomeIndexSymbols();
+                        this.LoadCustomIndexSymbols();
                         this.PersistSymbolList();
                     }
                 }
@@ -1815,7 +1815,7 @@ namespace MiriRen
                             _userIndices.Remove(customIndex);
                             LocalDataService.SaveUserIndices(_userIndices);
                             this.LoadCustomIndicesTab();
-                            this.LoadCustomeIndexSymbols();
+                            this.LoadCustomIndexSymbols();
                             this.PersistSymbolList();
                             if (this.tvSecurities.SelectedNode != null && this.tvSecurities.SelectedNode.Tag != null)
                             {
@@ -1840,7 +1840,7 @@ namespace MiriRen
             {
                 LocalDataService.SaveUserIndices(_userIndices);
                 this.LoadCustomIndicesTab();
-                this.LoadCustomeIndexSymbols();
+                this.LoadCustomIndexSymbols();
                 this.PersistSymbolList();
             }
         }

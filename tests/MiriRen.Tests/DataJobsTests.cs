@@ -317,7 +317,7 @@ namespace MiriRen.Tests
                 f.Set("_viewingQuotes", null);
                 f.Get<ToolStripTextBox>("txtFromDate").Text = "01/01/2024";
                 f.Get<ToolStripTextBox>("txtToDate").Text = DateTime.Today.ToString("dd/MM/yyyy");
-                f.Call("LoadCustomeIndexSymbols");
+                f.Call("LoadCustomIndexSymbols");
                 f.Call("OpenDataFolder", custom, DataType.EOD);
                 var tree = f.Get<TreeView>("tvSecurities");
                 tree.Handle.ToString();
@@ -343,7 +343,7 @@ namespace MiriRen.Tests
             {
                 f.Set("_userIndices", new List<CustomIndex> { new CustomIndex { ID = "ONE", Symbol = "ONE", Name = "One", SymbolsInIndex = new[] { "BKA" } } });
                 f.Call("LoadCustomIndicesTab");
-                f.Call("LoadCustomeIndexSymbols");
+                f.Call("LoadCustomIndexSymbols");
                 Assert.Single(((List<SymbolItem>)f.Call("GetAllSymbols")).Where(s => s.Type == "custom"));
                 var answer = new System.Windows.Forms.Timer { Interval = 300, Enabled = true };
                 answer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(m => m.Modal).ToList().ForEach(m => m.Controls.OfType<Button>().First().PerformClick());
