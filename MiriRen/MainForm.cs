@@ -557,7 +557,7 @@ namespace MiriRen
             var symbolType = GetSymbolType(type);
             if (symbolType == null) return;
 
-            var groupedQuotes = quotes.GroupBy(quote => quote.Symbol).Select(quoteGroup => quoteGroup).ToDictionary(g => g.Key, g => g.OrderBy(q => q.Date).ThenBy(q => q.Time).ToList());
+            var groupedQuotes = quotes.GroupBy(quote => quote.Symbol).ToDictionary(g => g.Key, g => g.OrderBy(q => q.Date).ThenBy(q => q.Time).ToList());
             this.AddQueuedQuoteRequest(new QueuedQuoteRequest() { DataType = DataType.IntradayTick, Overwrite = true, Quotes = groupedQuotes, SymbolType = symbolType, });
         }
 
@@ -568,7 +568,7 @@ namespace MiriRen
             var symbolType = GetSymbolType(type);
             if (symbolType == null) return;
 
-            var groupedQuotes = quotes.GroupBy(quote => quote.Symbol).Select(quoteGroup => quoteGroup).ToDictionary(g => g.Key, g => g.OrderBy(q => q.Date).ThenBy(q => q.Time).ToList());
+            var groupedQuotes = quotes.GroupBy(quote => quote.Symbol).ToDictionary(g => g.Key, g => g.OrderBy(q => q.Date).ThenBy(q => q.Time).ToList());
             this.AddQueuedQuoteRequest(new QueuedQuoteRequest() { DataType = DataType.IntradayOneMinuteBar, Overwrite = true, Quotes = groupedQuotes, SymbolType = symbolType, });
         }
 
@@ -580,7 +580,7 @@ namespace MiriRen
             var symbolType = GetSymbolType(type);
             if (symbolType == null) return;
 
-            var groupedQuotes = quotes.GroupBy(quote => quote.Symbol).Select(quoteGroup => quoteGroup).ToDictionary(g => g.Key, g => g.OrderBy(q => q.Date).ToList());
+            var groupedQuotes = quotes.GroupBy(quote => quote.Symbol).ToDictionary(g => g.Key, g => g.OrderBy(q => q.Date).ToList());
             this.AddQueuedQuoteRequest(new QueuedQuoteRequest() { DataType = DataType.EOD, Overwrite = true, Quotes = groupedQuotes, SymbolType = symbolType, });
         }
 
