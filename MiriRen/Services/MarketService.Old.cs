@@ -69,14 +69,14 @@ namespace MiriRen.Services
         /// </summary>
         private static Dictionary<string, List<Quote>> SortQuotes(Dictionary<string, List<Quote>> quotes)
         {
-            List<string> symbols;
+            List<string> letters;
             int currentIndex;
 
-            List<string> temp = quotes.Keys.ToList();
-            List<string> s2 = new List<string>();
+            List<string> keys = quotes.Keys.ToList();
+            List<string> orderedKeys = new List<string>();
 
             // Distinct first characters, sorted; currentIndex cycles through this list.
-            symbols = temp
+            letters = keys
                 .Select(x => x[0].ToString())
                 .Distinct()
                 .OrderBy(x => x)
@@ -85,27 +85,27 @@ namespace MiriRen.Services
             currentIndex = 0;
 
             // An empty input skips the loop, so an empty dictionary comes back.
-            while (temp.Count > 0)
+            while (keys.Count > 0)
             {
-                var item = temp
-                    .Where(x => x[0].ToString() == symbols[currentIndex])
+                var item = keys
+                    .Where(x => x[0].ToString() == letters[currentIndex])
                     .FirstOrDefault();
 
                 // When a letter has no keys left, item is null, nothing is added or removed, and
                 // the turn passes to the next letter.
                 if (item != null)
-                    s2.Add(item);
+                    orderedKeys.Add(item);
 
-                temp.Remove(item);
+                keys.Remove(item);
 
-                currentIndex = (currentIndex + 1) % symbols.Count;
+                currentIndex = (currentIndex + 1) % letters.Count;
             }
 
             Dictionary<string, List<Quote>> rlt = new Dictionary<string, List<Quote>>();
 
             // Copies the lists into a new dictionary in the round-robin order, reusing the same
             // List instances.
-            foreach (var item in s2)
+            foreach (var item in orderedKeys)
                 rlt.Add(item, quotes[item]);
 
             return rlt;
