@@ -1820,7 +1820,6 @@ namespace MiriRen
                             if (this.tvSecurities.SelectedNode != null && this.tvSecurities.SelectedNode.Tag != null)
                             {
                                 var tag = (object[])this.tvSecurities.SelectedNode.Tag;
-                                var symbolItem = (SymbolItem)tag[0];
                                 var symbolType = (SymbolType)tag[1];
                                 var dataType = (DataType)tag[2];
                                 this.OpenDataFolder(symbolType, dataType);
