@@ -178,19 +178,19 @@ namespace Helpers
 			}
 			foreach (ZipArchiveEntry zipArchiveEntry in archive.Entries)
 			{
-				string text = Path.GetFullPath(DecompressingHttpHandler.CombinePath(destination, Program.GetEntryFullName(zipArchiveEntry, 500, 475), 49, 77));
-				if (!text.StartsWith(destinationRoot, StringComparison.OrdinalIgnoreCase))
+				string entryPath = Path.GetFullPath(DecompressingHttpHandler.CombinePath(destination, Program.GetEntryFullName(zipArchiveEntry, 500, 475), 49, 77));
+				if (!entryPath.StartsWith(destinationRoot, StringComparison.OrdinalIgnoreCase))
 				{
 					throw new IOException("Archive entry is outside the destination folder.");
 				}
-				string directory = LoginForm.GetParentDirectory(text, 836, 822);
+				string directory = LoginForm.GetParentDirectory(entryPath, 836, 822);
 				if (!ApplicationStatus.DirectoryExists(directory, 788, 817))
 				{
 					AuthService.EnsureDirectory(directory, 932, 968);
 				}
 				if (zipArchiveEntry.Name != string.Empty)
 				{
-					zipArchiveEntry.ExtractToFile(text, true);
+					zipArchiveEntry.ExtractToFile(entryPath, true);
 				}
 			}
 		}

@@ -323,14 +323,14 @@ namespace MiriRen
             // symbols and folders are refreshed.
             if (e.ColumnIndex == EditLinkColumn.Index)
             {
-                CreateEditIndex ci = new CreateEditIndex
+                CreateEditIndex dialog = new CreateEditIndex
                 {
                     AllSymbols = FindSymbolItems(AmiBrokerFolderForm.DecodeStringA(1054844021)),
                     IndexID = idxID,
                     UserIndices = customIndexes
                 };
 
-                if (ci.ShowDialog() == DialogResult.OK)
+                if (dialog.ShowDialog() == DialogResult.OK)
                 {
                     global::Helpers.DataStore.SaveIndexes(customIndexes);
                     RefreshIndexGrid();
@@ -389,13 +389,13 @@ namespace MiriRen
         {
             // Same as editing, but without an IndexID, so the dialog works on a new index in the
             // shared list.
-            CreateEditIndex ci = new CreateEditIndex
+            CreateEditIndex dialog = new CreateEditIndex
             {
                 AllSymbols = FindSymbolItems(AmiBrokerFolderForm.DecodeStringA(1054844021)),
                 UserIndices = customIndexes
             };
 
-            if (ci.ShowDialog() == DialogResult.OK)
+            if (dialog.ShowDialog() == DialogResult.OK)
             {
                 global::Helpers.DataStore.SaveIndexes(customIndexes);
                 RefreshIndexGrid();
