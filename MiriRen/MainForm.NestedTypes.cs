@@ -1,6 +1,6 @@
 /*
  * Holds the main form's nested helper objects, each carrying captured state for a predicate or a
- * background task. DownloadJob gathers end-of-day quotes for the Forex and Stocks categories from
+ * background task. Mt4ExportJob gathers end-of-day quotes for the Forex and Stocks categories from
  * one of two stores, chosen by the UpdateAmiBroker setting. It passes them all to
  * MetaTrader.Export and then asks the UI thread to reset the update button. The filter and matcher
  * classes hold a target, bounds or keys set by the caller and expose methods used as LINQ
@@ -49,7 +49,7 @@ namespace MiriRen
         /// Owner must be set before ExportQuotes runs, since every lookup goes through it. A null
         /// or empty SymbolNames means every item of both categories is exported.
         /// </summary>
-        private sealed class DownloadJob
+        private sealed class Mt4ExportJob
         {
             public string[] SymbolNames;
 

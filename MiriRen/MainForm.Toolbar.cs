@@ -62,10 +62,10 @@ namespace MiriRen
 
         private void BuildToolbarMenus(List<SymbolType> symbolTypes)
         {
-            var ddAccount = (ToolStripDropDownMenu)OpenFolderDropDown.DropDown;
+            var dropDown = (ToolStripDropDownMenu)OpenFolderDropDown.DropDown;
 
-            ddAccount.ShowImageMargin = false;
-            ddAccount.ShowCheckMargin = false;
+            dropDown.ShowImageMargin = false;
+            dropDown.ShowCheckMargin = false;
             // Clearing first keeps repeated loads from piling up duplicate buttons.
             OpenFolderDropDown.DropDownItems.Clear();
 
