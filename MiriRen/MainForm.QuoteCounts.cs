@@ -15,8 +15,8 @@ namespace MiriRen
 
         private void CountQuotesBySymbolType()
         {
-            Dictionary<string, int> pairQuoteNumbers = new Dictionary<string, int>();
-            Dictionary<string, int> pairTickQuoteNumbers = new Dictionary<string, int>();
+            Dictionary<string, int> historicalCounts = new Dictionary<string, int>();
+            Dictionary<string, int> intradayCounts = new Dictionary<string, int>();
 
             List<SymbolType> symbolTypes = GetSymbolTypesWithoutParents();
 
@@ -26,14 +26,14 @@ namespace MiriRen
                 {
                     if (symbolType.IsHistoricalQuote)
                     {
-                        pairQuoteNumbers.Add(symbolType.Name,
+                        historicalCounts.Add(symbolType.Name,
                                              QueuedItems.Where(q => q.SymbolType == symbolType && q.DataType == DataType.Historical)
                                                         .Count());
                     }
 
                     if (symbolType.IsIntradayQuote)
                     {
-                        pairTickQuoteNumbers.Add(symbolType.Name,
+                        intradayCounts.Add(symbolType.Name,
                                                  QueuedItems.Where(q => q.SymbolType == symbolType && q.DataType == DataType.Intraday)
                                                             .Count());
                     }
@@ -44,8 +44,8 @@ namespace MiriRen
             {
                 foreach (ListViewItem item in lvSymbols.Items)
                 {
-                    item.SubItems.Find("quoteNumber",true)[0].Text = pairQuoteNumbers.ContainsKey(item.Text) ? pairQuoteNumbers[item.Text].ToString() : "0";
-                    item.SubItems.Find("ticklyQuoteNumber", true)[0].Text = pairTickQuoteNumbers.ContainsKey(item.Text) ? pairTickQuoteNumbers[item.Text].ToString() : "0";
+                    item.SubItems.Find("quoteNumber",true)[0].Text = historicalCounts.ContainsKey(item.Text) ? historicalCounts[item.Text].ToString() : "0";
+                    item.SubItems.Find("ticklyQuoteNumber", true)[0].Text = intradayCounts.ContainsKey(item.Text) ? intradayCounts[item.Text].ToString() : "0";
                 }
             }));
         }
